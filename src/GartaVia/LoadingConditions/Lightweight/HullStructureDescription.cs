@@ -1,0 +1,12 @@
+namespace GartaVia.LoadingConditions.Lightweight
+{
+	/// <summary>
+	/// An empty placeholder type with no members.
+	/// </summary>
+	public class HullStructureDescription
+	{
+		public HullStructureDescription()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace GartaVia.Shipmodel
+{
+    /// <summary>
+    /// Placeholder type with no members.
+    /// </summary>
+    public class LimitCurveSet
+    {
+    }
+}

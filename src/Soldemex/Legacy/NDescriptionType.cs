@@ -111,9 +111,7 @@ namespace Soldemex.Legacy {
 				
 				case NDescriptionType.List: 
 					
-					// Double cast through object because the AD constant's static type is not
-					// IList; the cast fails at runtime if the object is not a C5 IList<string>.
-					return (IList)(object)NativeAccess.AD.KNOWN_LIST_PREFIXES;
+					return C5.CollectionConvertor.ToC5(NativeAccess.AD.KNOWN_LIST_PREFIXES);
 				
 				case NDescriptionType.Data: 
 					return C5.Utils.Arrays.AsList(new string[]{"DATA*"});

@@ -48,7 +48,7 @@ namespace Soldemex.Legacy.Jservicefunctions
             String value = System.Environment.GetEnvironmentVariable(key);
             if (value == null)
             {
-                Properties properties = new Properties();
+                var properties = new ILOG.J2CsMapping.Util.Properties();
                 properties.SetProperty(key, "org.apache.xerces.parsers.SAXParser");
             }
             // Initialize a new transfer manager

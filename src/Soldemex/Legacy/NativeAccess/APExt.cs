@@ -50,7 +50,7 @@ namespace Soldemex.Legacy.NativeAccess
 			byte[] bytes;
 			try
 			{
-				bytes = StringUtil.GetBytes(str0, "UTF-8");
+				bytes = ILOG.J2CsMapping.Util.StringUtil.GetBytes(str0, "UTF-8");
 			}
 			catch (IOException e)
 			{

@@ -41,7 +41,7 @@ namespace GartaVia.Steel.Fem.Impl
             if ( nodes.Length < 3 )
                 throw new ArgumentException("Cannot created element with less than 3 nodes");
             _nr = nr;
-            _nodeList = new ArrayList<INode>(Utils.Arrays.AsList(nodes));
+            _nodeList = new ArrayList<INode>(C5.Utils.Arrays.AsList(nodes));
             if ( registerToNodes )
             {
                 foreach ( INode node in _nodeList )

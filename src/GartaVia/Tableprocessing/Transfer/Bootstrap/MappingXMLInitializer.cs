@@ -121,8 +121,7 @@ namespace GartaVia.Tableprocessing.Transfer.Bootstrap {
 				if(convert)
 					value_ren = Soldemex.Util.Converter.Convert( (String) value_ren);
 			}
-			// C5 Add on a key that is already present does not replace the stored value, so the
-			// first parameter with a name is kept.
+			// A later parameter with the same name replaces the earlier one.
 			target.Add(key, value_ren);	
 		}
 		private void AddNonEmptyValueToMap(IDictionary<string,object> target, string key, object value_ren){

@@ -70,7 +70,7 @@ namespace GartaVia.Steel.Fem
         /// <returns>the name of the metric</returns>
         public virtual string Name
         {
-            get { return ToString(); }
+            get { return _value.ToString(); }
         }
 
         private double Max(IList<double> values)

@@ -8,7 +8,7 @@ namespace GartaVia.Steel.Fem
         /// <summary>
         /// See Table D.8 in the Documentation/Manual
         /// </summary>
-        public static double DfdXi(this ShapeDerivate extensionParam,Point2D gp)
+        public static double DfdXi(ShapeDerivate extensionParam,Point2D gp)
         {
             switch (extensionParam)
             {
@@ -29,7 +29,7 @@ namespace GartaVia.Steel.Fem
         /// <summary>
         /// See Table D.9 in the Documentation/Manual
         /// </summary>
-        public static double DfdEta(this ShapeDerivate extensionParam,Point2D gp)
+        public static double DfdEta(ShapeDerivate extensionParam,Point2D gp)
         {
             switch (extensionParam)
             {

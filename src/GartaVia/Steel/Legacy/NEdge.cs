@@ -82,7 +82,7 @@ namespace GartaVia.Steel.Legacy
 				{
 					// Features are de-duplicated while the order of first appearance is kept; the
 					// Contains check is a linear scan.
-					foreach (string feature in segment.Features())
+					foreach (string feature in segment.Features((Filter)null, ""))
 						if(!features.Contains(feature))
 							features.Add(feature);
 				}

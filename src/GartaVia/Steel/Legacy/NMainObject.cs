@@ -1424,8 +1424,6 @@ namespace GartaVia.Steel.Legacy
 			_neighbourBoundPanelMap.Clear();
 			_openingMap.Clear();
 			
-			// Cached section curves are removed here, but the map itself is not cleared, so it
-			// still holds the keys of removed curves.
 			if ((_principalCurveMap != null))
 			{
 				foreach (KeyValuePair<LongArrayKey, ICurve> it in _principalCurveMap.EntrySet)
@@ -1434,6 +1432,7 @@ namespace GartaVia.Steel.Legacy
 					if ((c != null))
 						c.Remove();
 				}
+				_principalCurveMap.Clear();
 			}
 		}
 

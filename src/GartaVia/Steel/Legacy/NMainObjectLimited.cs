@@ -8,7 +8,6 @@ using C5;
 using GartaVia.Topology;
 using GartaVia.Topology.Legacy;
 using GartaVia.Project;
-using Soldemex.Util.Log;
 using Soldemex.Legacy.NativeAccess;
 using GartaVia.Steel;
 
@@ -171,6 +170,7 @@ namespace GartaVia.Steel.Legacy {
             _subplateED.Remove();
             _subplateED = null;
             }
+            base.Reset();
         }
     }
 }

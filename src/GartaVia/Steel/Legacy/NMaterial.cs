@@ -44,17 +44,17 @@ namespace GartaVia.Steel.Legacy
 			var arr = column.GetValues().ToC5().ToArray();
 			// Search returns a zero-based position or -1; adding one gives the row index used by
 			// the column getters, so 0 means not found.
-			_index = Util.StringUtils.Search(arr, _material) + 1;
+			_index = Soldemex.Util.StringUtils.Search(arr, _material) + 1;
 			if (_index == 0) throw new ArgumentException("Unknown material: " + _material);
 		}
 		
-		public virtual Util.Measure.IMeasurable Density
+		public virtual Soldemex.Util.Measure.IMeasurable Density
 		{
 			get
 			{
 				NDoubleColumn column = (NDoubleColumn) _table.Columns["RHO"];
-				if (column == null) return new Util.Measure.Measure(0.0, Util.Measure.Unit.DENSITY);
-				return new Util.Measure.Measure(column.Get(_index), Util.Measure.Unit.DENSITY);
+				if (column == null) return new Soldemex.Util.Measure.Measure(0.0, Soldemex.Util.Measure.Unit.DENSITY);
+				return new Soldemex.Util.Measure.Measure(column.Get(_index), Soldemex.Util.Measure.Unit.DENSITY);
 			}
 		}
 		
@@ -64,7 +64,7 @@ namespace GartaVia.Steel.Legacy
 			{
 				NStringColumn column = (NStringColumn) _table.Columns["DES"];
 				if (column == null) return "";
-				return column.GetValueAt(_index);
+				return column.Get(_index);
 			}
 		}
 		
@@ -88,7 +88,7 @@ namespace GartaVia.Steel.Legacy
 			if (column is NStringColumn)
 			{
 				NStringColumn tmp = (NStringColumn) column;
-				return tmp.GetValueAt(_index);
+				return tmp.Get(_index);
 			}
 			else
 			if (column is NIntegerColumn)
@@ -103,7 +103,7 @@ namespace GartaVia.Steel.Legacy
 			}
 		}
 		
-		public virtual Util.Measure.IMeasurable ModulusOfElasticity
+		public virtual Soldemex.Util.Measure.IMeasurable ModulusOfElasticity
 		{
 			get
 			{
@@ -115,11 +115,11 @@ namespace GartaVia.Steel.Legacy
 					throw new SoldemexRuntimeException(msg);
 				}
 				
-				return new Util.Measure.Measure(e, Util.Measure.Unit.MODULUS_OF_ELASTICITY).To(Util.Measure.Unit.MPa);
+				return new Soldemex.Util.Measure.Measure(Convert.ToDouble(e), Soldemex.Util.Measure.Unit.MODULUS_OF_ELASTICITY).To(Soldemex.Util.Measure.Unit.MPa);
 			}
 		}
 		
-		public virtual Util.Measure.IMeasurable ShearModulus
+		public virtual Soldemex.Util.Measure.IMeasurable ShearModulus
 		{
 			get
 			{
@@ -130,7 +130,7 @@ namespace GartaVia.Steel.Legacy
 					throw new SoldemexRuntimeException(msg);
 				}
 				
-				return new Util.Measure.Measure(g, Util.Measure.Unit.MODULUS_OF_ELASTICITY).To(Util.Measure.Unit.MPa);
+				return new Soldemex.Util.Measure.Measure(Convert.ToDouble(g), Soldemex.Util.Measure.Unit.MODULUS_OF_ELASTICITY).To(Soldemex.Util.Measure.Unit.MPa);
 			}
 		}
 	}

@@ -80,19 +80,16 @@ namespace GartaVia.Steel.Legacy
 					int index = 1;
 					do
 					{
-						// A non-empty group advances the index past all segments it consumed. An
+						// The next group starts at the first segment this one did not consume. An
 						// empty group means the segment at index has zero length, so it is skipped
 						// alone. The do-while always visits index 1, even when Count is 0.
-						IList<ISegment> segGroup = MergeSegments2(index);
+						int next;
+						IList<ISegment> segGroup = MergeSegments2(index, out next);
 						if (segGroup.Count > 0)
 						{
 							newEdges.Add(new NEdge(segGroup));
-							index += segGroup.Count;
 						}
-						else
-						{
-							index++;
-						}
+						index = next;
 					} while (!(index > actualSegmentsCount));
 
 					// The result is cached after the first call and returned read-only, so later
@@ -110,7 +107,7 @@ namespace GartaVia.Steel.Legacy
 		/// </summary>
 		private IList<IEdge> MergeEdges(IList<IEdge> edges)
 		{
-			if (edges.Count < 1)
+			if (edges.Count < 2)
 				return edges;
 			NEdge firstEdge = (NEdge)edges[0];
 			NEdge lastEdge = (NEdge)edges[edges.Count - 1];
@@ -124,8 +121,6 @@ namespace GartaVia.Steel.Legacy
 			if (directionNearFirstSegmentStart == null || directionNearLastSegmentEnd == null)
                 throw new SoldemexRuntimeException("Could not obtain direction at end of " + ((directionNearFirstSegmentStart == null) ? "first" : "last") + " segment");
 
-			// With a single edge, first and last are the same edge. Fusing would produce that edge
-			// joined with itself.
 			if (directionNearFirstSegmentStart.Angle(directionNearLastSegmentEnd) > SEGMENTS_MERGE_ANGLE)
 				return edges;
 
@@ -278,7 +273,7 @@ namespace GartaVia.Steel.Legacy
 
 		/// <param name="startIndex">SoldemexEdge start index. Counting starts from 1</param>
         /// <returns>merged segments into one line</returns>
-		private IList<ISegment> MergeSegments2(int startIndex)
+		private IList<ISegment> MergeSegments2(int startIndex, out int next)
 		{
 			// merging neighbour segments, which do not differ angle more that 6 degrees.
 			int allIndices = _element.Count();
@@ -290,6 +285,7 @@ namespace GartaVia.Steel.Legacy
 			// cut out too short segments
 			if (currSegment.Length <= 0)
 			{
+				next = startIndex + 1;
 				return EmptyList();
 			}
 
@@ -329,12 +325,14 @@ namespace GartaVia.Steel.Legacy
 			    double actualAngle = vectorBetweenSegments.Angle(vectorAtNextSegementStart);
 				if (actualAngle > SEGMENTS_MERGE_ANGLE)
 				{
+					next = segmentIndex;
 					return processedSegments;
 				}
                 // If it is, then add the segment and continue with next one
 				processedSegments.Add(nextSegment);
 			}
 
+			next = allIndices + 1;
 			return processedSegments;
 		}
 

@@ -262,11 +262,11 @@ namespace GartaVia.Steel.Legacy
 			}
 		}
 		
-		public virtual Util.Measure.IMeasurable Area
+		public virtual Soldemex.Util.Measure.IMeasurable Area
 		{
 			get
 			{
-				return new Util.Measure.Measure(GetQuantity("AREA"), Util.Measure.Unit.AREA);
+				return new Soldemex.Util.Measure.Measure(Convert.ToDouble(GetQuantity("AREA")), Soldemex.Util.Measure.Unit.AREA);
 			}
 		}
 		
@@ -275,7 +275,7 @@ namespace GartaVia.Steel.Legacy
 			get
 			{
 				string mat = (string) GetQuantity("MAT");
-				if (mat == null || Util.StringUtils.IsEmpty(mat)) return null;
+				if (mat == null || Soldemex.Util.StringUtils.IsEmpty(mat)) return null;
 				return SteelModel.GetMaterial(mat);
 			}
 		}
@@ -291,11 +291,11 @@ namespace GartaVia.Steel.Legacy
 			}
 		}
 		
-		public virtual Util.Measure.IMeasurable Weight
+		public virtual Soldemex.Util.Measure.IMeasurable Weight
 		{
 			get
 			{
-				return new Util.Measure.Measure(GetQuantity("W/O"), Util.Measure.Unit.WEIGHT);
+				return new Soldemex.Util.Measure.Measure(Convert.ToDouble(GetQuantity("W/O")), Soldemex.Util.Measure.Unit.WEIGHT);
 			}
 		}
 		

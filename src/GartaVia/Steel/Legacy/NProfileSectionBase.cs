@@ -207,7 +207,7 @@ namespace GartaVia.Steel.Legacy
 		{
 			get
 			{
-				return new Measure(GetProperties(0, 0).MomentOfInertiaU, Unit.METER_4);
+				return new Measure(GetProperties(0, 0).MomentOfInertiaU, Unit.CENTIMETER_4);
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace GartaVia.Steel.Legacy
 		{
 			get
 			{
-				return new Measure(GetProperties(0, 0).MomentOfInertiaV, Unit.METER_4);
+				return new Measure(GetProperties(0, 0).MomentOfInertiaV, Unit.CENTIMETER_4);
 			}
 		}
 
@@ -245,7 +245,7 @@ namespace GartaVia.Steel.Legacy
 		/// <returns>Moment of inertia</returns>
 		public virtual IMeasurable GetMomentOfInertiaU(double corrosion, double plateCorrosion)
 		{
-			return new Measure(GetProperties(corrosion, plateCorrosion).MomentOfInertiaU, Unit.METER_4);
+			return new Measure(GetProperties(corrosion, plateCorrosion).MomentOfInertiaU, Unit.CENTIMETER_4);
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace GartaVia.Steel.Legacy
 		/// <returns>Moment of inertia</returns>
 		public virtual IMeasurable GetMomentOfInertiaV(double corrosion, double plateCorrosion)
 		{
-			return new Measure(GetProperties(corrosion, plateCorrosion).MomentOfInertiaV, Unit.METER_4);
+			return new Measure(GetProperties(corrosion, plateCorrosion).MomentOfInertiaV, Unit.CENTIMETER_4);
 		}
 
 		/// <summary>
@@ -290,8 +290,6 @@ namespace GartaVia.Steel.Legacy
 			{
 				double[] csProp = GetCSProperties(corrosion, plateCorrosion);
 
-				// Native values are taken in CENTIMETER_4, while the Measure getters above label
-				// the inertia values METER_4.
 				properties = new CrossSectionProperties(
 					csProp[0],
 					csProp[1],

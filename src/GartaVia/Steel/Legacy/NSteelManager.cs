@@ -106,7 +106,7 @@ namespace GartaVia.Steel.Legacy
 		
 		public virtual ISteelModel GetModelByName(string name)
 		{
-			if (Util.StringUtils.IsEmpty(name)) throw new ArgumentException("name required");
+			if (Soldemex.Util.StringUtils.IsEmpty(name)) throw new ArgumentException("name required");
 			
 			name = name.ToUpper();
 			
@@ -131,7 +131,7 @@ namespace GartaVia.Steel.Legacy
 				try
 				{
 					string name = Soldemex.Legacy.NativeAccess.ST.Current("A");
-					return Util.StringUtils.IsEmpty(name) ? null : (NSteelModel) GetModelByName(name);
+					return Soldemex.Util.StringUtils.IsEmpty(name) ? null : (NSteelModel) GetModelByName(name);
 				}
 				catch (Soldemex.Legacy.NativeAccess.SoldemexNativeException exc)
 				{
@@ -171,7 +171,7 @@ namespace GartaVia.Steel.Legacy
 		
 		public virtual bool ModelExists(string name)
 		{
-			if (Util.StringUtils.IsEmpty(name)) return false;
+			if (Soldemex.Util.StringUtils.IsEmpty(name)) return false;
 			name = name.ToUpper();
 			if (Soldemex.Legacy.NativeAccess.DB.Exists(name) == 0) return false;
 			return true;

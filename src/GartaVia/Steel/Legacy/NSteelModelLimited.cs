@@ -1,5 +1,4 @@
 using System;
-using Soldemex.BackendProcessing.Legacy;
 using GartaVia.Geometry;
 using GartaVia.Project;
 using GartaVia.Project.Legacy;
@@ -8,7 +7,6 @@ using GartaVia.Util;
 using Soldemex.Legacy.NativeAccess;
 using Soldemex.TableProcessing.Legacy;
 using C5;
-using SoldemexException=GartaVia.SoldemexException;
 
 namespace GartaVia.Steel.Legacy
 {
@@ -72,7 +70,7 @@ namespace GartaVia.Steel.Legacy
 			bool hasMo=false;
 			if (STExt.ContainsMainObject(name))
 			{
-				Box moLim = new Box(GM.Qnt(name,"XMIN",""),GM.Qnt(name,"XMAX",""),GM.Qnt(name,"YMIN",""),				            			GM.Qnt(name,"YMAX",""),GM.Qnt(name,"ZMIN",""),GM.Qnt(name,"ZMAX",""));
+				Box moLim = new Box((double)GM.Qnt(name,"XMIN",""),(double)GM.Qnt(name,"XMAX",""),(double)GM.Qnt(name,"YMIN",""),				            			(double)GM.Qnt(name,"YMAX",""),(double)GM.Qnt(name,"ZMIN",""),(double)GM.Qnt(name,"ZMAX",""));
 				if (!moLim.IsOutside(_box)) hasMo = true;
 			}
 			return hasMo;
@@ -185,9 +183,8 @@ namespace GartaVia.Steel.Legacy
 				IList<IMainObject> mos = new ArrayList<IMainObject> (size);
 				for (int i = 0; i < size; i++)
 				{
-					// Unlike the Box overload, null entries are added as they are, so the list can
-					// hold nulls for names outside the box.
-					mos.Add (GetMainObjectByName (names [i]));
+					IMainObject mo = GetMainObjectByName (names [i]);
+					if (mo != null) mos.Add (mo);
 				}
 				return mos;
 			}

@@ -2,6 +2,7 @@ using C5;
 using GartaVia.Geometry;
 using GartaVia.Project;
 using Soldemex.Legacy;
+using NativeAccess = Soldemex.Legacy.NativeAccess;
 
 namespace GartaVia.Steel.Legacy
 {

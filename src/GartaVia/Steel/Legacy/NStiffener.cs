@@ -57,7 +57,7 @@ namespace GartaVia.Steel.Legacy
         {
             get
             {
-                return new Measure(GetQuantity("L"), Unit.Millimeter);
+                return new Measure(Convert.ToDouble(GetQuantity("L")), Unit.METRE);
             }
         }
 
@@ -74,7 +74,7 @@ namespace GartaVia.Steel.Legacy
         {
             get
             {
-                return new Measure(GetQuantity("W"), Unit.GrossTon);
+                return new Measure(Convert.ToDouble(GetQuantity("W")), Unit.GrossTon);
             }
         }
 

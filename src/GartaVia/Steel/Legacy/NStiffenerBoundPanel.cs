@@ -1,5 +1,4 @@
 using Soldemex;
-using Soldemex.BackendProcessing.Legacy;
 using GartaVia.Project.Legacy;
 using GartaVia.Topology;
 using GartaVia.Geometry;

@@ -8,7 +8,7 @@ namespace GartaVia.Steel.Legacy
 	/// Stiffener profile looked up by upper-cased name in the model's profiles table; the model
 	/// must be an NSteelModel.
 	/// </summary>
-	public class NStiffenerProfile : NProfileSectionBase
+	public class NStiffenerProfile : NProfileSectionBase, IProfile
 	{
 		private readonly string _profile;
 		private readonly ISteelModel _model;

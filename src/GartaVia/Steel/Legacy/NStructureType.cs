@@ -37,7 +37,7 @@ namespace GartaVia.Steel.Legacy
 			
 			_stype = stype.ToUpper();
 			
-			Core.Project.IProjectVersion version = parent.ProjectVersion;
+			GartaVia.Project.IProjectVersion version = parent.ProjectVersion;
 			NTable types = version.GetTable("STT*PRO");
 			if (types == null)
 			{
@@ -52,7 +52,7 @@ namespace GartaVia.Steel.Legacy
 			var arr = column.GetValues().ToC5().ToArray();
 			// Zero-based search result plus one gives the table row; 0 means the type was not
 			// found.
-			_index = Util.StringUtils.Search(arr, _stype) + 1;
+			_index = Soldemex.Util.StringUtils.Search(arr, _stype) + 1;
 			if (_index == 0) throw new ArgumentException("unknown structure type " + stype);
 		}
 		
@@ -71,7 +71,7 @@ namespace GartaVia.Steel.Legacy
 				// A missing column yields an empty string rather than an error, as does Tightness.
 				NStringColumn column = (NStringColumn) _table.Columns["DES"];
 				if (column == null) return "";
-				return column.GetValueAt(_index);
+				return column.Get(_index);
 			}
 		}
 		
@@ -81,7 +81,7 @@ namespace GartaVia.Steel.Legacy
 			{
 				NStringColumn column = (NStringColumn) _table.Columns["TGH"];
 				if (column == null) return "";
-				return column.GetValueAt(_index);
+				return column.Get(_index);
 			}
 		}
 		
@@ -96,7 +96,7 @@ namespace GartaVia.Steel.Legacy
 			if (column is NStringColumn)
 			{
 				NStringColumn tmp = (NStringColumn) column;
-				return tmp.GetValueAt(_index);
+				return tmp.Get(_index);
 			}
 			else
 			if (column is NIntegerColumn)

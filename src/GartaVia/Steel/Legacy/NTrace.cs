@@ -1,11 +1,8 @@
 using System;
 using Soldemex;
-using Soldemex.BackendProcessing.Legacy;
 using GartaVia.Geometry;
 using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
-using SoldemexException=GartaVia.SoldemexException;
-using Soldemex.BackendProcessing;
 using GartaVia.Geometry.Legacy;   
 
 namespace GartaVia.Steel.Legacy

@@ -320,7 +320,7 @@ namespace Soldemex.Legacy.NativeAccess
                     case MAIN_OBJECT: // main object
                         // Main objects are addressed through the record held in the common-area
                         // variable STA475; ia is translated through that record before the call.
-                        long pSTA475 = System.Convert.ToInt64((int?)VarFromCommonArea("STA475"));
+                        long pSTA475 = System.Convert.ToInt64(VarFromCommonArea("STA475"));
                         int ian = DMExt.GetIntRecordElement(pSTA475, ia);
                         STWrapper.GetMainObjectQuantity(ian, recNr, pattern, irec, value, (string[])str, info);
                         break;

@@ -6,7 +6,6 @@ using INode = GartaVia.Steel.Fem.INode;
 using NNode = GartaVia.Steel.Fem.Impl.NNode;
 using NTriElement = GartaVia.Steel.Fem.Impl.NTriElement;
 using NQuadElement = GartaVia.Steel.Fem.Impl.NQuadElement;
-using IMesh = Soldemex.Mesh.IMesh;
 using NNativeAccess = Soldemex.Legacy.NativeAccess;
 
 namespace GartaVia.Steel.Fem.Legacy

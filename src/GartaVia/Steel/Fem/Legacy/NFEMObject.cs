@@ -4,7 +4,6 @@ using GartaVia.Steel.Fem.Impl;
 using Soldemex.Legacy;
 using IElement = GartaVia.Steel.Fem.IElement;
 using INode = GartaVia.Steel.Fem.INode;
-using IMesh = Soldemex.Mesh.IMesh;
 using NNativeAccess = Soldemex.Legacy.NativeAccess;
 
 namespace GartaVia.Steel.Fem.Legacy

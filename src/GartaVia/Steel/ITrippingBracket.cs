@@ -1,0 +1,10 @@
+namespace GartaVia.Steel
+{
+    /// <summary>
+    /// Tripping bracket; it adds nothing to the bracket.
+    /// </summary>
+    public interface ITrippingBracket : IBracket
+    {
+    }
+
+}

@@ -8,7 +8,6 @@ using ILOG.J2CsMapping.Collections.Generics;
 
 using Soldemex.CollectionExtensions;
 using Soldemex.Legacy.NativeAccess;
-using Soldemex.Debug;
 
 #pragma warning disable 660, 661
 

@@ -7,7 +7,6 @@ using ILOG.J2CsMapping.Collections.Generics;
 
 using Soldemex.CollectionExtensions;
 using Soldemex.Legacy.NativeAccess;
-using Soldemex.Debug;
 using Soldemex;
 
 namespace Soldemex.Legacy {

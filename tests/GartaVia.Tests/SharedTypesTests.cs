@@ -1,0 +1,22 @@
+using System;
+using Soldemex.Util.Measure;
+using Xunit;
+
+namespace GartaVia.Tests
+{
+    public class SharedTypesTests
+    {
+        [Fact]
+        public void MeasureConvertsWithinAKindOnly()
+        {
+            // NMaterial: E in the program's unit, read in MPa
+            Assert.Equal(206000.0, new Measure(2.06e8, Unit.MODULUS_OF_ELASTICITY).To(Unit.MPa).Value, 6);
+            Assert.Equal(1.5, new Measure(1500, Unit.MILLIMETER).To(Unit.METRE).Value, 12);
+            Assert.Equal(180.0, new Measure(Math.PI, Unit.RADIAN).To(Unit.Degree).Value, 9);
+            Assert.Throws<ArgumentException>(() => new Measure(1, Unit.METRE).To(Unit.METRIC_TON));
+            // NStabilityCriteria: the unit named by the host, the fallback when none matches
+            Assert.Same(Unit.TONNE_PER_CUBIC_METRE, UnitExtensions.FindUnit(Unit.NONE, " t/m3"));
+            Assert.Same(Unit.NONE, UnitExtensions.FindUnit(Unit.NONE, "mrad"));
+        }
+    }
+}

@@ -472,6 +472,14 @@ int32_t napa_desc_find(const char *name)
     return 0;
 }
 
+int32_t napa_desc_next(int32_t after)
+{
+    for (int32_t i = after < H0 ? 0 : after - H0 + 1; i < nobjs; i++)
+        if (objs[i].kind == 1)
+            return H0 + i;
+    return 0;
+}
+
 static void free_elements(obj *r)
 {
     if (r->sv)
@@ -829,18 +837,23 @@ int napa_rec_move_after(int32_t h, int32_t after, int32_t dh)
 static struct { int32_t ss; char name[32]; napa_sf_fn fn; } sfs[NSF];
 static int nsfs;
 
+static int32_t sf_subsys(const char *subsys)
+{
+    return strcmp(subsys, "CALC") == 0 ? -1 : napa_subsys_id(subsys);
+}
+
 void napa_sf_register(const char *subsys, const char *name, napa_sf_fn fn)
 {
     if (nsfs == NSF)
         return;
-    sfs[nsfs].ss = napa_subsys_id(subsys);
+    sfs[nsfs].ss = sf_subsys(subsys);
     snprintf(sfs[nsfs].name, sizeof sfs[nsfs].name, "%s", name);
     sfs[nsfs++].fn = fn;
 }
 
 int64_t napa_sf_type(napa_sf *a, int32_t i)
 {
-    if (i < 1 || i > a->n)
+    if (i < 1 || i > a->n + 1 || i > napa_rec_size(a->types))
         return 0;
     return napa_rec_int(a->types, i);
 }
@@ -892,6 +905,8 @@ void napa_sf_ret_obj(napa_sf *a, int32_t h)
     napa_rec_set_int(a->types, a->n + 1, h);
 }
 
+static int sf_run(int32_t ss, napa_sf *a);
+
 NAPA_EXPORT void CALCULATORWrapper_SoldemexInvokeServiceFunction(const char *sfname, int32_t ss, int32_t types,
                                                                  int32_t nums, int32_t strs)
 {
@@ -901,12 +916,23 @@ NAPA_EXPORT void CALCULATORWrapper_SoldemexInvokeServiceFunction(const char *sfn
         return;
     }
     a.n = napa_rec_size(types);
+    sf_run(ss, &a);
+}
+
+int napa_sf_run(const char *subsys, napa_sf *a)
+{
+    return sf_run(sf_subsys(subsys), a);
+}
+
+static int sf_run(int32_t ss, napa_sf *a)
+{
     for (int i = 0; i < nsfs; i++)
-        if (sfs[i].ss == ss && strcmp(sfs[i].name, sfname) == 0) {
-            sfs[i].fn(&a);
-            return;
+        if (sfs[i].ss == ss && strcmp(sfs[i].name, a->name) == 0) {
+            sfs[i].fn(a);
+            return 1;
         }
     char msg[128];
-    snprintf(msg, sizeof msg, "service function %s of subsystem %d is not known", sfname, ss);
-    napa_raise(3, NAPA_E_NO_SF, ss, msg);
+    snprintf(msg, sizeof msg, "service function %s of subsystem %d is not known", a->name, ss);
+    napa_raise(3, NAPA_E_NO_SF, ss < 0 ? 20 : ss, msg);
+    return 0;
 }

@@ -54,6 +54,7 @@ int napa_is_desc(int32_t h);
 int napa_is_rec(int32_t h);
 int32_t napa_desc_create(const char *name, int32_t dtype);
 int32_t napa_desc_find(const char *name);          /* 0 if absent; "" never found */
+int32_t napa_desc_next(int32_t after);             /* walk: napa_desc_next(0) first, 0 at the end */
 void napa_desc_delete(int32_t d);
 void napa_desc_empty(int32_t d);
 const char *napa_desc_name(int32_t d);
@@ -98,7 +99,8 @@ typedef struct {
     int32_t types, nums, strs;
 } napa_sf;
 typedef void (*napa_sf_fn)(napa_sf *a);
-void napa_sf_register(const char *subsys, const char *name, napa_sf_fn fn);
+void napa_sf_register(const char *subsys, const char *name, napa_sf_fn fn); /* "CALC": calculator functions */
+int napa_sf_run(const char *subsys, napa_sf *a);   /* 0 (and raises 19150) if not registered */
 int64_t napa_sf_type(napa_sf *a, int32_t i);       /* 1 number, 2 string, else a handle; 0 if i > n */
 double napa_sf_num(napa_sf *a, int32_t i);
 const char *napa_sf_str(napa_sf *a, int32_t i);     /* "" if not a string */

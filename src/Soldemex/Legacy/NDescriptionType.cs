@@ -7,7 +7,12 @@ namespace Soldemex.Legacy {
 	/// Defines NDescription streams mapping in Native NDescription module.
 	/// </summary>
 	/// <seealso cref="NDescription"/>
+	/// <remarks>
+	/// Start_ and End_ share values with other members, so a switch can't use both kinds; the
+	/// Start_/End_ pairs mark inclusive ranges.
+	/// </remarks>
 	public enum NDescriptionType {
+        None = 0,
 		/// <summary> CDU curve description.
 		/// </summary>
         Curve = 1001,
@@ -33,7 +38,10 @@ namespace Soldemex.Legacy {
         /// </summary>
         Permanent = - 2,
         Last = -1,
-        End_GeometricObjects = 1009
+        Start_GeometricObjects = 1001,
+        End_GeometricObjects = 1009,
+        Start_ContainerLoadingObjects = 1011,
+        End_ContainerLoadingObjects = 1013
 	}
 
     /// <summary>

@@ -18,5 +18,21 @@ namespace GartaVia.Tests
             Assert.Same(Unit.TONNE_PER_CUBIC_METRE, UnitExtensions.FindUnit(Unit.NONE, " t/m3"));
             Assert.Same(Unit.NONE, UnitExtensions.FindUnit(Unit.NONE, "mrad"));
         }
+
+        [Fact]
+        public void PiledMapTakesEachKeyFromTheFirstLayerHoldingIt()
+        {
+            // TransferManager: call options over mapping over link (null until set) over defaults
+            var call = new C5.HashDictionary<string, object>();
+            call.Add("schema", null);
+            var defaults = new C5.HashDictionary<string, object>();
+            defaults.Add("schema", "dbo");
+            defaults.Add("varchar-length", 80);
+            var piled = new Soldemex.Util.PiledMap<string, object>(call, null, defaults);
+            Assert.True(piled.Contains("schema"));
+            Assert.Null(piled.Get("schema"));
+            Assert.Equal(80, piled.Get("varchar-length"));
+            Assert.Equal(2, new C5.HashDictionary<string, object>(piled).Count);
+        }
     }
 }

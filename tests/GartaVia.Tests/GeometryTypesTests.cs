@@ -61,5 +61,64 @@ namespace GartaVia.Tests
             Assert.Equal(10, s.Volume);
             Assert.Equal(new Point3D(2, 3, 4), s.CenterOfGravity);
         }
+        [Fact]
+        public void PointComparatorOrdersSectionPointsByAngleFromStraightDown()
+        {
+            var c = new PointComparator(new Point3D(0, 0, 0));
+            Assert.Equal(-1, c.Compare(new Point3D(0, 1, -1), new Point3D(0, -2, -1)));
+            Assert.Equal(0, c.Compare(new Point3D(0, -1, -1), new Point3D(0, 1, -1)));
+            Assert.Equal(1, c.Compare(new Point3D(0, 0, 3), new Point3D(0, 0, -1)));
+        }
+
+        [Fact]
+        public void LowPointSelectorPrefersTheSmallestAbsoluteYWithinTheTolerance()
+        {
+            var low = new LowAndCloseToCenterLineSelector(0.1);
+            Assert.Equal(new[] { new Point3D(0, 3, -1) }, low.GetPoints(new TestCurve(new Point3D(0, 2, 0), new Point3D(0, 1, 0.05), new Point3D(0, 3, -1))));
+            Assert.Equal(new[] { new Point3D(0, 0.5, 0.02) }, low.GetPoints(new TestCurve(new Point3D(0, -1, 0), new Point3D(0, 0.5, 0.02))));
+        }
+
+        [Fact]
+        public void HighestPointSelectorTakesThePartInRangeAndRemovesIt()
+        {
+            var curve = new TestCurve(new Point3D(-5, 0, 9), new Point3D(0, 0, 0), new Point3D(5, 0, 3), new Point3D(10, 0, 1), new Point3D(12, 0, 8));
+            Assert.Equal(new[] { new Point3D(5, 0, 3) }, new HighestPointWithinRangeSelector(Axis.X, new Limits(0, 10)).GetPoints(curve));
+            Assert.True(curve.Part.Removed);
+        }
+
+        /// <summary>A one-branch curve of straight segments: parameter k is point k.</summary>
+        private class TestCurve : ICurve
+        {
+            public readonly Point3D[] Pts;
+            public TestCurve Part;
+            public bool Removed;
+            public TestCurve(params Point3D[] points) { Pts = points; }
+            public Point3D[] Points { get { return Pts; } }
+            public Point3D GetPoint(PointParameter p) { return Pts[(int)p.Value - 1]; }
+            public PointParameter GetExtremePointMax(Axis axis)
+            {
+                int best = 0;
+                for (int i = 1; i < Pts.Length; i++)
+                    if (Pts[i].GetCoordinate(axis) > Pts[best].GetCoordinate(axis)) best = i;
+                return new PointParameter(1, best + 1);
+            }
+            public ICurve GetCurvePart(Axis axis, double c1, double c2)
+            {
+                var l = new Limits(c1, c2);
+                Part = new TestCurve(Array.FindAll(Pts, p => l.IsIncluding(p.GetCoordinate(axis))));
+                return Part;
+            }
+            public void Remove() { Removed = true; }
+            public Box BoundingBox { get { throw new NotSupportedException(); } }
+            public ICurve GetCurvePart(PointParameter p1, PointParameter p2) { throw new NotSupportedException(); }
+            public C5.IList<Point3D> GetIntersections(Plane plane) { throw new NotSupportedException(); }
+            public PointParameter[] GetParametersOfIntersections(Plane plane) { throw new NotSupportedException(); }
+            public PointParameter GetParameterByFraction(double fraction) { throw new NotSupportedException(); }
+            public double GetSignedArea(Axis axis) { throw new NotSupportedException(); }
+            public Point3D[] Intersection(ICurve cur, double tol) { throw new NotSupportedException(); }
+            public double Length() { throw new NotSupportedException(); }
+            public Vector3D DirectionAtPoint(PointParameter p) { throw new NotSupportedException(); }
+            public Circle FitCircle(Point3D p, double step) { throw new NotSupportedException(); }
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace GartaVia.Geometry
 				if (Math.Abs(GetAxisCoordinate(points[i], heightAxis) - h) < _tolerance)
 				{
 					double val = GetAxisCoordinate(points[i], otherAxis);
-					if ((val > 0)?(val < o):(val > o))
+					if (Math.Abs(val) < Math.Abs(o))
 					{
 						h = GetAxisCoordinate(points[i], heightAxis);
 						o = val;

@@ -1,0 +1,9 @@
+namespace GartaVia.Geometry
+{
+	/// <summary>
+	/// A beam defined on a surface (see Geometry.Legacy.NBeam).
+	/// </summary>
+	public interface IBeam
+	{
+	}
+}

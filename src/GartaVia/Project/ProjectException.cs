@@ -1,4 +1,5 @@
 using System;
+using Soldemex;
 
 namespace GartaVia.Project
 {

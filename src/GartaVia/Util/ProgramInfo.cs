@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Soldemex.Legacy;
+using NativeAccess = Soldemex.Legacy.NativeAccess;
 
 namespace GartaVia.Util
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Soldemex.Legacy;
 using Soldemex.Util;
 using Soldemex.Legacy.NativeAccess;
-using Soldemex.Math.Algebra;
 using Soldemex.Mathematical;
 using C5;
 
@@ -919,6 +918,7 @@ namespace GartaVia.Geometry.Legacy
             {
                 Vector3D[] tangents = new Vector3D[1];
                 int upperInt = (int)System.Math.Ceiling(kx), lowerInt = (int)System.Math.Floor(kx);
+                if (upperInt == lowerInt) upperInt++;
                 // A fractional parameter is given the chord of its segment. For example, 2.4 gives
                 // the vector from point 2 to point 3.
                 tangents[0] = new Vector3D(points[lowerInt-1], points[upperInt-1]);

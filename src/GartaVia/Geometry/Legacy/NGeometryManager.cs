@@ -247,9 +247,9 @@ namespace GartaVia.Geometry.Legacy
 			}
 			if (oPtr <= 0) return null;
 			int objectCode = GMExt.GetType(oPtr);
-			// Native type codes carry the category in the hundreds, e.g. code 305 gives category
-			// 3, a surface.
-			switch (objectCode / 100)
+			// Native type codes are the category itself (below 100) or carry it in the hundreds,
+			// e.g. codes 3 and 305 both give category 3, a surface.
+			switch (objectCode >= 100 ? objectCode / 100 : objectCode)
 			{
 				// Curves and tangent functions fall through to the default case and throw.
 				case POINT: // -------------------------------------------------------

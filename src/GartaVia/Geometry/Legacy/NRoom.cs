@@ -14,7 +14,6 @@ namespace GartaVia.Geometry.Legacy
 	using NDescription = Soldemex.Legacy.NDescription;
 	using NStringRecord = Soldemex.Legacy.NStringRecord;
 	using INExt= Soldemex.Legacy.NativeAccess.INExt;
-	using INativeTransporter = Soldemex.Legacy.NativeAccess.INativeTransporter;
 	
 	
 	/// <summary>

@@ -49,8 +49,9 @@ namespace GartaVia.Misc.Legacy
 
         public virtual void Update(double percentComplete)
         {
-            // Only forward progress of at least 1 is reported; a decrease is never sent.
-            if (percentComplete - _previousValue < SAME_VALUE_TOLERANCE)
+            // Only forward progress of at least 1 is reported, except the first arrival at 100;
+            // a decrease is never sent.
+            if (percentComplete - _previousValue < SAME_VALUE_TOLERANCE && (Math.Abs(100.0 - percentComplete) >= TOLERANCE || Math.Abs(100.0 - _previousValue) < TOLERANCE))
                 return;
             // Completion counts as within 0.1 of 100 and sends the distinct finish event.
             if (Math.Abs(100.0 - percentComplete) < TOLERANCE)

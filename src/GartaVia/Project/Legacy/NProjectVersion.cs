@@ -4,7 +4,6 @@ using GartaVia.Geometry;
 using GartaVia.Geometry.Legacy;
 using GartaVia.Intactstability.Criteria;
 using GartaVia.Intactstability.Criteria.Legacy;
-using GartaVia.Legacy.NativeAccess.Events;
 using GartaVia.Loadingconditions;
 using GartaVia.LoadingConditions.Legacy;
 using GartaVia.Misc;

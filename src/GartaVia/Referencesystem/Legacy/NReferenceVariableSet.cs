@@ -16,8 +16,7 @@ namespace GartaVia.Referencesystem.Legacy
 
 		public void EventOccuredHandler(object o, SoldemexNativeEventArgs events)
 		{
-			// Variable-added events also evict entries, but only dimension-modified is registered
-			// in the constructor.
+			// Variable-added events also evict entries.
 			if ((int)events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED || (int)events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_VARIABLE_ADDED)
 			{
 				string key = (string)events.EventParameters[(int)EventParameterIndex.REFERENCE_SYSTEM_DIMENSION_VARIABLE_NAME];
@@ -30,6 +29,7 @@ namespace GartaVia.Referencesystem.Legacy
 			_cache = new HashDictionary<string, object>();
 
 			NativeEventDispatcher.RegisterListener((int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED, this);
+			NativeEventDispatcher.RegisterListener((int)EventNumber.REFERENCE_SYSTEM_VARIABLE_ADDED, this);
 		}
 
 		public virtual void AddVariable(string key, object value, string Description)
@@ -80,7 +80,7 @@ namespace GartaVia.Referencesystem.Legacy
 		public virtual Type GetType(string key)
 		{
 			CheckKey(key);
-			VariableType type = ADExt.GetReferenceSystemVariableType(key);
+			VariableType type = (VariableType)ADExt.GetReferenceSystemVariableType(key);
 			switch (type)
 			{
 				case VariableType.NUMBER:

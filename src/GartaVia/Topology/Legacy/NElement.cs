@@ -1,6 +1,5 @@
 using System;
 using C5;
-using GartaVia.Exceptions;
 using GartaVia.Geometry;
 using GartaVia.Geometry.Legacy;
 using GartaVia.Project;
@@ -47,7 +46,7 @@ namespace GartaVia.Topology.Legacy
 		///<param name="top">topology description</param>
 		///<param name="ec">element collection containing this element</param>
 		///<param name="index">Index of element in the element record</param>
-		internal NElement(NTopology top, NElementCollection ec, NIntegerRecord elements, int index) : base(top, new NDoubleRecord(elements.Get(index)))
+		internal NElement(NTopology top, NElementCollection ec, NIntegerRecord elements, int index) : base(top, new NDoubleRecord((long)elements.Get(index)))
 		{
 			// The arguments are checked after the base constructor call, so a null elements record
 			// or an index outside 1..Size fails earlier, in elements.Get, before these messages

@@ -5,6 +5,7 @@ using C5;
 using GartaVia.Geometry;
 using GartaVia.Steel;
 using Soldemex.Legacy;
+using NativeAccess = Soldemex.Legacy.NativeAccess;
 using Soldemex.Util;
 
 

@@ -3,8 +3,8 @@ using System.Collections;
 using C5;
 
 using GartaVia.Geometry;
-using Soldemex.Geometry;
 using Soldemex.Legacy;
+using NativeAccess = Soldemex.Legacy.NativeAccess;
 using Soldemex.Util;
 
 namespace GartaVia.Topology.Legacy

@@ -35,6 +35,10 @@ namespace Soldemex.TableProcessing
         None = 0, 
         Primary = 1,
         Calculated = 2,
+        /// <summary> Below it a cleared value is zeroed; from it up clearing reverts to the calculated value. </summary>
+        Composite = 2,
+        /// <summary> Below it a value cannot differ from its definition. </summary>
+        Declared = 2,
         //@deprecated
         SM = 4,
         /// <summary>

@@ -12,6 +12,8 @@ namespace Soldemex.TableProcessing
         Normal = 0,
         Key = 1,
         Calculated = 2,
+        /// <summary> Statuses up to this one are writable (Normal, Key, Calculated). </summary>
+        Writable = 2,
 		/// <summary>
 		/// Combined is a plain value, not Key|Calculated, even though 1|2 = 3.
 		/// </summary>

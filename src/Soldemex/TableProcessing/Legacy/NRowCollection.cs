@@ -343,7 +343,7 @@ namespace Soldemex.TableProcessing.Legacy
 				// (rows count is already increased and 
 				// row is already inserted)
 				if (rowsCountIncreased && insertedRow != null)
-					TPWrapper.RaiseTableEvent((SoldemexPointer) 190010L, Table.Handle, 0, insertedRow.Index);				
+					TPWrapper.RaiseTableEvent((SoldemexPointer) 190010L, Table.Handle, 0, insertedRow.Index + 1);				
 			}
 
 			return insertedRow;
@@ -820,8 +820,8 @@ namespace Soldemex.TableProcessing.Legacy
 		{
 			int rowIndex = IndexOfKey(key);
 
-			// The row index found is passed on as is; a missing key gives -1.
-			Update(rowIndex, values);
+			// Update takes the one-based row number; a missing key gives 0.
+			Update(rowIndex + 1, values);
 
 			return rowIndex;
 		}

@@ -6,7 +6,6 @@
  */
 #include <stdio.h>
 #include <string.h>
-#include <math.h>
 #include "napaapi.h"
 
 static void bad_handle(void) { napa_raise(3, NAPA_E_HANDLE, NAPA_DM, "invalid reference number"); }
@@ -112,7 +111,7 @@ NAPA_EXPORT int32_t DMWrapper_FindRealInRecordStartAtIndex(int32_t *r, double v,
 {
     int32_t size = napa_rec_size(*r);
     for (int32_t i = index < 1 ? 1 : index; i <= size; i++)
-        if (fabs(napa_rec_real(*r, i) - v) <= tol)
+        if (napa_fabs(napa_rec_real(*r, i) - v) <= tol)
             return i;
     return 0;
 }

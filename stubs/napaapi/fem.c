@@ -4,7 +4,6 @@
  * plane of the first three (for every method); the common area holds an empty
  * selection (FEMSRT, a string record) and no model name (FEMMNA).
  */
-#include <math.h>
 #include <string.h>
 #include "napaapi.h"
 
@@ -14,10 +13,10 @@ NAPA_EXPORT double FEMWrapper_GetWarping(double *x, double *y, double *z, int32_
     double ax = x[1] - x[0], ay = y[1] - y[0], az = z[1] - z[0];
     double bx = x[2] - x[0], by = y[2] - y[0], bz = z[2] - z[0];
     double nx = ay * bz - az * by, ny = az * bx - ax * bz, nz = ax * by - ay * bx;
-    double len = sqrt(nx * nx + ny * ny + nz * nz);
+    double len = napa_sqrt(nx * nx + ny * ny + nz * nz);
     if (len == 0)
         return 0;
-    return fabs(nx * (x[3] - x[0]) + ny * (y[3] - y[0]) + nz * (z[3] - z[0])) / len;
+    return napa_fabs(nx * (x[3] - x[0]) + ny * (y[3] - y[0]) + nz * (z[3] - z[0])) / len;
 }
 
 /* answers the type: 1 a record (handle in type[0]), 2 a number, 3 a text; 0 unknown */

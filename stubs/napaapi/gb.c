@@ -5,7 +5,6 @@
  * holds no curve geometry: calls on a curve handle answer "no points, no
  * length" (0) and leave the caller's buffers as given.
  */
-#include <math.h>
 #include "napaapi.h"
 
 #define U(x) (void)(x)
@@ -71,12 +70,12 @@ NAPA_EXPORT void GBWrapper_FitCircleTo3Points(float *x, float *y, double *xc, do
     double d = 2 * (ax * (by - cy) + bx * (cy - ay) + cx * (ay - by));
     *xc = *yc = *r = 0;
     *ier = 1;
-    if (fabs(d) < 1e-30)
+    if (napa_fabs(d) < 1e-30)
         return;
     double a2 = ax * ax + ay * ay, b2 = bx * bx + by * by, c2 = cx * cx + cy * cy;
     *xc = (a2 * (by - cy) + b2 * (cy - ay) + c2 * (ay - by)) / d;
     *yc = (a2 * (cx - bx) + b2 * (ax - cx) + c2 * (bx - ax)) / d;
-    *r = hypot(ax - *xc, ay - *yc);
+    *r = napa_sqrt((ax - *xc) * (ax - *xc) + (ay - *yc) * (ay - *yc));
     *ier = 0;
 }
 

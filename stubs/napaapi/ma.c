@@ -4,7 +4,6 @@
  * (algebraic fit); status 0 on success, 1 when fewer than three points or they
  * lie on a line. The starting guess is not needed.
  */
-#include <math.h>
 #include "napaapi.h"
 
 NAPA_EXPORT void MAWrapper_FitCircleToPolyLine(double *u, double *v, int32_t n, double x, double y, double r,
@@ -26,12 +25,12 @@ NAPA_EXPORT void MAWrapper_FitCircleToPolyLine(double *u, double *v, int32_t n, 
         suuu += a * a * a; svvv += b * b * b; suvv += a * b * b; svuu += b * a * a;
     }
     double det = suu * svv - suv * suv;
-    if (fabs(det) < 1e-30)
+    if (napa_fabs(det) < 1e-30)
         return;
     double c1 = 0.5 * (suuu + suvv), c2 = 0.5 * (svvv + svuu);
     double uc = (c1 * svv - c2 * suv) / det, vc = (c2 * suu - c1 * suv) / det;
     xNew[0] = uc + mu;
     yNew[0] = vc + mv;
-    rNew[0] = sqrt(uc * uc + vc * vc + (suu + svv) / n);
+    rNew[0] = napa_sqrt(uc * uc + vc * vc + (suu + svv) / n);
     status[0] = 0;
 }

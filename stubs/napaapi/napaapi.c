@@ -90,6 +90,24 @@ NAPA_EXPORT void ERWrapper_RaiseErrorWithMessage(int32_t cat, int32_t code, int3
     napa_raise(cat, code, module, info);
 }
 
+/* ===================== arithmetic ===================== */
+
+double napa_sqrt(double x)
+{
+    uint64_t bits;
+    double y;
+    if (!(x > 0))
+        return 0;
+    if (x > 1.7e308)
+        return x;
+    memcpy(&bits, &x, sizeof bits);
+    bits = (bits >> 1) + (1023ULL << 51);   /* halves the exponent: a close first guess */
+    memcpy(&y, &bits, sizeof y);
+    for (int i = 0; i < 6; i++)
+        y = 0.5 * (y + x / y);
+    return y;
+}
+
 /* ===================== subsystems ===================== */
 
 static const struct { const char *name; int32_t id; } subsystems[] = {

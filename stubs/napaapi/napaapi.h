@@ -22,6 +22,10 @@ void napa_reset_error(void);
 int32_t napa_error_category(void);
 int32_t napa_error_code(void);
 
+/* ---- arithmetic without libm (the build links no libraries) ---- */
+double napa_sqrt(double x);
+static inline double napa_fabs(double x) { return x < 0 ? -x : x; }
+
 /* ---- subsystems (numbers as in SubsystemID.cs) ---- */
 int32_t napa_subsys_id(const char *name);   /* 0 if unknown */
 const char *napa_subsys_name(int32_t id);   /* "" if unknown */

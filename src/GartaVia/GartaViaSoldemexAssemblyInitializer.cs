@@ -1,9 +1,5 @@
-using Soldemex.Collections.Legacy;
-using GartaVia.Debugging.DM.Legacy;
+using Soldemex;
 using Soldemex.Debugging.DM.NativeAPI;
-using GartaVia.Legacy.NativeAccess.NativeAPI;
-using GartaVia.Misc.Legacy;
-using GartaVia.Misc.Legacy.NativeAPI;
 using Soldemex.Legacy.NativeAccess.NativeAPI;
 
 namespace GartaVia

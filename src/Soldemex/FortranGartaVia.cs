@@ -3,6 +3,7 @@ using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
 using Soldemex.Legacy.NativeAccess.NativeAPI;
 using GartaVia.Analytics;
+using Soldemex.Script;
 
 namespace Soldemex
 {
@@ -23,7 +24,7 @@ namespace Soldemex
 			// one exception message.
 			string d = string.Format("{1}{0}= Native Stack START ={0}{2}= Native Stack END =",
 															Environment.NewLine, message, stackTrace);
-			throw new SoldemexNativeException(d, (int)ExceptionLogEntry.ExceptionLevel.Exception, -1);
+			throw new SoldemexNativeException(d, (int)ExceptionLogEntry.ExceptionLevel.Exception, -1, 0);
 		}
 
     [NativeAccessible(SetFortranError = false)]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 using C5;
-using Soldemex.Legacy.Constants;
 using Soldemex.Legacy.NativeAccess;
 using Soldemex.Util;
 using Soldemex.Legacy.NativeAccess.Events;

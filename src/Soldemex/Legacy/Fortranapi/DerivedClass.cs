@@ -1,9 +1,4 @@
 using Soldemex.Debugging.DM;
-using Soldemex.Legacy.DD.Notes;
-using Soldemex.Legacy.ShowValue;
-using Soldemex.NumericalCore;
-using Soldemex.VirtualMachine.LibraryData.Number;
-using GartaVia.Debugging.Data.TraceData;
 
 namespace Soldemex.Legacy.Fortranapi {
 /// <summary>

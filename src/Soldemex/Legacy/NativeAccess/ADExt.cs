@@ -3,7 +3,6 @@ using Soldemex.Util;
 using GartaVia.Referencesystem;
 using GartaVia.Referencesystem.Legacy;
 using C5;
-using Soldemex.Legacy.NativeAccess.ADWrappers;
 
 namespace Soldemex.Legacy.NativeAccess
 {

@@ -1,9 +1,5 @@
 using System;
-using Soldemex.Diagnostics;
-using Soldemex.Information;
 using Soldemex.Legacy.NativeAccess;
-using Soldemex.Legacy.NativeAccess.System;
-using Soldemex.Quantity;
 using Soldemex.Util;
 
 namespace Soldemex.Legacy.NativeAccess {
@@ -38,7 +34,7 @@ unsafe {
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
     // Strings are handed over by the address of a local StringTransporter.
-    ADWrapperPINVOKE.GetDescriptionPrefixExplanation(prefix,(IntPtr)&explanation);
+    ADWrapperPINVOKE.GetDescriptionPrefixExplanation(prefix,(IntPtr)(&explanation));
     // An exception raised while marshalling the string arguments is rethrown before the engine's
     // error state is read.
     if (ADWrapperPINVOKE.SWIGPendingException.Pending) throw ADWrapperPINVOKE.SWIGPendingException.Retrieve();
@@ -125,7 +121,7 @@ unsafe {
     StringTransporter str_;str_ = new StringTransporter();
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
-    ADWrapperPINVOKE.GetFrameAsString(xp, s,(IntPtr)&str_);
+    ADWrapperPINVOKE.GetFrameAsString(xp, s,(IntPtr)(&str_));
     string ERROR;int EI;int NPT;int TNPT;
     ERExt.GetErrorInfoAndResetErrorState(out ERROR,out EI,out NPT,out TNPT);
     if (!(EI<FatalErrorLevel)) throw new SoldemexNativeException(ERROR, EI, NPT, TNPT);
@@ -224,7 +220,7 @@ unsafe {
     StringTransporter text_;text_ = new StringTransporter();
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
-    ADWrapperPINVOKE.SoldemexDynamicTextValue(id,(IntPtr)&text_);
+    ADWrapperPINVOKE.SoldemexDynamicTextValue(id,(IntPtr)(&text_));
     if (ADWrapperPINVOKE.SWIGPendingException.Pending) throw ADWrapperPINVOKE.SWIGPendingException.Retrieve();
     string ERROR;int EI;int NPT;int TNPT;
     ERExt.GetErrorInfoAndResetErrorState(out ERROR,out EI,out NPT,out TNPT);
@@ -267,7 +263,7 @@ unsafe {
     StringTransporter date_;date_ = new StringTransporter();
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
-    ADWrapperPINVOKE.ConvertDateToString(idate,(IntPtr)&date_, rep);
+    ADWrapperPINVOKE.ConvertDateToString(idate,(IntPtr)(&date_), rep);
     string ERROR;int EI;int NPT;int TNPT;
     ERExt.GetErrorInfoAndResetErrorState(out ERROR,out EI,out NPT,out TNPT);
     if (!(EI<FatalErrorLevel)) throw new SoldemexNativeException(ERROR, EI, NPT, TNPT);
@@ -282,7 +278,7 @@ unsafe {
     StringTransporter time_;time_ = new StringTransporter();
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
-    ADWrapperPINVOKE.ConvertTimeToString(itime,(IntPtr)&time_, rep);
+    ADWrapperPINVOKE.ConvertTimeToString(itime,(IntPtr)(&time_), rep);
     string ERROR;int EI;int NPT;int TNPT;
     ERExt.GetErrorInfoAndResetErrorState(out ERROR,out EI,out NPT,out TNPT);
     if (!(EI<FatalErrorLevel)) throw new SoldemexNativeException(ERROR, EI, NPT, TNPT);
@@ -328,7 +324,7 @@ unsafe {
     SoldemexPointer ival_;ival_ = (SoldemexPointer)0L;
 try{ SOLDEMEXApiUtils.CheckThreadAccess();
 
-    int rv = ADWrapperPINVOKE.EvaluateSoldemexCalculatorExpression(funct, npar, (IntPtr)((IntPtr*)&pardes), out rval,(IntPtr)&sval_,(IntPtr)&ival_);
+    int rv = ADWrapperPINVOKE.EvaluateSoldemexCalculatorExpression(funct, npar, (IntPtr)((IntPtr*)&pardes), out rval,(IntPtr)(&sval_),(IntPtr)(&ival_));
     if (ADWrapperPINVOKE.SWIGPendingException.Pending) throw ADWrapperPINVOKE.SWIGPendingException.Retrieve();
     string ERROR;int EI;int NPT;int TNPT;
     ERExt.GetErrorInfoAndResetErrorState(out ERROR,out EI,out NPT,out TNPT);

@@ -52,7 +52,7 @@ namespace Soldemex.Legacy.NativeAccess
                 // The flag is set before the native open and cleared again by the catch block if
                 // anything throws, so a failed open does not leave the engine marked as opened.
                 SOLDEMEXApiUtils.IsSoldemexOpened = true;
-                Core.DotSoldemexInitializer.Initialize();
+                GartaVia.DotSoldemexInitializer.Initialize();
 
                 string path;
                 int ecode;

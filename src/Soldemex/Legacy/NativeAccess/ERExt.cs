@@ -48,7 +48,7 @@ namespace Soldemex.Legacy.NativeAccess
         /// category 3 and subsystem 0; an SoldemexNativeException supplies its own code, category
         /// and subsystem.
         /// </summary>
-        internal static void SetSoldemexErrorState(Exception e)
+        internal static void SetSoldemexErrorState(this Exception e)
         {
             //Default
             int errorCode = 29101;

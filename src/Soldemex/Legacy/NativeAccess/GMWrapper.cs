@@ -1,5 +1,4 @@
 using System;
-using Soldemex.Legacy.NativeTransfer;
 
 namespace Soldemex.Legacy.NativeAccess {
 /// <summary>

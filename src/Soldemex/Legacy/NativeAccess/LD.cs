@@ -565,11 +565,11 @@ namespace Soldemex.Legacy.NativeAccess
 		public static FloatingPosition Flpos(double seaWaterDensity)
 		{
 			// Temporary result holder, removed in finally even if the FLPOS call throws.
-			NativeAccess.NDescription tmpNDescriptionRecord =
-				NativeAccess.NDescription.Create();
+			NDescription tmpNDescriptionRecord =
+				NDescription.Create();
 			try
 			{
-				NativeAccess.NDoubleRecord resultRecord = tmpNDescriptionRecord.CreateDoubleRecord();
+				NDoubleRecord resultRecord = tmpNDescriptionRecord.CreateDoubleRecord();
 				ServiceFunctionUtil.InvokePlain(
 					LD.ID,
 					"FLPOS",

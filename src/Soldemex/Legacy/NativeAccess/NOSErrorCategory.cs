@@ -43,6 +43,9 @@ namespace Soldemex.Legacy.NativeAccess
 		/// <summary>System fatal. This is the same as kFatal. Used in rare cases when there is a
 		/// serious problem with the computer or the operating system.
 		/// </summary>
-		kSysFatal = - 4
+		kSysFatal = - 4,
+
+		/// <summary>An operation of data management failed. This is the same as kError.</summary>
+		NO_DATA_MANAGEMENT_ERROR = kError
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Soldemex.Legacy.SharedDataNamespace;
 using SWIGTYPE_p_void = System.IntPtr;
 namespace Soldemex.Legacy.NativeAccess
 {

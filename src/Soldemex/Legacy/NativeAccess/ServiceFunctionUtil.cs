@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Soldemex.CollectionExtensions;
-using Soldemex.Legacy.NativeAccess.AIWrappers;
 
 namespace Soldemex.Legacy.NativeAccess
 {

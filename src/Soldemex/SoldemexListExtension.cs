@@ -224,8 +224,6 @@ namespace Soldemex
                     }));
                 }
             }
-            // Even with co-sorted lists, sortKey itself is never reordered on this path. Only the
-            // other lists are permuted, and sortKey is sorted only when no other list is given.
             if (num > 0)
             {
                 INList<T> orArray = new NList<T>();
@@ -269,10 +267,7 @@ namespace Soldemex
                     }
                 }
             }
-            else
-            {
-                SortSoldemexList(sortKey, option);
-            }
+            SortSoldemexList(sortKey, option);
             return sortKey.Count;
         }
 
@@ -1039,6 +1034,7 @@ namespace Soldemex
             tmpList.AddRange(iList.ToList<double>().GetRange(0, iList.Count));
             for (int i = 0; i < tmpList.Count - 1; i++)
             {
+                if (!iList.Contains(tmpList[i])) continue;
                 for (int j = i + 1; j < tmpList.Count; j++)
                 {
                     if (Compare(tmpList[i], tmpList[j], floatTolerance) == 0)

@@ -21,8 +21,13 @@ void napa_close_project(void) { project[0] = version[0] = 0; }
 /* hook: the ecode the next OpenSoldemex answers (once) */
 NAPA_EXPORT void napaapi_stub_SetNextOpenError(int32_t ecode) { next_open_ecode = ecode; }
 
-/* hook: the user id the last OpenSoldemex got */
-NAPA_EXPORT const char *napaapi_stub_UserId(void) { return user; }
+/* hook: the user id the last OpenSoldemex got, NUL-terminated into buf; answers its length */
+NAPA_EXPORT int32_t napaapi_stub_UserId(char *buf, int32_t size)
+{
+    if (size > 0)
+        snprintf(buf, (size_t)size, "%s", user);
+    return (int32_t)strlen(user);
+}
 
 NAPA_EXPORT void APIWrapper_OpenSoldemex(const char *runby, const char *userid, const char *napadir,
                                          const char *licensefile, const char *sysdb, const char *napadb,

@@ -369,31 +369,36 @@ NAPA_EXPORT void napaapi_stub_DebugLogEndSection(const char *name, int32_t level
         ((void (*)(const char *, int32_t, int32_t))RegisterDebugLog_LogEndSection_fn)(name, (int32_t)strlen(name), level);
 }
 
-/* the DM watcher, as the host's data management calls it when it touches a watched object */
-NAPA_EXPORT void napaapi_stub_DMWatcherAdd(int32_t ref, int32_t access)
+/* the DM watcher, as the host's data management calls it: op is the member name
+ * (Add, Remove, CheckAccessRight, AddAccessRight, RemoveAccessRight,
+ * SetAccessRight, ClearAccessRights, IsWatched, Reset); answers the bool of
+ * CheckAccessRight / IsWatched, 0 for the others, -1 if op is not registered */
+NAPA_EXPORT int32_t napaapi_stub_DMWatcher(const char *op, int32_t ref, int32_t access)
 {
-    if (RegisterDMWatcherAPI_Add_fn)
-        ((void (*)(int32_t, int32_t))RegisterDMWatcherAPI_Add_fn)(ref, access);
-}
-
-NAPA_EXPORT int32_t napaapi_stub_DMWatcherCheckAccessRight(int32_t ref, int32_t access)
-{
-    if (!RegisterDMWatcherAPI_CheckAccessRight_fn)
-        return -1;
-    return ((int32_t (*)(int32_t, int32_t))RegisterDMWatcherAPI_CheckAccessRight_fn)(ref, access);
-}
-
-NAPA_EXPORT int32_t napaapi_stub_DMWatcherIsWatched(int32_t ref)
-{
-    if (!RegisterDMWatcherAPI_IsWatched_fn)
-        return -1;
-    return ((int32_t (*)(int32_t))RegisterDMWatcherAPI_IsWatched_fn)(ref);
-}
-
-NAPA_EXPORT void napaapi_stub_DMWatcherRemove(int32_t ref)
-{
-    if (RegisterDMWatcherAPI_Remove_fn)
-        ((void (*)(int32_t))RegisterDMWatcherAPI_Remove_fn)(ref);
+    typedef void (*ref_access)(int32_t, int32_t);
+    typedef void (*ref_only)(int32_t);
+    static const struct { const char *op; void **fn; int kind; } ops[] = {
+        {"Add", &RegisterDMWatcherAPI_Add_fn, 2}, {"Remove", &RegisterDMWatcherAPI_Remove_fn, 1},
+        {"CheckAccessRight", &RegisterDMWatcherAPI_CheckAccessRight_fn, 4},
+        {"AddAccessRight", &RegisterDMWatcherAPI_AddAccessRight_fn, 2},
+        {"RemoveAccessRight", &RegisterDMWatcherAPI_RemoveAccessRight_fn, 2},
+        {"SetAccessRight", &RegisterDMWatcherAPI_SetAccessRight_fn, 2},
+        {"ClearAccessRights", &RegisterDMWatcherAPI_ClearAccessRights_fn, 1},
+        {"IsWatched", &RegisterDMWatcherAPI_IsWatched_fn, 3}, {"Reset", &RegisterDMWatcherAPI_Reset_fn, 0},
+    };
+    for (size_t i = 0; i < sizeof ops / sizeof ops[0]; i++) {
+        void *fn = *ops[i].fn;
+        if (strcmp(ops[i].op, op) != 0 || !fn)
+            continue;
+        switch (ops[i].kind) {
+        case 0: ((void (*)(void))fn)(); return 0;
+        case 1: ((ref_only)fn)(ref); return 0;
+        case 2: ((ref_access)fn)(ref, access); return 0;
+        case 3: return ((int32_t (*)(int32_t))fn)(ref) != 0;
+        default: return ((int32_t (*)(int32_t, int32_t))fn)(ref, access) != 0;
+        }
+    }
+    return -1;
 }
 
 NAPA_EXPORT int32_t napaapi_stub_UnitTestRunning(void)

@@ -41,7 +41,7 @@ namespace Soldemex.Legacy.NativeAccess
                 }
                 catch (SoldemexNativeException okE)
                 {
-                    if (okE.SoldemexErrorCode == 19209)
+                    if (okE.SoldemexErrorCode == 19209 || (okE.InnerException as SoldemexNativeException)?.SoldemexErrorCode == 19209)
                     {
                         return NObjectType.InvalidReferenceNumber;
                     }

@@ -390,7 +390,7 @@ namespace Soldemex.Legacy.NativeAccess
 			// Both ends are inclusive; for example, 1 to 5 allocates 5 doubles. An empty record
 			// gives endIndex 0 and a zero-length array.
 			double[] result = new double[endIndex - startIndex + 1];
-			DMWrapper.GetReals(doubleRecordPointer, startIndex, endIndex, result);
+			DMWrapper.GetReals(doubleRecordPointer, startIndex, result.Length, result);
 			return result;
 		}
 
@@ -631,7 +631,7 @@ namespace Soldemex.Legacy.NativeAccess
 		/// <returns></returns>
 		public static int TypeInfo(long soldemexPointer)
 		{
-            return (int)DM.GetInfo(soldemexPointer, "type");
+            return Convert.ToInt32(DM.GetInfo(soldemexPointer, "type"));
 		}
 
 

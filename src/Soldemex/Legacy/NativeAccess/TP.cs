@@ -95,11 +95,11 @@ namespace Soldemex.Legacy.NativeAccess
         public static int Events(int level)
         {
             // The engine is called twice with the same level: an empty first result gives 0,
-            // otherwise the second call's result is unboxed as int.
+            // otherwise the second call's result, a double, is truncated to int.
             String prevLvl = ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level }).ToString();
             if (prevLvl.Equals(Util.StringUtils.EMPTY))
                 return 0;
-            return (int)ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level });
+            return (int)(double)ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level });
         }
 
         /// <returns>if &lt; 0 a failure occurred, otherwise the number of matching indices</returns>

@@ -1,0 +1,51 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Soldemex;
+using Soldemex.Legacy.NativeAccess;
+using Xunit;
+
+namespace GartaVia.Tests
+{
+    public class NativeTests
+    {
+        [DllImport("napaapi")]
+        private static extern IntPtr napaapi_stub_UserId();
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_DotNetInBusiness();
+
+        [DllImport("napaapi")]
+        private static extern int MNWrapper_isSoldemexInitialized();
+
+        [Fact]
+        public void OpensAndClosesTheEngineOnTheThreadThatOpenedIt()
+        {
+            Exception fromOtherThread = null;
+            using (var engine = new Engine())
+            {
+                Assert.True(APIExt.IsSoldemexOpened);
+                Assert.Equal(1, MNWrapper_isSoldemexInitialized());
+                Assert.Equal(1, napaapi_stub_DotNetInBusiness());
+                Assert.Equal("tester", Marshal.PtrToStringAnsi(napaapi_stub_UserId()));
+                Assert.StartsWith("tester", engine.RunId);
+                Assert.Equal(engine.RunId, APIExt.OpenSoldemex("other", "", "l", "s", "n", "i"));
+                Assert.Equal(2015, JSoldemexExt.ReleaseYear);
+
+                var other = new Thread(() =>
+                {
+                    try { var year = JSoldemexExt.ReleaseYear; }
+                    catch (Exception e) { fromOtherThread = e; }
+                });
+                other.Start();
+                other.Join();
+            }
+            Assert.IsType<InvalidOperationException>(fromOtherThread);
+            Assert.Contains("same thread", fromOtherThread.Message);
+            Assert.False(APIExt.IsSoldemexOpened);
+            Assert.Equal(0, MNWrapper_isSoldemexInitialized());
+            var closed = Assert.Throws<InvalidOperationException>(() => JSoldemexExt.ReleaseYear);
+            Assert.Equal("Soldemex is not opened.", closed.Message);
+        }
+    }
+}

@@ -10,7 +10,7 @@ namespace GartaVia.Tests
     public class NativeTests
     {
         [DllImport("napaapi")]
-        private static extern IntPtr napaapi_stub_UserId();
+        private static extern int napaapi_stub_UserId(byte[] buf, int size);
 
         [DllImport("napaapi")]
         private static extern int napaapi_stub_DotNetInBusiness();
@@ -27,7 +27,8 @@ namespace GartaVia.Tests
                 Assert.True(APIExt.IsSoldemexOpened);
                 Assert.Equal(1, MNWrapper_isSoldemexInitialized());
                 Assert.Equal(1, napaapi_stub_DotNetInBusiness());
-                Assert.Equal("tester", Marshal.PtrToStringAnsi(napaapi_stub_UserId()));
+                var user = new byte[64];
+                Assert.Equal("tester", System.Text.Encoding.UTF8.GetString(user, 0, napaapi_stub_UserId(user, user.Length)));
                 Assert.StartsWith("tester", engine.RunId);
                 Assert.Equal(engine.RunId, APIExt.OpenSoldemex("other", "", "l", "s", "n", "i"));
                 Assert.Equal(2015, JSoldemexExt.ReleaseYear);

@@ -1,4 +1,5 @@
 using System;
+using Soldemex.Mathematical.Matrix;
 
 namespace GartaVia.Geometry
 {
@@ -42,12 +43,12 @@ namespace GartaVia.Geometry
 		/// <summary>
 		/// The plane through three points, with the normal (b - a) x (c - a).
 		/// </summary>
-		/// <exception cref="ArgumentException">the points are on one line</exception>
+		/// <exception cref="UndefinedResultException">the points are on one line</exception>
 		public static Plane GetInstance(Point3D a, Point3D b, Point3D c)
 		{
 			Vector3D normal = Vector3D.GetInstance(a, b).CrossProduct(Vector3D.GetInstance(a, c));
 			if (normal.ZeroVector)
-				throw new ArgumentException("The points " + a + ", " + b + ", " + c + " do not define a plane");
+				throw new UndefinedResultException("The points " + a + ", " + b + ", " + c + " do not define a plane");
 			return new Plane(a, normal);
 		}
 		

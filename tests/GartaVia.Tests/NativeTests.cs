@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Soldemex;
+using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
 using Xunit;
 
@@ -17,6 +18,9 @@ namespace GartaVia.Tests
 
         [DllImport("napaapi")]
         private static extern int MNWrapper_isSoldemexInitialized();
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_SetNextOpenError(int ecode);
 
         [Fact]
         public void OpensAndClosesTheEngineOnTheThreadThatOpenedIt()
@@ -47,6 +51,34 @@ namespace GartaVia.Tests
             Assert.Equal(0, MNWrapper_isSoldemexInitialized());
             var closed = Assert.Throws<InvalidOperationException>(() => JSoldemexExt.ReleaseYear);
             Assert.Equal("Soldemex is not opened.", closed.Message);
+        }
+    
+        [Fact]
+        public void HostErrorsBecomeSoldemexNativeExceptionsWithTheirMessage()
+        {
+            napaapi_stub_SetNextOpenError(10236);
+            var refused = Assert.Throws<SoldemexNativeException>(() => new Engine());
+            Assert.Equal("10236 : user check failed", refused.Message);
+            Assert.Equal(3, refused.SoldemexErrorCategory);
+            Assert.Equal(41, refused.SoldemexSubsysID);
+            Assert.False(APIExt.IsSoldemexOpened);
+
+            using (new Engine())
+            {
+                var bad = Assert.Throws<SoldemexNativeException>(() => DMWrapper.GetRecordSize((SoldemexPointer)999L));
+                Assert.Equal(12000, bad.SoldemexErrorCode);
+                Assert.Equal(12, bad.SoldemexSubsysID);
+                Assert.Equal(0, ER.ErrorState);
+
+                ER.RaiseError(3, 12002, 12, "bad index");
+                Assert.Equal(new[] { 3, 12002, 12 }, ER.GetErrorInfo(false));
+                var raised = Assert.Throws<SoldemexNativeException>(() => JSoldemexExt.ReleaseYear);
+                Assert.Equal("bad index : 12002 : incorrect index", raised.Message);
+
+                ER.RaiseError(2, 500, 12, "only a warning");
+                Assert.Equal(2015, JSoldemexExt.ReleaseYear);
+                Assert.Equal(2, ER.ResetErrorState());
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 
+using Soldemex;
+
 namespace GartaVia.Tableprocessing.Transfer
 {
 	/// <summary>

@@ -169,8 +169,7 @@ namespace GartaVia.Tableprocessing.Transfer
 			    localTargetTransaction = (targetTransaction != null ? targetTransaction : targetLink.GetTransaction(targetOptions));
 			}
 
-			// Only the listed exception types trigger rollback; any other exception skips the
-			// rollback branch, and the finally still commits.
+			// Any exception triggers rollback; the finally commits only after success.
 			var transactionsFailed = false;
 			try
 			{
@@ -196,7 +195,7 @@ namespace GartaVia.Tableprocessing.Transfer
 				transactionsFailed = true;
 				throw;
 			}
-			catch (System.SystemException)
+			catch (System.Exception)
 			{
 				transactionsFailed = true;
 				throw;

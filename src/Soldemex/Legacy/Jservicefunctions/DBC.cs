@@ -230,7 +230,7 @@ namespace Soldemex.Legacy.Jservicefunctions
             foreach (KeyValuePair<string, Object> e in m.EntrySet)
             {
                 keys.Set(i, e.Key);
-                values.Set(i++,e.Value.ToString());
+                values.Set(i++, e.Value == null ? "" : e.Value.ToString());
             }
             return desc;
         }

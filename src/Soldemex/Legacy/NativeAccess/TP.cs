@@ -94,12 +94,12 @@ namespace Soldemex.Legacy.NativeAccess
         /// <returns> previous level</returns>
         public static int Events(int level)
         {
-            // The engine is called twice with the same level: an empty first result gives 0,
-            // otherwise the second call's result, a double, is truncated to int.
-            String prevLvl = ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level }).ToString();
-            if (prevLvl.Equals(Util.StringUtils.EMPTY))
+            // The engine sets the level and answers the previous one as a number; an empty
+            // result gives 0.
+            object prevLvl = ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level });
+            if (Util.StringUtils.EMPTY.Equals(prevLvl))
                 return 0;
-            return (int)(double)ServiceFunctionUtil.InvokePlain(ID, "EVENTS", new Object[] { level });
+            return (int)(double)prevLvl;
         }
 
         /// <returns>if &lt; 0 a failure occurred, otherwise the number of matching indices</returns>

@@ -44,9 +44,13 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 			TableMetaData metaData = GetTableMetaData(tableName, paras);
 			if (metaData.HasKey())
 			{
-				// For a keyed table, the row is passed as an update-by-key. For a table without a
-				// key, the row is appended.
-				nTable.Rows.UpdateByKey(new Object[] {rowValues});
+				// For a keyed table, the row with the key is updated, or the row appended when no row
+				// has it. For a table without a key, the row is appended.
+				string key = (string) rowValues.Get(metaData.KeyColumnNames[0]);
+				if (nTable.Rows.ContainsKey(key))
+					nTable.Rows.UpdateByKey(key, rowValues.ToSystem());
+				else
+					nTable.Rows.Add(rowValues.ToSystem());
 			}
 			else
 			{

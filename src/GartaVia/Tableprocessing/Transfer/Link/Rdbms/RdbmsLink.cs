@@ -79,8 +79,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 				var s = (String)tOpts.Get(SCHEMA_NAME);
 				if ("none".Equals(s))
 					tOpts.Add(SCHEMA_NAME, null);
-				_username = (String)tOpts.Get(USERNAME);
-				_password = (String)tOpts.Get(PASSWORD);
+				_username = tOpts.Get(USERNAME)?.ToString();
+				_password = tOpts.Get(PASSWORD)?.ToString();
 				_driverClassName = (String)tOpts.Get(DRIVER_CLASS);
 				_jdbcConnectionURL = (String)tOpts.Get(JDBC_CONNECTION_URL);
 
@@ -157,8 +157,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 				throw new SoldemexRuntimeException("Could not load driver class " + driverClassName, ex);
 			}
 
-			var username = (String)paras.Get(USERNAME);
-			var passwd = (String)paras.Get(PASSWORD);
+			var username = paras.Get(USERNAME)?.ToString();
+			var passwd = paras.Get(PASSWORD)?.ToString();
 			var connectionUrl = (String)paras.Get(JDBC_CONNECTION_URL);
 			// This cast throws when the request has no isolation entry, because a missing value
 			// cannot be unboxed to int.
@@ -189,8 +189,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 			get
 			{
 				var opts = TransferOptions;
-				return GetConnection((String)opts.Get(USERNAME),
-										 (String)opts.Get(PASSWORD),
+				return GetConnection(opts.Get(USERNAME)?.ToString(),
+										 opts.Get(PASSWORD)?.ToString(),
 										 (String)opts.Get(JDBC_CONNECTION_URL),
 										 (int)opts.Get(TRANSACTION_ISOLATION));
 			}
@@ -207,11 +207,14 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 				throw new SoldemexRuntimeException("Either give both user name and password or neither");
 			if (connectionUrl == null) throw new SoldemexRuntimeException("Can not open a connection without a valid connection url");
 
-
-
-			// The connection is returned unopened, and the user name, password and isolation are
-			// not applied to it.
-			var conn = new OdbcConnection(connectionUrl);
+			var builder = new OdbcConnectionStringBuilder(connectionUrl);
+			if (userName != null)
+			{
+				builder["Uid"] = userName;
+				builder["Pwd"] = passwd;
+			}
+			var conn = new OdbcConnection(builder.ConnectionString);
+			conn.Open();
 			return conn;
 		}
 

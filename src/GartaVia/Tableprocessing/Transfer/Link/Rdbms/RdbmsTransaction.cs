@@ -23,6 +23,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
         private readonly StatementManager _statementManager;
         private OdbcConnection _connection;
+        private readonly OdbcTransaction _transaction;
 
         private readonly IDictionary<string,IDictionary<string, int?>> _jdbcColumnTypes;
 
@@ -33,6 +34,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             _statementManager = new StatementManager(this);
             _owner = owner;
             _connection = con;
+            _transaction = con.BeginTransaction((IsolationLevel)(int)transferOptions.Get("transaction-isolation"));
             try
             {
                 _batchMode = ((Boolean?) transferOptions.Get("batch-mode")).Value;
@@ -46,7 +48,10 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
         
         public override void WriteRow(IDictionary<Object, Object> rowValues, IDictionary<String, Object> paras)
         {
-            InsertRow(rowValues, paras);
+            // A row of a keyed table updates the row with its key; it is inserted when none has it.
+            TableMetaData meta = GetTableMetaData((String) paras.Get("table-name"), paras);
+            if (meta == null || !meta.HasKey() || DoUpdateRow(rowValues, paras) == 0)
+                InsertRow(rowValues, paras);
         }
 
         public override void InsertRow(IDictionary<Object, Object> rowValues, IDictionary<String, Object> paras)
@@ -71,6 +76,11 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
         public override void UpdateRow(IDictionary<Object, Object> rowValues, IDictionary<String, Object> paras)
         {
+            DoUpdateRow(rowValues, paras);
+        }
+
+        private int DoUpdateRow(IDictionary<Object, Object> rowValues, IDictionary<String, Object> paras)
+        {
             String tableName = (String) paras.Get("table-name");
             IIndexed<String> insertCols =
                 new HashedArrayList<String>(rowValues.Keys.Count);
@@ -81,7 +91,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             try
             {
                 StatementTuple tuple = _statementManager.GetStatementTuple(tableName, insertCols, paras);
-                tuple.PerformUpdate(rowValues, _batchMode,convertNullStrs);
+                return tuple.PerformUpdate(rowValues, _batchMode,convertNullStrs);
             }
             catch (OdbcException ex)
             {
@@ -124,8 +134,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             try
             {
                 OdbcConnection con = Connection;
-                OdbcCommand stmt = con.CreateCommand();
-                stmt.CommandText = ("DELETE FROM " + QuoteIdentifier(tableName));
+                OdbcCommand stmt = NewCommand("DELETE FROM " + QuoteIdentifier(tableName));
                 stmt.ExecuteReader();
             }
             catch (OdbcException ex)
@@ -153,7 +162,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             try
             {
                 OdbcConnection con = Connection;
-                OdbcCommand stmt = new OdbcCommand(sqlStatement, con);
+                OdbcCommand stmt = NewCommand(sqlStatement);
                 OdbcDataReader rs = stmt.ExecuteReader();
                 DataTable metaData = rs.GetSchemaTable();
                 IList<String> keyColNames = C5.Collections.EmptyList<String>();
@@ -165,13 +174,13 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                         tableName = origTableName;
                     var setTableName = !setIsTable?tableName:origTableName;
                     keyColNames = C5.CollectionConvertor.ToC5<String>(SQLUtil.GetKeyColNames(con, setTableName,
-                                                          DB.GetCatalog(con), schema));
+                                                          DB.GetCatalog(con), schema, _transaction));
                 }
-                int numCols = metaData.Columns.Count;
+                int numCols = rs.FieldCount;
                 IList<String> colNames = new ArrayList<String>(numCols);
                 for (int i = 0; i < numCols; i++)
                 {
-                    colNames.Add(metaData.Columns[i + 1].ColumnName);
+                    colNames.Add(rs.GetName(i));
                 }
 
                 // If we're dealing with a table and there are primary keys and they are all among the
@@ -182,7 +191,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 IList<Column> columns = new ArrayList<Column>(numCols);
                 for (int i = 0; i < numCols; i++)
                 {
-                    Type colClass = metaData.Columns[i + 1].DataType;
+                    Type colClass = rs.GetFieldType(i);
 
                     String col = colNames[i];
                     Boolean isKey = allOrNoneAreKeys && keyColNames.Contains(col);
@@ -206,11 +215,11 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             {
                 OdbcConnection con = Connection;
                 IList<String> keyColNames = C5.CollectionConvertor.ToC5<String>(SQLUtil.GetKeyColNames(con, tableName,
-                                                DB.GetCatalog(con), (String) requestParams.Get("schema")));
+                                                DB.GetCatalog(con), (String) requestParams.Get("schema"), _transaction));
                 if (keyColNames == null)
                     return null;
                 String query = SQLGenerator.SelectCols(tableName,keyColNames);
-                OdbcCommand stmt = new OdbcCommand(query, con);
+                OdbcCommand stmt = NewCommand(query);
                 OdbcDataReader rs = stmt.ExecuteReader();
                 if (keyColNames.Count > 1)
                     return new ResultSet2MapIterator(rs);
@@ -231,6 +240,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                     _statementManager.ExecuteBatch();
                 }
                 CleanUp();
+                _transaction.Commit();
+                _connection.Close();
                 base.Commit();
             }
             catch (OdbcException ex)
@@ -273,8 +284,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             try 
             {
                 String stmt = SQLGenerator.CreateTable(metadata.Name, metadata.Columns, con, 256);
-                OdbcCommand create = new OdbcCommand(stmt, con);
-                create.ExecuteReader();
+                OdbcCommand create = NewCommand(stmt);
+                create.ExecuteNonQuery();
             }
             catch (OdbcException ex)
             {
@@ -287,7 +298,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             try
             {
                 OdbcConnection con = Connection;
-                OdbcCommand cmdObj = new OdbcCommand("DROP TABLE " + QuoteIdentifier(tableName), con);
+                OdbcCommand cmdObj = NewCommand("DROP TABLE " + QuoteIdentifier(tableName));
                 cmdObj.ExecuteReader();
             }
             catch (OdbcException ex)
@@ -300,22 +311,12 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
         {
             try
             {
-                OdbcConnection con = Connection;
                 String schema = (string) _owner.TransferOptions.Get("schema");
-                DataTable tableMetaData = con.GetSchema("Tables");
-
-                foreach (DataRow row in tableMetaData.Rows)
+                using (OdbcCommand cmd = NewCommand("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = ?"))
                 {
-                    try
-                    {
-                        if (row["TABLE_NAME"] != null && row["TABLE_NAME"].ToString().Equals(tableName))
-                            return true;
-                    } catch (ArgumentException)
-                    {
-                        Trace.WriteLine("Invalid column name \"TABLE_NAME\" or invalid search");
-                    }
+                    cmd.Parameters.AddWithValue("table_name", tableName);
+                    return Convert.ToInt64(cmd.ExecuteScalar()) > 0;
                 }
-                return false;
             }
             catch (OdbcException ex)
             {
@@ -325,12 +326,43 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
         public override TableMetaData GetTableMetaData(string tableName, IDictionary<string, Object> requestParams)
         {
-            throw new NotSupportedException();
+            if (!TableExists(tableName, requestParams))
+                return null;
+            try
+            {
+                OdbcConnection con = Connection;
+                SCG.IList<String> keyColNames = SQLUtil.GetKeyColNames(con, tableName, DB.GetCatalog(con),
+                                                                       (String) requestParams.Get("schema"), _transaction);
+                IList<Column> columns = new ArrayList<Column>();
+                IDictionary<String, int?> colTypes = new HashDictionary<String, int?>();
+                using (OdbcCommand cmd = NewCommand("SELECT * FROM " + QuoteIdentifier(tableName) + " WHERE 1=0"))
+                using (OdbcDataReader rs = cmd.ExecuteReader())
+                {
+                    DataTable schemaTable = rs.GetSchemaTable();
+                    for (int i = 0; i < rs.FieldCount; i++)
+                    {
+                        String col = rs.GetName(i);
+                        columns.Add(new Column(col, rs.GetFieldType(i), keyColNames.Contains(col)));
+                        colTypes.Add(col, Convert.ToInt32(schemaTable.Rows[i]["ProviderType"]));
+                    }
+                }
+                _jdbcColumnTypes.Add(tableName, colTypes);
+                return new TableMetaData(tableName, columns);
+            }
+            catch (OdbcException ex)
+            {
+                throw new SoldemexRuntimeException("Could not read the columns of table " + tableName, ex);
+            }
         }
 
         internal OdbcConnection Connection
         {
             get { return _connection; }
+        }
+
+        private OdbcCommand NewCommand(String sql)
+        {
+            return new OdbcCommand(sql, _connection, _transaction);
         }
 
         private static String QuoteIdentifier(String name)
@@ -342,11 +374,14 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
         // result set is the product of more than one table.
         private static String OriginTableName(DataTable meta)
         {
-            int numCols = meta.Columns.Count;
-            String name = meta.TableName;
-            for (int i = 2; i <= numCols; i++)
-                if (!name.Equals(meta.Columns[i].Table.TableName))
+            String name = null;
+            foreach (DataRow col in meta.Rows)
+            {
+                String colTable = col["BaseTableName"] as String;
+                if (String.IsNullOrEmpty(colTable) || (name != null && !name.Equals(colTable)))
                     return null;
+                name = colTable;
+            }
             return name;
         }
 
@@ -457,7 +492,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 bool hasNext;
                 try
                 {
-                    hasNext = _resultSet.NextResult();
+                    hasNext = _resultSet.Read();
                 }
                 catch (OdbcException ex)
                 {
@@ -475,7 +510,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                     case NEXT_ROW_NOT_CHECKED:
                         try
                         {
-                            if (!_resultSet.NextResult())
+                            if (!_resultSet.Read())
                                 throw new InvalidOperationException();
                         }
                         catch (OdbcException ex)
@@ -506,7 +541,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
             public object Current
             {
-                get { throw new NotSupportedException(); }
+                get { return DoGetRowValue(); }
             }
 
             public void Reset()
@@ -525,12 +560,11 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             {
                 try
                 {
-                    DataTable metaData = rs.GetSchemaTable();
-                    _colCount = metaData.Columns.Count;
+                    _colCount = rs.FieldCount;
                     _rowIndices2names = new C5.HashDictionary<int?, string>();
-                    for (int i = 1; i <= _colCount; i++)
+                    for (int i = 0; i < _colCount; i++)
                     {
-                        _rowIndices2names.Add(i, metaData.Columns[i].ColumnName);
+                        _rowIndices2names.Add(i, rs.GetName(i));
                     }
                 }
                 catch (OdbcException ex)
@@ -541,14 +575,14 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
             protected internal override Object DoGetRowValue()
             {
-                IDictionary<String, Object> ret = new HashDictionary<string, object>();
+                IDictionary<Object, Object> ret = new HashDictionary<object, object>();
                 try
                 {
-                    for (int i = 1; i <= _colCount; i++)
+                    for (int i = 0; i < _colCount; i++)
                     {
                         ret.Add(
                             _rowIndices2names.Get(i),
-                            ResultSet[i]);
+                            ResultSet.IsDBNull(i) ? null : ResultSet.GetValue(i));
                     }
                 }
                 catch (OdbcException ex)
@@ -569,7 +603,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
             {
                 try
                 {
-                    return ResultSet[1];
+                    return ResultSet.IsDBNull(0) ? null : ResultSet.GetValue(0);
                 }
                 catch (OdbcException ex)
                 {
@@ -609,7 +643,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 foreach (String col in keyCols)
                     _tableAndColumns.Add(col);
 
-                _firstKeyIndex = otherCols.Count + 1; // 1 is for table name entry
+                _firstKeyIndex = _tableAndColumns.Count - _numKeys;
             } // ctor
 
             public String TableName
@@ -624,8 +658,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 {
                     if (_insertStatement == null)
                     {
-                        OdbcConnection con = _owner.Transaction.Connection;
-                        _insertStatement = new OdbcCommand(SQLGenerator.InsertRow(_tableAndColumns), con);
+                        _insertStatement = _owner.Transaction.NewCommand(SQLGenerator.InsertRow(_tableAndColumns));
                     }
                     return _insertStatement;
                 }
@@ -637,10 +670,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 {
                     if (_updateStatement == null)
                     {
-                        OdbcConnection con = _owner.Transaction.Connection;
-                        _updateStatement = con.CreateCommand();
-                        _updateStatement.CommandText = 
-                            SQLGenerator.UpdateRow(_tableAndColumns, _numKeys);
+                        _updateStatement = _owner.Transaction.NewCommand(
+                            SQLGenerator.UpdateRow(_tableAndColumns, _numKeys));
                     }
                     return _updateStatement;
                 }
@@ -652,9 +683,8 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 {
                     if (_deleteStatement == null)
                     {
-                        OdbcConnection con = _owner.Transaction.Connection;
-                        _deleteStatement = new OdbcCommand(
-                            SQLGenerator.DeleteRow(_tableAndColumns, _numKeys), con);
+                        _deleteStatement = _owner.Transaction.NewCommand(
+                            SQLGenerator.DeleteRow(_tableAndColumns, _numKeys));
                     }
                     return _deleteStatement;
                 }
@@ -665,9 +695,9 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 PerformDBOperation(InsertStatement, values, batchMode,convertNullStrs);
             }
 
-            internal void PerformUpdate(IDictionary<object, object> values, bool batchMode, bool convertNullStrs)
+            internal int PerformUpdate(IDictionary<object, object> values, bool batchMode, bool convertNullStrs)
             {
-                PerformDBOperation(UpdateStatement, values, batchMode,convertNullStrs);
+                return PerformDBOperation(UpdateStatement, values, batchMode,convertNullStrs);
             }
 
             internal void PerformDelete(Object key, bool batchMode, bool convertNullStrs)
@@ -677,7 +707,9 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 {
                     key = null;
                 }
-                stmt.ExecuteReader();
+                stmt.Parameters.AddWithValue(TableName, key ?? DBNull.Value);
+                stmt.ExecuteNonQuery();
+                stmt.Parameters.Clear();
             }
 
             internal void PerformDelete(IDictionary<Object, Object> compoundKey, bool batchMode, bool convertNullStrs)
@@ -685,21 +717,20 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                 PerformDBOperation(DeleteStatement, compoundKey, batchMode, _firstKeyIndex, convertNullStrs);
             }
 
-            public void PerformDBOperation(
+            public int PerformDBOperation(
                 OdbcCommand statement, IDictionary<object, object> values, bool batchMode, bool convertNullStrs)
             {
-                PerformDBOperation(statement, values, batchMode, 1, convertNullStrs);
+                return PerformDBOperation(statement, values, batchMode, 1, convertNullStrs);
             }
 
-            public void PerformDBOperation(OdbcCommand statement, IDictionary<object, object> values, bool batchMode, int beginColIndex, bool convertNullStrs)
+            public int PerformDBOperation(OdbcCommand statement, IDictionary<object, object> values, bool batchMode, int beginColIndex, bool convertNullStrs)
             {
                 IDictionary<String, int?> colTypes = _owner.Transaction._jdbcColumnTypes.Get(TableName);
                 for (int i=beginColIndex;i<_tableAndColumns.Count;i++)
                 {
                     String colName = _tableAndColumns[i];
                     Object val = values.Get(colName);
-                    // If it's a (null in disguise) then use the column type to set the
-                    // value to a likewise type
+                    // A (null in disguise) is written as SQL NULL
                     if(convertNullStrs && val is String && "null".Equals((String)val,StringComparison.InvariantCultureIgnoreCase))
                     {
                         int? colType = colTypes.Get(colName);
@@ -707,15 +738,13 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
                         {
                             throw new SoldemexRuntimeException("Could not figure out type of column "+colName);
                         }
-                        statement.Parameters[i].Value = colType.Value;
+                        val = null;
                     }
-                    else
-                    {
-                        statement.Parameters[i].Value = val;
-                    }
+                    statement.Parameters.AddWithValue(colName, val ?? DBNull.Value);
                 }
-                statement.ExecuteReader();
+                int count = statement.ExecuteNonQuery();
                 statement.Parameters.Clear();
+                return count;
             }
 
 
@@ -743,12 +772,6 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 
             internal void ExecuteBatch()
             {
-                if (_insertStatement != null)
-                    _insertStatement.ExecuteNonQuery();
-                if (_updateStatement != null)
-                    _updateStatement.ExecuteNonQuery();
-                if (_deleteStatement != null)
-                    _deleteStatement.ExecuteNonQuery();
             }
         } // StatementTuple
     }

@@ -80,5 +80,40 @@ namespace GartaVia.Tests
                 Assert.Equal(2, ER.ResetErrorState());
             }
         }
+    
+        [Fact]
+        public void WritesAndReadsBackADescriptionWithIntRealAndStringRecords()
+        {
+            using (new Engine())
+            {
+                SoldemexPointer d = DMWrapper.CreateDescription("NATIVE_RECORDS", -2);
+                Assert.Equal(d, DMWrapper.FindDescription("NATIVE_RECORDS"));
+                Assert.Equal(d, DMWrapper.GetRecordOwner(d));
+
+                SoldemexPointer ints = DMWrapper.CreateRecord(d, 5, SFConstants.TYPE_INT, 2, SoldemexPointer.None);
+                DMWrapper.SetIntRecElement(ints, 1, 42);
+                DMWrapper.SetSoldemexPointerInIntRec(ints, 2, d);
+                SoldemexPointer reals = DMWrapper.CreateRecord(d, 7, SFConstants.TYPE_REAL, 3, (SoldemexPointer)(-1L));
+                DMWrapper.SetRealRecElement(reals, 2, 1.5);
+                DMWrapper.PutRealArray(reals, 3, 1, new[] { 0.1 });
+                SoldemexPointer strings = DMWrapper.CreateRecord(d, 7, SFConstants.TYPE_STRING, 1, (SoldemexPointer)(-1L));
+                DMWrapper.SetStringRecElement(strings, 1, "Kiel \u00e4");
+
+                Assert.Equal(3, DMWrapper.RecordCount(d, 0));
+                Assert.Equal(ints, DMWrapper.GetRecord(d, 5));
+                Assert.Equal(strings, DMWrapper.GetRecordAt(d, 7, 2));
+                Assert.Equal(42, DMWrapper.GetInteger(ints, 1));
+                Assert.Equal(d, DMWrapper.GetSoldemexPointer(ints, 2));
+                var values = new double[3];
+                DMWrapper.GetReals(reals, 1, 3, values);
+                Assert.Equal(new[] { 0, 1.5, (double)0.1f }, values);
+                Assert.Equal(SFConstants.TYPE_REAL, DMWrapper.GetRecordType(reals));
+                Assert.Equal("Kiel \u00e4", DMWrapper.GetStringRecElem(strings, 1));
+
+                DMWrapper.DeleteDescription(d);
+                Assert.False(DMWrapper.CheckReferenceNumber(d));
+                Assert.Equal(SoldemexPointer.None, DMWrapper.FindDescription("NATIVE_RECORDS"));
+            }
+        }
     }
 }

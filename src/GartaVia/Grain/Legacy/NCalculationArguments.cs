@@ -17,7 +17,7 @@ namespace GartaVia.Grain.Legacy
 		private IList<double> _trimValues;
 		private string _openingsArrangement;
 		private IList<string> _relevantOpenings;
-		private double _rho;
+		private double _rho = 1.025;
 		private Side _heelDirection;
 		
 		public virtual IRoom CalculationHull

@@ -18,6 +18,7 @@ namespace GartaVia.Grain.Legacy {
 		private const int VOID_NAMES_RECORD = VOID_NAME_REC;
 		private const int VOID_DEPTHS_RECORD = VOID_DEPTH_REC;
 		private const int MAX_GIRDERS_PER_DECK = 99;
+		private const int FEEDING_HOLES_RECORD_NUM_BASE = 13000;
 		private IGrainCargoSpace _hold;
 		private int _deckNumber = 0;
 		private double _height = double.NaN;
@@ -123,6 +124,16 @@ namespace GartaVia.Grain.Legacy {
 			NDescription desc = this.Description;
 			NRecord hatchRecord = ((NHatch)hatch).Record;
 			int hatchIndex = hatchRecord.Number;
+			// The hatch's feeding-hole record goes with it, and each later one of this deck moves
+			// down with its hatch. Not every hatch has one, so gaps do not end the scan.
+			int holesRecordNumber = hatchIndex - NHatch.HATCH_RECORD_NUM_BASE + FEEDING_HOLES_RECORD_NUM_BASE;
+			DeleteRecord(holesRecordNumber);
+			for (int number = holesRecordNumber + 1; number <= FEEDING_HOLES_RECORD_NUM_BASE + 100 * _deckNumber + MAX_GIRDERS_PER_DECK; number++)
+			{
+				NRecord holes = desc.GetRecordByNumber(number);
+				if (holes != null)
+					holes.Number = number - 1;
+			}
 			// Later hatch records are renumbered down so the run stays gap-free. The Hatches scan
 			// depends on that, because it stops at the first gap.
 			NDescriptionUtils.RemoveAndDecreaseSubsequentRecordNumbers(desc, hatchIndex,

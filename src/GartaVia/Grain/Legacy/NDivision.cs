@@ -3,9 +3,6 @@ using System.Diagnostics;
 using Soldemex;
 using GartaVia.Geometry;
 using Soldemex.Legacy;
-using Soldemex.Legacy.Commands;
-using Soldemex.Legacy.Views;
-using Soldemex.Legacy.Setup;
 
 namespace GartaVia.Grain.Legacy {
 	/// <summary>

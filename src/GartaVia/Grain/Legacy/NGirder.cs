@@ -2,9 +2,6 @@ using System;
 using Soldemex;
 using GartaVia.Geometry;
 using Soldemex.Legacy;
-using Soldemex.Legacy.Commands;
-using Soldemex.Legacy.Views;
-using Soldemex.Legacy.Setup;
 
 namespace GartaVia.Grain.Legacy {
 	/// <summary>

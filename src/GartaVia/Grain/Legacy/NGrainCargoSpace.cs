@@ -298,9 +298,29 @@ namespace GartaVia.Grain.Legacy
                 NStringRecord names = (NStringRecord)_description.GetRecordByNumber(NAMES_OF_REFERRED_OBJECTS_RECORD);
                 names.Set(rem, "");
             }
-            // Removing the element shifts the later decks down by one index.
-            deckRecord.RemoveElements(index, 1);
+            // Removing the element shifts the later decks down by one index (RemoveElements is
+            // 0-based), and the records of each later deck move down one deck block with it.
+            int deckCount = deckRecord.Size;
+            deckRecord.RemoveElements(index - 1, 1);
+            for (int n = index + 1; n <= deckCount; n++)
+            {
+                for (int i = 1; i < 100; i++)
+                {
+                    RenumberRecord(36000 + 100 * n + i, -100);
+                    RenumberRecord(13000 + 100 * n + i, -100);
+                    RenumberRecord(38000 + 100 * n + i, -100);
+                }
+                RenumberRecord(3101 + n, -1);
+                RenumberRecord(3201 + n, -1);
+            }
             ClearCalculationResults();
+        }
+
+        private void RenumberRecord(int number, int shift)
+        {
+            NRecord record = _description.GetRecordByNumber(number);
+            if (record != null)
+                record.Number = number + shift;
         }
 
         public IRoom Room

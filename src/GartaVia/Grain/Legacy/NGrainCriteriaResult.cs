@@ -4,7 +4,7 @@ namespace GartaVia.Grain.Legacy
 {
     /// <summary>
     /// Holds one set of criteria values. Passed requires all three limits: static heel of 12 or
-    /// less, and GM0 and residual area each 0.3 or more.
+    /// less, GM0 0.3 or more and residual area 0.075 or more.
     /// </summary>
     public class NGrainCriteriaResult : IGrainCriteriaResult
     {
@@ -15,7 +15,7 @@ namespace GartaVia.Grain.Legacy
         private const double NO_FLOODING_ANGLE_OBTAINED = 99.9;
         private const double STATIC_HEEL_LIMIT = 12;
         private const double INITIAL_METACENTRIC_HEIGHT_LIMIT = 0.3;
-        private const double RESIDUAL_AREA_LIMIT = 0.3;
+        private const double RESIDUAL_AREA_LIMIT = 0.075;
         private readonly double _heelAngle;
         private readonly double _angleOfMaxDifference;
         private readonly double _floodingAngle;

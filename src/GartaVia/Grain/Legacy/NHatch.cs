@@ -427,6 +427,8 @@ namespace GartaVia.Grain.Legacy
 				NDescriptionUtils.GetNextFreeRecordNumber(desc, DOUBLE_NUM_HATCH_COVER_GIRDERS_START, DOUBLE_NUM_HATCH_COVER_GIRDERS_END);
 			NDoubleRecord record = 
 				desc.CreateDoubleRecord (nextFreeHatchCoverGirderIndex, HATCH_COVER_GIRDER_RECORD_SIZE, NRecordPosition.First);
+			if (symmetricPair)
+				record.Set(6, 2.0);
 			NGirder girder = new NGirder(_hold, record, false);
 			// ZLimits are not used on records with geometry of plane, we nullify them 
 			girder.ZLimits = null;

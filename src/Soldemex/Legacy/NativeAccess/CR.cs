@@ -31,7 +31,7 @@ namespace Soldemex.Legacy.NativeAccess
 		///<param name="quantity"></param>
 		///<param name="opt"></param>
 		///<returns></returns>
-		public static object Assign(string type, IQuantity quantity, string opt)
+		public static object Assign(string type, IQuantity quantity, string opt = "")
 		{
 			NDescription nd = NDescription.Create();
 			try

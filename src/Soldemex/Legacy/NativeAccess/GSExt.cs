@@ -230,7 +230,7 @@ namespace Soldemex.Legacy.NativeAccess
 			// dropped.
 			IGrainCriteriaResult result = new NGrainCriteriaResult(
 				isaAngle[0],
-				maxGZValue[0],
+				extraOutput1[0],
 				fsaAngle[0],
 				areaUntilFSAAngle[0],
 				heelAtMaxGZ[0],

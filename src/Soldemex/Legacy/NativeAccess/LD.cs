@@ -1,3 +1,4 @@
+using System;
 using GartaVia.Loadingconditions;
 
 namespace Soldemex.Legacy.NativeAccess
@@ -60,11 +61,11 @@ namespace Soldemex.Legacy.NativeAccess
 		public static long Work(string des)
 		{
 			// Returns 0 (SOLDEMEX_NULL_POINTER) if the allocation fails, so callers must check the
-			// result.
-			return (long) ServiceFunctionUtil.InvokePlain(
+			// result. A plain number (such as 1) arrives as a double, a handle as a long.
+			return Convert.ToInt64(ServiceFunctionUtil.InvokePlain(
 				LD.ID,
 				"WORK",
-				des);
+				des));
 		}
 
 		public static void Save()

@@ -1,0 +1,9 @@
+namespace GartaVia.Loadingconditions
+{
+    /// <summary>
+    /// Mass load of a loading condition.
+    /// </summary>
+    public interface IMassLoad
+    {
+    }
+}

@@ -269,9 +269,9 @@ namespace GartaVia.ServiceFunctions.Dispatcher
                 // that fits equally well.
                 ++distance;
                 original = parameterClasses.Last().GetElementType();
-                // Starts at the declared count, so the argument in the params slot itself is never
-                // checked here; ChangeType must still be able to convert it.
-                for (var pos = parameterClasses.Length; pos < _parameterTypes.Length; pos++) // check vararg part
+                // Starts at the params slot, so every argument packed into the params array is
+                // checked.
+                for (var pos = parameterClasses.Length - 1; pos < _parameterTypes.Length; pos++) // check vararg part
                 {
                     if (!IsConvertibleTo(_parameterTypes[pos], original)) return -1;
                 }

@@ -414,13 +414,13 @@ namespace Soldemex.Legacy.Jservicefunctions.Invoker
         internal JSFInvoker() {}
 
         // Utility for ssf functions in soldemex
-        private static void InvokeSFstatic(String ssName, String sfName,
+        internal static void InvokeSFstatic(String ssName, String sfName,
         	long typerecPtr, long numrecPtr, long strrecPtr)
         {
 			// Return values and failures are discarded here; results reach the engine through the
 			// records.
 			INVOKER.InvokeSF(ssName, sfName, typerecPtr, numrecPtr, strrecPtr,
-				Assembly.GetCallingAssembly());
+				typeof(JSFInvoker).Assembly);
         }
 
         internal Object InvokeSF(String subsysName, String sfName,

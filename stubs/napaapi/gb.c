@@ -1,10 +1,11 @@
 /*
  * gb.c - GBWrapper group (curves) of the plain stand-in of the native host (see
  * napaapi.c). Calls on point arrays are computed from their inputs (plane and
- * space coordinates, circle through three points, signed area). The stand-in
- * holds no curve geometry: calls on a curve handle answer "no points, no
- * length" (0) and leave the caller's buffers as given.
+ * space coordinates, circle through three points, signed area). Calls on a
+ * curve handle answer from the points the store holds for it (curve.c):
+ * straight segments between the points, parameters 1-based.
  */
+#include <stdlib.h>
 #include "napaapi.h"
 
 #define U(x) (void)(x)
@@ -39,20 +40,78 @@ NAPA_EXPORT int32_t GBWrapper_CurveIntersection(int32_t *c1, int32_t *c2, float 
     return 0;
 }
 
+/* where the branch crosses a x + b y + cc z = d: parameters in k, branch numbers in br, the first point */
 NAPA_EXPORT int32_t GBWrapper_CurveIntersectionsWithPlane(int32_t *c, double a, double b, double cc, double d, double *x,
                                                           double *y, double *z, float *k, float *br)
 {
-    U(c); U(a); U(b); U(cc); U(d); U(k); U(br);
+    double *xyz, p[3];
+    int32_t n = napa_curve_points(*c, &xyz), m = 0;
+    for (int32_t i = 0; i < n; i++) {
+        double *q = xyz + 3 * i;
+        double s0 = a * q[0] + b * q[1] + cc * q[2] - d;
+        if (s0 == 0) {
+            k[m] = (float)(i + 1);
+            br[m++] = 1;
+        } else if (i + 1 < n) {
+            double s1 = a * q[3] + b * q[4] + cc * q[5] - d;
+            if ((s0 < 0 && s1 > 0) || (s0 > 0 && s1 < 0)) {
+                k[m] = (float)(i + 1 + s0 / (s0 - s1));
+                br[m++] = 1;
+            }
+        }
+    }
     *x = *y = *z = 0;
-    return 0;
+    if (m && napa_curve_at(xyz, n, k[0], p)) {
+        *x = p[0];
+        *y = p[1];
+        *z = p[2];
+    }
+    free(xyz);
+    return m;
 }
 
-NAPA_EXPORT void GBWrapper_DirectionOfCurve(int32_t *c, double kp, float *v) { U(c); U(kp); U(v); }
+/* unit vector of the segment at kp; -1 = the last segment, pointing back */
+NAPA_EXPORT void GBWrapper_DirectionOfCurve(int32_t *c, double kp, float *v)
+{
+    double *xyz;
+    int32_t n = napa_curve_points(*c, &xyz), i = kp == -1 ? n - 1 : (int32_t)kp;
+    if (i >= n)
+        i = n - 1;
+    if (n > 1 && i >= 1) {
+        double d[3], len = 0;
+        for (int j = 0; j < 3; j++) {
+            d[j] = xyz[3 * i + j] - xyz[3 * (i - 1) + j];
+            len += d[j] * d[j];
+        }
+        len = napa_sqrt(len) * (kp == -1 ? -1 : 1);
+        for (int j = 0; j < 3; j++)
+            v[j] = (float)(len != 0 ? d[j] / len : 0);
+    }
+    free(xyz);
+}
 
+/* the shortest distance from the point to a segment of the branch */
 NAPA_EXPORT double GBWrapper_DistanceToPoint(int32_t *c, double x, double y, double z)
 {
-    U(c); U(x); U(y); U(z);
-    return 0;
+    double *xyz, best = -1, p[3] = {x, y, z};
+    int32_t n = napa_curve_points(*c, &xyz);
+    for (int32_t i = 0; i < n; i++) {
+        double *a = xyz + 3 * i, *b = i + 1 < n ? a + 3 : a, ab = 0, ap = 0, d = 0;
+        for (int j = 0; j < 3; j++) {
+            ab += (b[j] - a[j]) * (b[j] - a[j]);
+            ap += (p[j] - a[j]) * (b[j] - a[j]);
+        }
+        double t = ab > 0 ? ap / ab : 0;
+        t = t < 0 ? 0 : t > 1 ? 1 : t;
+        for (int j = 0; j < 3; j++) {
+            double e = a[j] + t * (b[j] - a[j]) - p[j];
+            d += e * e;
+        }
+        if (best < 0 || d < best)
+            best = d;
+    }
+    free(xyz);
+    return best < 0 ? 0 : napa_sqrt(best);
 }
 
 NAPA_EXPORT void GBWrapper_EnvelopeFromCurveSet(int32_t *curves, int32_t n, int32_t plane, double qp, int32_t arg,
@@ -61,7 +120,13 @@ NAPA_EXPORT void GBWrapper_EnvelopeFromCurveSet(int32_t *curves, int32_t n, int3
     U(curves); U(n); U(plane); U(qp); U(arg); U(rcurve); U(c); U(tol);
 }
 
-NAPA_EXPORT void GBWrapper_ExtremeCoordinates(int32_t *c, float *q) { U(c); U(q); }
+NAPA_EXPORT void GBWrapper_ExtremeCoordinates(int32_t *c, float *q)
+{
+    double e[6];
+    napa_curve_box(*c, e);
+    for (int j = 0; j < 6; j++)
+        q[j] = (float)e[j];
+}
 
 /* the circle through three points; ier 1 when they lie on a line */
 NAPA_EXPORT void GBWrapper_FitCircleTo3Points(float *x, float *y, double *xc, double *yc, double *r, int32_t *ier)
@@ -79,22 +144,116 @@ NAPA_EXPORT void GBWrapper_FitCircleTo3Points(float *x, float *y, double *xc, do
     *ier = 0;
 }
 
-NAPA_EXPORT double GBWrapper_GetCurvatureIndex(int32_t *c) { U(c); return 0; }
+/* length / distance of the end points (0 for a closed branch) */
+NAPA_EXPORT double GBWrapper_GetCurvatureIndex(int32_t *c)
+{
+    double *xyz, a[3], b[3], chord = 0, len;
+    int32_t n = napa_curve_points(*c, &xyz);
+    if (n < 2) {
+        free(xyz);
+        return 0;
+    }
+    napa_curve_at(xyz, n, 1, a);
+    napa_curve_at(xyz, n, n, b);
+    for (int j = 0; j < 3; j++)
+        chord += (b[j] - a[j]) * (b[j] - a[j]);
+    len = napa_curve_length_to(xyz, n, n);
+    free(xyz);
+    chord = napa_sqrt(chord);
+    return chord > 0 ? len / chord : 0;
+}
 
 NAPA_EXPORT double GBWrapper_GetCurvatureIndexForPart(int32_t *c, double k1, double k2) { U(c); U(k1); U(k2); return 0; }
 
+static void put(double *out, int32_t *m, const double *p)
+{
+    if (*m > 0 && out[3 * (*m - 1)] == p[0] && out[3 * (*m - 1) + 1] == p[1] && out[3 * (*m - 1) + 2] == p[2])
+        return;
+    for (int j = 0; j < 3; j++)
+        out[3 * *m + j] = p[j];
+    (*m)++;
+}
+
+/* the pieces of the branch with coordinate a (1..3) between q1 and q2, one branch each, in c2; 0 if none */
 NAPA_EXPORT int32_t GBWrapper_GetCurvePart(int32_t *c1, int32_t *c2, int32_t a, double q1, double q2)
 {
-    U(c1); U(c2); U(a); U(q1); U(q2);
-    return 0;
+    double *xyz, lo = q1 < q2 ? q1 : q2, hi = q1 < q2 ? q2 : q1;
+    int32_t n = napa_curve_points(*c1, &xyz), m = 0, pieces = 0;
+    double *out = malloc(sizeof(double) * 3 * (3 * n + 1));
+    if (a < 1 || a > 3) {
+        napa_raise(3, NAPA_E_NOT_IMPLEMENTED, 13, "bad axis");
+        n = 0;
+    }
+    for (int32_t i = 0; i + 1 < n || (n == 1 && i == 0); i++) {
+        double *p = xyz + 3 * i, *q = i + 1 < n ? p + 3 : p, c0 = p[a - 1], c1v = q[a - 1];
+        double t0 = 0, t1 = 1, pt[3];
+        if (c1v != c0) {
+            double ta = (lo - c0) / (c1v - c0), tb = (hi - c0) / (c1v - c0);
+            double tmin = ta < tb ? ta : tb, tmax = ta < tb ? tb : ta;
+            t0 = tmin > 0 ? tmin : 0;
+            t1 = tmax < 1 ? tmax : 1;
+        } else if (c0 < lo || c0 > hi)
+            t0 = 2;
+        if (t0 > t1) {
+            if (m) {
+                napa_curve_write(*c2, out, m);
+                pieces++;
+                m = 0;
+            }
+            continue;
+        }
+        for (int j = 0; j < 3; j++)
+            pt[j] = p[j] + t0 * (q[j] - p[j]);
+        put(out, &m, pt);
+        for (int j = 0; j < 3; j++)
+            pt[j] = p[j] + t1 * (q[j] - p[j]);
+        put(out, &m, pt);
+        if (t1 < 1 && m) {
+            napa_curve_write(*c2, out, m);
+            pieces++;
+            m = 0;
+        }
+    }
+    if (m) {
+        napa_curve_write(*c2, out, m);
+        pieces++;
+    }
+    free(out);
+    free(xyz);
+    return pieces > 0;
 }
 
+/* the part between parameters k[0] and k[1] in result; nothing written when it is empty */
 NAPA_EXPORT void GBWrapper_GetCurveParts(int32_t *c, int32_t *result, float *k, int32_t nk, int32_t p4)
 {
-    U(c); U(result); U(k); U(nk); U(p4);
+    double *xyz, p[3];
+    int32_t n = napa_curve_points(*c, &xyz), m = 0;
+    U(p4);
+    if (nk >= 2 && k[0] < k[1] && napa_curve_at(xyz, n, k[0], p) && k[1] <= n) {
+        double *out = malloc(sizeof(double) * 3 * (n + 2));
+        put(out, &m, p);
+        for (int32_t i = (int32_t)k[0] + 1; i < k[1]; i++)
+            put(out, &m, xyz + 3 * (i - 1));
+        napa_curve_at(xyz, n, k[1], p);
+        put(out, &m, p);
+        napa_curve_write(*result, out, m);
+        free(out);
+    }
+    free(xyz);
 }
 
-NAPA_EXPORT double GBWrapper_GetLengthPerParameterRatio(int32_t *c, double k) { U(c); U(k); return 0; }
+/* length of the segment at k (length per unit of parameter) */
+NAPA_EXPORT double GBWrapper_GetLengthPerParameterRatio(int32_t *c, double k)
+{
+    double *xyz, r = 0;
+    int32_t n = napa_curve_points(*c, &xyz), i = (int32_t)k;
+    if (i >= n)
+        i = n - 1;
+    if (i >= 1)
+        r = napa_curve_length_to(xyz, n, i + 1) - napa_curve_length_to(xyz, n, i);
+    free(xyz);
+    return r;
+}
 
 NAPA_EXPORT void GBWrapper_GetOverlappingParts(int32_t *c1, int32_t *c2, int32_t ornt, float *ks, float *ke, int32_t *n,
                                                int32_t nmax, double tol)
@@ -103,11 +262,18 @@ NAPA_EXPORT void GBWrapper_GetOverlappingParts(int32_t *c1, int32_t *c2, int32_t
     *n = 0;
 }
 
+/* the parameter (and point) at length q from the start */
 NAPA_EXPORT double GBWrapper_GetParameterByLength(int32_t *c, double q, double *x, double *y, double *z)
 {
-    U(c); U(q);
-    *x = *y = *z = 0;
-    return 0;
+    double *xyz, p[3] = {0, 0, 0};
+    int32_t n = napa_curve_points(*c, &xyz);
+    double k = napa_curve_parameter_at(xyz, n, q);
+    napa_curve_at(xyz, n, k, p);
+    *x = p[0];
+    *y = p[1];
+    *z = p[2];
+    free(xyz);
+    return k;
 }
 
 NAPA_EXPORT void GBWrapper_GetPartsCurvature(float *up, float *vp, int32_t np, float *ki, int32_t *ti, int32_t *ts,
@@ -117,28 +283,85 @@ NAPA_EXPORT void GBWrapper_GetPartsCurvature(float *up, float *vp, int32_t np, f
     *ns = 0;
 }
 
-NAPA_EXPORT int32_t GBWrapper_GetPoints(int32_t *c, double q, int32_t a, float *x, float *y, float *z, float *k, int32_t nr)
+/* the parameters where coordinate a (1..3) of the branch equals q */
+static int32_t crossings(int32_t c, double q, int32_t a, double **ks)
 {
-    U(c); U(q); U(a); U(x); U(y); U(z); U(k); U(nr);
-    return 0;
+    double *xyz;
+    int32_t n = napa_curve_points(c, &xyz), m = 0;
+    *ks = malloc(sizeof(double) * (2 * n + 1));
+    for (int32_t i = 0; a >= 1 && a <= 3 && i < n; i++) {
+        double s0 = xyz[3 * i + a - 1] - q;
+        if (s0 == 0)
+            (*ks)[m++] = i + 1;
+        else if (i + 1 < n) {
+            double s1 = xyz[3 * (i + 1) + a - 1] - q;
+            if ((s0 < 0 && s1 > 0) || (s0 > 0 && s1 < 0))
+                (*ks)[m++] = i + 1 + s0 / (s0 - s1);
+        }
+    }
+    free(xyz);
+    return m;
 }
 
+NAPA_EXPORT int32_t GBWrapper_GetPoints(int32_t *c, double q, int32_t a, float *x, float *y, float *z, float *k, int32_t nr)
+{
+    double *ks, *xyz, p[3];
+    int32_t m = crossings(*c, q, a, &ks), n = napa_curve_points(*c, &xyz);
+    if (m > nr)
+        m = nr;
+    for (int32_t i = 0; i < m; i++) {
+        napa_curve_at(xyz, n, ks[i], p);
+        x[i] = (float)p[0];
+        y[i] = (float)p[1];
+        z[i] = (float)p[2];
+        k[i] = (float)ks[i];
+    }
+    free(ks);
+    free(xyz);
+    return m;
+}
+
+/* the same in description descr: record 4 parameters, record 5 branch numbers */
 NAPA_EXPORT int32_t GBWrapper_GetPointsDesc(int32_t *c, double q, int32_t a, int32_t *descr)
 {
-    U(c); U(q); U(a); U(descr);
-    return 0;
+    double *ks;
+    int32_t m = crossings(*c, q, a, &ks);
+    if (m > 0) {
+        int32_t rk = napa_rec_create(*descr, 4, NAPA_REAL, m, -1), rb = napa_rec_create(*descr, 5, NAPA_REAL, m, -1);
+        for (int32_t i = 0; i < m; i++) {
+            napa_rec_set_real(rk, i + 1, ks[i]);
+            napa_rec_set_real(rb, i + 1, 1);
+        }
+    }
+    free(ks);
+    return m;
 }
 
 NAPA_EXPORT void GBWrapper_GetVectorCompressed(float *v, int32_t *iv) { U(v); *iv = 0; }
 
 NAPA_EXPORT void GBWrapper_GetVectorExpanded(int32_t iv, float *v) { U(iv); U(v); }
 
+/* coordinate axis (1..3) of every point set to q */
 NAPA_EXPORT void GBWrapper_MakePrincipalPlaneCurve(int32_t *c, int32_t axis, double q, double tol)
 {
-    U(c); U(axis); U(q); U(tol);
+    U(tol);
+    for (int32_t k = 1; axis >= 1 && axis <= 3; k++) {
+        int32_t b = napa_curve_branch(*c, k), r = -b;
+        if (!b)
+            break;
+        while (r && napa_rec_number(r) != 1000 + axis)
+            r = napa_rec_next(r);
+        for (int32_t i = 1; r && i <= napa_rec_size(r); i++)
+            napa_rec_set_real(r, i, q);
+    }
 }
 
-NAPA_EXPORT void GBWrapper_NumberOfPoints(int32_t *c, int32_t *np) { U(c); *np = 0; }
+NAPA_EXPORT void GBWrapper_NumberOfPoints(int32_t *c, int32_t *np)
+{
+    double *xyz;
+    *np = napa_curve_points(*c, &xyz);
+    free(xyz);
+}
 
 NAPA_EXPORT void GBWrapper_ParallelTranslation(int32_t *c, double d, int32_t ctrl) { U(c); U(d); U(ctrl); }
 
@@ -147,18 +370,26 @@ NAPA_EXPORT void GBWrapper_ParallelTranslation2(double *u, double *v, int32_t *n
     U(u); U(v); U(n); U(d); U(c);
 }
 
+/* the parameter (and point) at fraction q of the length */
 NAPA_EXPORT double GBWrapper_PointByLength(int32_t *c, double q, double *x, double *y, double *z)
 {
-    U(c); U(q);
-    *x = *y = *z = 0;
-    return 0;
+    double *xyz;
+    int32_t n = napa_curve_points(*c, &xyz);
+    double len = napa_curve_length_to(xyz, n, n);
+    free(xyz);
+    return GBWrapper_GetParameterByLength(c, q * len, x, y, z);
 }
 
+/* 1 and the point at parameter k (-1 = the last point), 0 when k is out of range */
 NAPA_EXPORT int32_t GBWrapper_PointFromParameter(int32_t *c, double k, double *x, double *y, double *z)
 {
-    U(c); U(k);
-    *x = *y = *z = 0;
-    return 0;
+    double *xyz, p[3] = {0, 0, 0};
+    int32_t n = napa_curve_points(*c, &xyz), ok = napa_curve_at(xyz, n, k, p);
+    *x = p[0];
+    *y = p[1];
+    *z = p[2];
+    free(xyz);
+    return ok;
 }
 
 /* shoelace formula, positive counter-clockwise */
@@ -180,8 +411,58 @@ NAPA_EXPORT double GBWrapper_SpaceCurveArea(int32_t *c, double ll, double ul, in
     return 0;
 }
 
-NAPA_EXPORT void GBWrapper_SpaceCurveCG(int32_t *c, double *l, float *cg) { U(c); U(cg); *l = 0; }
+/* length and centre of the segments */
+NAPA_EXPORT void GBWrapper_SpaceCurveCG(int32_t *c, double *l, float *cg)
+{
+    double *xyz, m[3] = {0, 0, 0};
+    int32_t n = napa_curve_points(*c, &xyz);
+    *l = 0;
+    for (int32_t i = 0; i + 1 < n; i++) {
+        double s = napa_curve_length_to(xyz, n, i + 2) - napa_curve_length_to(xyz, n, i + 1);
+        for (int j = 0; j < 3; j++)
+            m[j] += s * (xyz[3 * i + j] + xyz[3 * i + 3 + j]) / 2;
+        *l += s;
+    }
+    for (int j = 0; j < 3; j++)
+        cg[j] = (float)(*l > 0 ? m[j] / *l : n ? xyz[j] : 0);
+    free(xyz);
+}
 
-NAPA_EXPORT double GBWrapper_SpaceCurveLength(int32_t *c, double k1, double k2) { U(c); U(k1); U(k2); return 0; }
+/* length between parameters k1 and k2; 0, 0 = the whole branch */
+NAPA_EXPORT double GBWrapper_SpaceCurveLength(int32_t *c, double k1, double k2)
+{
+    double *xyz, len;
+    int32_t n = napa_curve_points(*c, &xyz);
+    if (k1 == 0 && k2 == 0)
+        k2 = n;
+    len = napa_curve_length_to(xyz, n, k2) - napa_curve_length_to(xyz, n, k1 < 1 ? 1 : k1);
+    free(xyz);
+    return len < 0 ? -len : len;
+}
 
-NAPA_EXPORT void GBWrapper_TurnSpaceCurve(int32_t *c1, int32_t *c2) { U(c1); U(c2); }
+/* the points in reverse order, in c1 itself or copied to c2 */
+NAPA_EXPORT void GBWrapper_TurnSpaceCurve(int32_t *c1, int32_t *c2)
+{
+    for (int32_t k = 1;; k++) {
+        double *xyz;
+        int32_t b = napa_curve_branch(*c1, k), n = napa_curve_points(b, &xyz);
+        if (!b)
+            break;
+        for (int32_t i = 0; i < n / 2; i++)
+            for (int j = 0; j < 3; j++) {
+                double t = xyz[3 * i + j];
+                xyz[3 * i + j] = xyz[3 * (n - 1 - i) + j];
+                xyz[3 * (n - 1 - i) + j] = t;
+            }
+        if (*c2 == *c1) {
+            for (int j = 0, r = -b; j < 3 && r; j++) {
+                while (r && napa_rec_number(r) != 1001 + j)
+                    r = napa_rec_next(r);
+                for (int32_t i = 0; r && i < n; i++)
+                    napa_rec_set_real(r, i + 1, xyz[3 * i + j]);
+            }
+        } else
+            napa_curve_write(*c2, xyz, n);
+        free(xyz);
+    }
+}

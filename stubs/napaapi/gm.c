@@ -2,9 +2,10 @@
  * gm.c - GMWrapper group (geometric objects) of the plain stand-in of the
  * native host (see napaapi.c). A geometric object is a stored description of
  * that name: find, create, name, date, type (its description type) and remove
- * answer from the store. The stand-in holds no geometry: areas, distances,
- * normals and sections answer 0 / nothing found and leave the caller's buffers
- * as given.
+ * answer from the store. Its geometry is the points the store holds for it
+ * (curve.c): the bounding box, orientation, plane, area and principal-plane
+ * sections come from them, a surface branch taken as a closed polygon. An
+ * unknown name raises 1002. Distances and normals answer 0 / nothing found.
  */
 #include <stdlib.h>
 #include "napaapi.h"
@@ -15,6 +16,8 @@ NAPA_EXPORT int32_t GMWrapper_GetObject(const char *name, int32_t *type)
 {
     int32_t d = napa_desc_find(name);
     *type = d ? napa_desc_type(d) : 0;
+    if (!d)
+        napa_raise(3, 1002, 1, "object missing");
     return d;
 }
 
@@ -59,12 +62,13 @@ NAPA_EXPORT void GMWrapper_SafelyRemoveGeometricObject(int32_t *gmr, int32_t *gl
 }
 
 /* a coordinate written as a number */
+/* a coordinate written as a number; -99999 when it is not one */
 NAPA_EXPORT void GMWrapper_GetCoordinateFromString(const char *s, double *value)
 {
     char *end;
     *value = strtod(s, &end);
     if (end == s)
-        napa_raise(3, NAPA_E_NOT_IMPLEMENTED, 1, "coordinate not understood");
+        *value = -99999;
 }
 
 NAPA_EXPORT void GMWrapper_DistanceCurve2Curve(int32_t *r1, int32_t *r2, float *p1, float *p2, double *d12, int32_t *b1,
@@ -92,9 +96,39 @@ NAPA_EXPORT void GMWrapper_GetAdjacentCompartments(int32_t *gmrs, int32_t *gmr, 
     *ornt = 0;
 }
 
-NAPA_EXPORT void GMWrapper_GetArea(int32_t *gmr, double *area, float *cg) { U(gmr); U(cg); *area = 0; }
+/* Newell normal (times 2 the area) of branch 1 as a closed polygon, and its centroid */
+static double newell(int32_t gmr, double *nv, double *cg)
+{
+    double *xyz;
+    int32_t n = napa_curve_points(gmr, &xyz);
+    nv[0] = nv[1] = nv[2] = cg[0] = cg[1] = cg[2] = 0;
+    for (int32_t i = 0; i < n; i++) {
+        double *a = xyz + 3 * i, *b = xyz + 3 * ((i + 1) % n);
+        nv[0] += (a[1] - b[1]) * (a[2] + b[2]);
+        nv[1] += (a[2] - b[2]) * (a[0] + b[0]);
+        nv[2] += (a[0] - b[0]) * (a[1] + b[1]);
+        for (int j = 0; j < 3; j++)
+            cg[j] += a[j] / n;
+    }
+    free(xyz);
+    return napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]) / 2;
+}
 
-NAPA_EXPORT void GMWrapper_GetBoundingBox(int32_t *obj, float *q) { U(obj); U(q); }
+NAPA_EXPORT void GMWrapper_GetArea(int32_t *gmr, double *area, float *cg)
+{
+    double nv[3], c[3];
+    *area = newell(*gmr, nv, c);
+    for (int j = 0; j < 3; j++)
+        cg[j] = (float)c[j];
+}
+
+NAPA_EXPORT void GMWrapper_GetBoundingBox(int32_t *obj, float *q)
+{
+    double e[6];
+    napa_curve_box(*obj, e);
+    for (int j = 0; j < 6; j++)
+        q[j] = (float)e[j];
+}
 
 NAPA_EXPORT int32_t GMWrapper_GetNormal(int32_t *gmr, float *p, float *v, float *pres, float *vn, int32_t nmax,
                                         const char *opt)
@@ -103,7 +137,16 @@ NAPA_EXPORT int32_t GMWrapper_GetNormal(int32_t *gmr, float *p, float *v, float 
     return 0;
 }
 
-NAPA_EXPORT int32_t GMWrapper_GetOrientation(int32_t *obj) { U(obj); return 0; }
+/* 1, 2, 3 when every point has the same x, y or z; else 0 */
+NAPA_EXPORT int32_t GMWrapper_GetOrientation(int32_t *obj)
+{
+    double e[6];
+    napa_curve_box(*obj, e);
+    for (int j = 0; j < 3; j++)
+        if (napa_fabs(e[2 * j + 1] - e[2 * j]) < 1e-6)
+            return j + 1;
+    return 0;
+}
 
 NAPA_EXPORT void GMWrapper_GetOwnerSurface(int32_t *gmrs, int32_t *gmros, int32_t *plane, double *qp, int32_t *trrec,
                                            const char *opt)
@@ -120,10 +163,45 @@ NAPA_EXPORT void GMWrapper_GetPartsOfObject(int32_t *gmr, int32_t *namrec, int32
     U(gmr); U(namrec); U(gmrrec); U(dmrrec); U(typrec); U(datrec); U(opt);
 }
 
+/* the plane of axis code 4 (SetReferencePlane): vn . x + q = 0 */
+static double ref_plane[4];
+
+/* where the closed polygons of the object cross the plane, as one curve in c; the number of points */
 NAPA_EXPORT int32_t GMWrapper_GetSection(int32_t *obj, int32_t axis, double q, int32_t *c)
 {
-    U(obj); U(axis); U(q); U(c);
-    return 0;
+    double pl[4] = {0, 0, 0, q};
+    int32_t m = 0, cap = 0;
+    double *out = NULL;
+    if (axis >= 1 && axis <= 3)
+        pl[axis - 1] = 1;
+    else if (axis == 4)
+        for (int j = 0; j < 4; j++)
+            pl[j] = j < 3 ? ref_plane[j] : -ref_plane[3];
+    else
+        return 0;
+    for (int32_t k = 1;; k++) {
+        double *xyz;
+        int32_t b = napa_curve_branch(*obj, k), n = napa_curve_points(b, &xyz);
+        if (!b)
+            break;
+        out = realloc(out, sizeof(double) * 3 * (cap += n + 1));
+        for (int32_t i = 0; i < n; i++) {
+            double *a = xyz + 3 * i, *e = xyz + 3 * ((i + 1) % n);
+            double s0 = pl[0] * a[0] + pl[1] * a[1] + pl[2] * a[2] - pl[3];
+            double s1 = pl[0] * e[0] + pl[1] * e[1] + pl[2] * e[2] - pl[3];
+            if (s0 == 0 || (s0 < 0 && s1 > 0) || (s0 > 0 && s1 < 0)) {
+                double t = s0 == 0 ? 0 : s0 / (s0 - s1);
+                for (int j = 0; j < 3; j++)
+                    out[3 * m + j] = a[j] + t * (e[j] - a[j]);
+                m++;
+            }
+        }
+        free(xyz);
+    }
+    if (m)
+        napa_curve_write(*c, out, m);
+    free(out);
+    return m;
 }
 
 NAPA_EXPORT void GMWrapper_GetSymbol(int32_t typep, const char *com, void *text, const char *opt)
@@ -144,8 +222,33 @@ NAPA_EXPORT void GMWrapper_IntersectionOfSurfaces(int32_t *g1, int32_t *g2, int3
     *nbc = 0;
 }
 
-NAPA_EXPORT int32_t GMWrapper_IsInPlane(int32_t *gmr, double tol, float *vpl) { U(gmr); U(tol); U(vpl); return 0; }
+/* 1 and a, b, c, d of a x + b y + c z = d (unit normal) when every point is within tol of it */
+NAPA_EXPORT int32_t GMWrapper_IsInPlane(int32_t *gmr, double tol, float *vpl)
+{
+    double nv[3], cg[3], *xyz, len;
+    newell(*gmr, nv, cg);
+    len = napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]);
+    if (len == 0)
+        return 0;
+    double d = (nv[0] * cg[0] + nv[1] * cg[1] + nv[2] * cg[2]) / len;
+    int32_t n = napa_curve_points(*gmr, &xyz), in = 1;
+    for (int32_t i = 0; i < n; i++)
+        if (napa_fabs((nv[0] * xyz[3 * i] + nv[1] * xyz[3 * i + 1] + nv[2] * xyz[3 * i + 2]) / len - d) > tol)
+            in = 0;
+    free(xyz);
+    if (in) {
+        for (int j = 0; j < 3; j++)
+            vpl[j] = (float)(nv[j] / len);
+        vpl[3] = (float)d;
+    }
+    return in;
+}
 
-NAPA_EXPORT void GMWrapper_SetReferencePlane(float *vn, double q) { U(vn); U(q); }
+NAPA_EXPORT void GMWrapper_SetReferencePlane(float *vn, double q)
+{
+    for (int j = 0; j < 3; j++)
+        ref_plane[j] = vn[j];
+    ref_plane[3] = q;
+}
 
 NAPA_EXPORT void GMWrapper_SetRestrictions(float *pl, int32_t npl) { U(pl); U(npl); }

@@ -88,6 +88,17 @@ double napa_rec_real(int32_t r, int32_t i);
 const char *napa_rec_str(int32_t r, int32_t i);         /* NULL on error */
 int napa_rec_move_after(int32_t r, int32_t after, int32_t owner); /* after 0 = first */
 
+/* ---- curves and point sets (curve.c): a description with INT record 1000 and
+ * per branch REAL records 1001, 1002, 1003 (x, y, z); handle h > 0 = branch 1
+ * of description h, h < 0 = the branch whose x record is -h ---- */
+int32_t napa_curve_points(int32_t h, double **xyz); /* n points, xyz malloc'd (3n) or NULL */
+int32_t napa_curve_branch(int32_t h, int32_t k);    /* handle (-x record) of branch k, 0 if none */
+int32_t napa_curve_write(int32_t d, const double *xyz, int32_t n); /* appends a branch to d */
+int napa_curve_at(const double *xyz, int32_t n, double k, double *p); /* k 1-based, -1 last; 0 out of range */
+double napa_curve_length_to(const double *xyz, int32_t n, double k);
+double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
+void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
+
 /* ---- service functions ----
  * Arguments are elements 1..n of three records (types INT, numbers REAL,
  * strings STRING); a type 1 = number, 2 = string, else a handle. The result

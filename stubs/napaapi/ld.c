@@ -6,9 +6,17 @@
  * last. Totals are the sum of the weights and the weighted centre of gravity,
  * unless SetWeight / SetCenterOfGravity / SetWeightExtensions gave them (record 9:
  * w x y z xaft xfwd, then flags). No stability is computed.
+ *
+ * Loading conditions (service functions LD): a loading condition is the stored
+ * description LC*<name> (name case ignored): record 1 (STRING) quantity symbols,
+ * record 2 (REAL) their values, record 3 (REAL) the heel angles of its righting
+ * lever curve in degrees, record 4 (REAL) the levers in metres. GET makes one
+ * current; QNT and FLPOS (T, TRIM, HEEL) answer from its stored quantities.
  */
 #include <string.h>
+#include <strings.h>
 #include "napaapi.h"
+#include "ld.h"
 
 #define LD 5
 #define NREC 8
@@ -175,7 +183,100 @@ NAPA_EXPORT void LDWrapper_SetWeightExtensions(int32_t *lw, double xaft, double 
         set_given(*lw, 5, 2, v, 9);
 }
 
-/* the store is the database: saving keeps it as it is */
-NAPA_EXPORT int32_t LDWrapper_SaveLightweight(int32_t *lw) { return lightweight(*lw) ? 0 : -1; }
+/* the store is the database: saving keeps it as it is (nonzero = saved) */
+NAPA_EXPORT int32_t LDWrapper_SaveLightweight(int32_t *lw) { return lightweight(*lw) ? 1 : 0; }
 
-NAPA_EXPORT int32_t LDWrapper_CalculateStability(void) { return 0; }
+/* the stability of a loading condition is what it stores: nothing to compute */
+NAPA_EXPORT int32_t LDWrapper_CalculateStability(void) { return 1; }
+
+/* ---- loading conditions ---- */
+static int32_t condition, work;
+
+int32_t napa_ld_find(const char *prefix, const char *name)
+{
+    size_t n = strlen(prefix);
+    for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+        const char *s = napa_desc_name(d);
+        if (strncasecmp(s, prefix, n) == 0 && strcasecmp(s + n, name) == 0)
+            return d;
+    }
+    return 0;
+}
+
+int32_t napa_ld_current(void) { return napa_is_desc(condition) ? condition : 0; }
+
+double napa_ld_qnt(int32_t lc, const char *sym, double fallback)
+{
+    int32_t names = napa_rec_get(lc, 1, 1), values = napa_rec_get(lc, 2, 1);
+    for (int32_t i = 1; names && values && i <= napa_rec_size(names) && i <= napa_rec_size(values); i++)
+        if (strcasecmp(napa_rec_str(names, i), sym) == 0)
+            return napa_rec_real(values, i);
+    return fallback;
+}
+
+static void sf_open(napa_sf *a) { napa_sf_ret_num(a, 0); }
+
+/* GET(name): an unknown name leaves no current condition */
+static void sf_get(napa_sf *a)
+{
+    condition = napa_ld_find("LC*", napa_sf_str(a, 1));
+    napa_sf_ret_num(a, 0);
+}
+
+/* WORK("CON"): the current condition, the number 1 if none; WORK("WOR"): a work record */
+static void sf_work(napa_sf *a)
+{
+    const char *des = napa_sf_str(a, 1);
+    if (strcasecmp(des, "CON") == 0) {
+        if (napa_ld_current())
+            napa_sf_ret_obj(a, condition);
+        else
+            napa_sf_ret_num(a, 1);
+    } else if (strcasecmp(des, "WOR") == 0) {
+        if (!napa_is_desc(work))
+            work = napa_desc_create("", 0);
+        int32_t r = napa_rec_get(work, 1, 1);
+        napa_sf_ret_obj(a, r ? r : napa_rec_create(work, 1, NAPA_REAL, 0, -1));
+    } else
+        napa_sf_ret_num(a, 0);
+}
+
+static int has_condition(void)
+{
+    if (napa_ld_current())
+        return 1;
+    napa_raise(3, 5101, LD, "no current loading condition");
+    return 0;
+}
+
+/* QNT(symbol, opts): a stored quantity of the current condition */
+static void sf_qnt(napa_sf *a)
+{
+    const char *sym = napa_sf_str(a, 1);
+    double v = has_condition() ? napa_ld_qnt(condition, sym, -1e30) : 0;
+    if (v == -1e30)
+        napa_raise(3, 1002, LD, "quantity not stored in the loading condition");
+    else
+        napa_sf_ret_num(a, v);
+}
+
+/* FLPOS(rho, rec): rec = [T, TRIM, HEEL] of the current condition */
+static void sf_flpos(napa_sf *a)
+{
+    int32_t rec = napa_sf_handle(a, 2);
+    if (!has_condition() || !napa_is_rec(rec))
+        return;
+    napa_rec_set_real(rec, 1, napa_ld_qnt(condition, "T", 0));
+    napa_rec_set_real(rec, 2, napa_ld_qnt(condition, "TRIM", 0));
+    napa_rec_set_real(rec, 3, napa_ld_qnt(condition, "HEEL", 0));
+    napa_sf_ret_num(a, 0);
+}
+
+__attribute__((constructor)) static void ld_register(void)
+{
+    napa_sf_register("LD", "OPEN", sf_open);
+    napa_sf_register("LD", "GET", sf_get);
+    napa_sf_register("LD", "WORK", sf_work);
+    napa_sf_register("LD", "QNT", sf_qnt);
+    napa_sf_register("LD", "FLPOS", sf_flpos);
+}

@@ -20,6 +20,13 @@ static const napa_qnt qnts[] = {
     {"ANGLE", 106, "degree", "degree", "ANGLE", "Angle", 7, 2},
     {"ID", 107, "CHAR", "CHAR", "ID", "Identifier", 16, 0},
     {"NR", 108, "INT", "INT", "NR", "Number", 6, 0},
+    {"REQ", 109, "", "", "REQ", "Required value", 10, 3},
+    {"ATTV", 110, "", "", "ATTV", "Attained value", 10, 3},
+    {"STAT", 111, "CHAR", "CHAR", "STAT", "Status", 8, 0},
+    {"MOMNT", 112, "", "", "MOMNT", "Moment", 10, 1},
+    {"MAXKG", 113, "m", "m", "MAXKG", "Maximum KG", 8, 3},
+    {"MINGM", 114, "m", "m", "MINGM", "Minimum GM", 8, 3},
+    {"UNIT", 115, "CHAR", "CHAR", "UNIT", "Unit", 8, 0},
 };
 #define NQNTS ((int)(sizeof qnts / sizeof qnts[0]))
 

@@ -2,7 +2,8 @@
  * ad.c - ADWrapper group of the plain stand-in of the native host (see
  * napaapi.c): subsystem names, dates and times (host time = seconds from
  * 1964-01-01 UTC), interpolation, and plain answers where the host would
- * consult its own data (no frame system, no criteria, no dynamic texts).
+ * consult its own data (no criteria, no dynamic texts); frame systems are
+ * what a test stored.
  * Calculator functions run through the service-function table under the
  * subsystem name "CALC" (none registered yet: an unknown name raises 19150).
  */
@@ -52,23 +53,38 @@ NAPA_EXPORT void ADWrapper_GetDescriptionPrefixExplanation(const char *prefix, v
 
 NAPA_EXPORT int32_t ADWrapper_GetNotesRecNr4DescNamePrefix(const char *prefix) { (void)prefix; return 0; }
 
-/* no frame system is defined: frame numbers are coordinates */
-NAPA_EXPORT int32_t ADWrapper_FrameSystemDefined(int32_t s) { (void)s; return 0; }
-NAPA_EXPORT double ADWrapper_GetCoordinateOfFrame(double frame, int32_t s) { (void)s; return frame; }
-NAPA_EXPORT double ADWrapper_GetFrameNumberFromCoord(double x, int32_t s) { (void)s; return x; }
+/* the frame systems (1 frames, 2 webs, 3 longitudinals, 4 verticals) are what a test
+ * stored through the hook: one spacing each; without one, frame numbers are coordinates */
+static double spacing[5];
+
+/* hook: frame system s gets an even spacing (0 = undefined again) */
+NAPA_EXPORT void napaapi_stub_SetFrameSpacing(int32_t s, double sp)
+{
+    if (s >= 1 && s <= 4)
+        spacing[s] = sp;
+}
+
+static double spacing_of(int32_t s) { return s >= 1 && s <= 4 && spacing[s] > 0 ? spacing[s] : 1; }
+
+NAPA_EXPORT int32_t ADWrapper_FrameSystemDefined(int32_t s) { return s >= 1 && s <= 4 && spacing[s] > 0; }
+NAPA_EXPORT double ADWrapper_GetCoordinateOfFrame(double frame, int32_t s) { return frame * spacing_of(s); }
+NAPA_EXPORT double ADWrapper_GetFrameNumberFromCoord(double x, int32_t s) { return x / spacing_of(s); }
 
 NAPA_EXPORT void ADWrapper_GetFrameAsString(double x, int32_t s, void *text)
 {
     char buf[64];
-    (void)s;
-    snprintf(buf, sizeof buf, "%g", x);
+    snprintf(buf, sizeof buf, "%g", x / spacing_of(s));
     napa_st_put(text, buf);
 }
 
 NAPA_EXPORT void ADWrapper_GetFrameSpacingChanges(int32_t s, int32_t *fnr, float *sp, int32_t *nr, int32_t nmax)
 {
-    (void)s; (void)fnr; (void)sp; (void)nmax;
     *nr = 0;
+    if (ADWrapper_FrameSystemDefined(s) && nmax > 0) {
+        fnr[0] = 0;
+        sp[0] = (float)spacing[s];
+        *nr = 1;
+    }
 }
 
 NAPA_EXPORT int32_t ADWrapper_GetSoldemexTimeUTC(void) { return (int32_t)(time(NULL) + EPOCH_1970); }

@@ -3,6 +3,7 @@
  * napaapi.c): open and close the host, open a project. Open sets the open flag
  * and answers a run id; it checks no user, password or licence (the stand-in
  * makes no licence decision). A test may set the ecode of the next open.
+ * OpenProject opens a project a test stored (project.c) by name or path.
  */
 #include <stdio.h>
 #include <string.h>
@@ -55,10 +56,19 @@ NAPA_EXPORT void APIWrapper_CloseSoldemex(const char *p0, int32_t *ecode)
     *ecode = 0;
 }
 
+/* ecode 1 when no stored project has that name or path, or no such version */
 NAPA_EXPORT void APIWrapper_OpenProject(const char *name, const char *ver, const char *options, int32_t *ecode)
 {
+    int i = napa_project_find(name ? name : ""), k = 1;
     (void)options;
-    snprintf(project, sizeof project, "%s", name ? name : "");
-    snprintf(version, sizeof version, "%s", ver ? ver : "");
+    while (i >= 0 && napa_project_version(i, k)[0] && strcmp(napa_project_version(i, k), ver ? ver : "") != 0)
+        k++;
+    if (i < 0 || !napa_project_version(i, k)[0]) {
+        *ecode = 1;
+        return;
+    }
+    snprintf(project, sizeof project, "%s", napa_project_name(i));
+    snprintf(version, sizeof version, "%s", ver);
+    napa_project_opened();
     *ecode = 0;
 }

@@ -105,9 +105,14 @@ static void sf_open(napa_sf *a)
 
 static void sf_opened(napa_sf *a) { napa_sf_ret_num(a, DBWrapper_IsDbUnitAssigned((int32_t)napa_sf_num(a, 1))); }
 
+/* unit 1 (the project file) of an open project is its stored path */
 static void sf_filename(napa_sf *a)
 {
     int32_t unit = (int32_t)napa_sf_num(a, 1);
+    if (unit == 1 && napa_project()[0]) {
+        napa_sf_ret_str(a, napa_project_path(napa_project_find(napa_project())));
+        return;
+    }
     napa_sf_ret_str(a, unit_ok(unit) ? unit_path[unit] : "");
 }
 

@@ -1,7 +1,8 @@
 /*
  * mn.c - MNWrapper group of the plain stand-in of the native host (see
  * napaapi.c): open flag, event registrations (counted per event), the current
- * project, and the MN service functions (subsystem 10).
+ * project, and the MN service functions (subsystem 10). The projects and their
+ * versions are the ones a test stored (project.c).
  */
 #include <string.h>
 #include "napaapi.h"
@@ -12,7 +13,7 @@ NAPA_EXPORT void MNWrapper_RegisterEvent(int32_t ev) { napa_event_register(ev, 1
 
 NAPA_EXPORT void MNWrapper_UnRegisterEvent(int32_t ev) { napa_event_register(ev, -1); }
 
-NAPA_EXPORT int32_t MNWrapper_GetPRFlag(void) { return napa_project()[0] != 0; }
+NAPA_EXPORT int32_t MNWrapper_GetPRFlag(void) { return napa_project_flag(); }
 
 NAPA_EXPORT int32_t MNWrapper_IsDb5Active(void) { return 0; }
 
@@ -25,29 +26,55 @@ NAPA_EXPORT int32_t MNWrapper_AssignDataBase(const char *project, int32_t unit, 
     return 0;
 }
 
-NAPA_EXPORT void MNWrapper_CloseCurrentProject(int32_t whole) { (void)whole; napa_close_project(); }
+/* closing also leaves the version (event MN_EXITVERSION, 100015) */
+NAPA_EXPORT void MNWrapper_CloseCurrentProject(int32_t whole)
+{
+    (void)whole;
+    napa_close_project();
+    napaapi_stub_FireEvent(100015, 0);
+}
 
-/* PROJECT / VERSION / DEFAULTVERSION: the current names ("" without a project) */
-static void sf_project(napa_sf *a) { napa_sf_ret_str(a, napa_project()); }
+/* PROJECT(): the current name ("" without a project); PROJECT(aspect [, project by name or
+ * path]): "PATH" its file, "ID" its name, "VER" its default version */
+static void sf_project(napa_sf *a)
+{
+    const char *aspect = napa_sf_str(a, 1);
+    int i = napa_project_find(a->n > 1 ? napa_sf_str(a, 2) : napa_project());
+    if (a->n == 0)
+        napa_sf_ret_str(a, napa_project());
+    else if (strcmp(aspect, "PATH") == 0)
+        napa_sf_ret_str(a, napa_project_path(i));
+    else if (strcmp(aspect, "VER") == 0)
+        napa_sf_ret_str(a, napa_project_version(i, 1));
+    else
+        napa_sf_ret_str(a, napa_project_name(i));
+}
+
+/* VERSION: the current version; DEFAULTVERSION: the default of the current project */
 static void sf_version(napa_sf *a) { napa_sf_ret_str(a, napa_version()); }
+static void sf_defaultversion(napa_sf *a) { napa_sf_ret_str(a, napa_project_version(napa_project_find(napa_project()), 1)); }
 
-/* PROJECTEXISTS(project [, version]): only the open project is known */
+/* PROJECTEXISTS(project [, version]): a stored project (with that version) */
 static void sf_projectexists(napa_sf *a)
 {
-    int exists = napa_project()[0] && strcmp(napa_sf_str(a, 1), napa_project()) == 0;
-    if (exists && a->n > 1)
-        exists = strcmp(napa_sf_str(a, 2), napa_version()) == 0;
+    int i = napa_project_find(napa_sf_str(a, 1)), exists = i >= 0, k = 1;
+    if (exists && a->n > 1) {
+        while (napa_project_version(i, k)[0] && strcmp(napa_project_version(i, k), napa_sf_str(a, 2)) != 0)
+            k++;
+        exists = napa_project_version(i, k)[0] != 0;
+    }
     napa_sf_ret_num(a, exists);
 }
 
-/* VERSIONS(sel, project, strrec): the versions of the open project, written to strrec */
+/* VERSIONS(sel, project by name or path, strrec): its versions, written to strrec */
 static void sf_versions(napa_sf *a)
 {
     int32_t rec = napa_sf_handle(a, 3), n = 0;
-    if (napa_project()[0] && strcmp(napa_sf_str(a, 2), napa_project()) == 0) {
-        n = 1;
+    int i = napa_project_find(napa_sf_str(a, 2));
+    while (i >= 0 && napa_project_version(i, n + 1)[0]) {
+        n++;
         if (napa_is_rec(rec))
-            napa_rec_set_str(rec, 1, napa_version());
+            napa_rec_set_str(rec, n, napa_project_version(i, n));
     }
     napa_sf_ret_num(a, n);
 }
@@ -81,7 +108,7 @@ __attribute__((constructor)) static void register_mn_sfs(void)
 {
     napa_sf_register("MN", "PROJECT", sf_project);
     napa_sf_register("MN", "VERSION", sf_version);
-    napa_sf_register("MN", "DEFAULTVERSION", sf_version);
+    napa_sf_register("MN", "DEFAULTVERSION", sf_defaultversion);
     napa_sf_register("MN", "PROJECTEXISTS", sf_projectexists);
     napa_sf_register("MN", "VERSIONS", sf_versions);
     napa_sf_register("MN", "GENEVENT", sf_genevent);

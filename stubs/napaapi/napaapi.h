@@ -40,6 +40,14 @@ const char *napa_project(void);   /* current project, "" if none (api.c) */
 const char *napa_version(void);
 void napa_close_project(void);
 
+/* ---- projects a test stored (project.c) ---- */
+int napa_project_find(const char *name_or_path);  /* index, -1 if not stored */
+const char *napa_project_name(int i);
+const char *napa_project_path(int i);
+const char *napa_project_version(int i, int k);   /* k-th version (1 = default), "" past the last */
+int32_t napa_project_opened(void);                /* counts an open, answers the new flag */
+int32_t napa_project_flag(void);                  /* PRFLAG: 0 without a project, else changes on each open */
+
 /* ---- out text: the C# StringTransporter struct ---- */
 typedef struct { int32_t nchars; char data[1025]; } napa_st;
 void napa_st_put(void *transporter, const char *text);

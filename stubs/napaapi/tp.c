@@ -22,7 +22,7 @@
 #include "napaapi.h"
 
 #define TP 19
-#define TP_E_REF 19200  /* not a table handle */
+#define TP_E_REF 19703  /* reference to a non-existent table */
 #define TP_E_ARG 19201  /* no such column, line or table */
 #define REC_DSTAT 97
 #define REC_VALUE 100
@@ -566,8 +566,50 @@ static void sf_write(napa_sf *a)
     napa_sf_ret_num(a, 0);
 }
 
+/* the runtime table named by argument i (a name or a handle), 0 (raised) if none */
+static int32_t sf_table(napa_sf *a, int32_t i)
+{
+    int32_t h = 0;
+    if (napa_sf_type(a, i) == 2) {
+        int32_t d;
+        TPWrapper_GetTableRefnr(napa_sf_str(a, i), &h, &d);
+    } else
+        h = (int32_t)napa_sf_num(a, i);
+    return tab_desc(h) ? h : 0;
+}
+
+/* DMR(table) -> the table's description */
+static void sf_dmr(napa_sf *a)
+{
+    int32_t h = sf_table(a, 1);
+    if (h)
+        napa_sf_ret_obj(a, tabs[h - 1].desc);
+}
+
+/* REMOVE(table): the table leaves run time */
+static void sf_remove(napa_sf *a)
+{
+    int32_t h = sf_table(a, 1);
+    if (h) {
+        TPWrapper_RemoveTable(h, NULL, NULL, "");
+        napa_sf_ret_num(a, 0);
+    }
+}
+
+/* EVENTS(level) -> the previous level of table messaging (kept, not acted on) */
+static void sf_events(napa_sf *a)
+{
+    static int32_t level = 1;
+    int32_t previous = level;
+    level = (int32_t)napa_sf_num(a, 1);
+    napa_sf_ret_num(a, previous);
+}
+
 __attribute__((constructor)) static void tp_register(void)
 {
+    napa_sf_register("TP", "DMR", sf_dmr);
+    napa_sf_register("TP", "REMOVE", sf_remove);
+    napa_sf_register("TP", "EVENTS", sf_events);
     napa_sf_register("TP", "READ", sf_read);
     napa_sf_register("TP", "WRITE", sf_write);
 }

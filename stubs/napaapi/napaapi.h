@@ -107,6 +107,10 @@ double napa_curve_length_to(const double *xyz, int32_t n, double k);
 double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
 
+/* ---- quantities (quantity.c) ---- */
+int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q/x" too) */
+const char *napa_qnt_sym(int32_t nr);  /* its symbol, "" if none */
+
 /* ---- service functions ----
  * Arguments are elements 1..n of three records (types INT, numbers REAL,
  * strings STRING); a type 1 = number, 2 = string, else a handle. The result

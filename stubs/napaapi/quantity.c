@@ -46,6 +46,34 @@ const napa_qnt *napa_qnt_by_nr(int32_t nr)
     return NULL;
 }
 
+/* the record number of a quantity: its NR above, else a number given to the
+ * symbol at its first use (1001 up), so that values can be stored under any symbol */
+static char given[512][40];
+static int ngiven;
+
+int32_t napa_qnt_nr(const char *sym)
+{
+    const napa_qnt *q = napa_qnt_find(sym);
+    if (q)
+        return q->nr;
+    for (int i = 0; i < ngiven; i++)
+        if (strcasecmp(given[i], sym) == 0)
+            return 1001 + i;
+    if (ngiven == 512 || strlen(sym) >= sizeof given[0])
+        return -1;
+    strcpy(given[ngiven], sym);
+    return 1001 + ngiven++;
+}
+
+/* the symbol of a record number, "" if none */
+const char *napa_qnt_sym(int32_t nr)
+{
+    const napa_qnt *q = napa_qnt_by_nr(nr);
+    if (q)
+        return q->sym;
+    return nr > 1000 && nr <= 1000 + ngiven ? given[nr - 1001] : "";
+}
+
 /* record type of the quantity's values: INT 1, CHAR 3, else REAL 2 */
 int32_t napa_qnt_type(const napa_qnt *q)
 {

@@ -1,54 +1,324 @@
 /*
- * st.c - STWrapper group (steel model) of the plain stand-in of the native host
- * (see napaapi.c). The stand-in holds no steel model: loading and updating do
- * nothing, indexes and quantities answer 0 (quantity type 0, text ""), ids
- * answer "", selections find nothing and the caller's buffers stay as given.
+ * st.c - STWrapper group and ST service functions (subsystem 24) of the plain
+ * stand-in of the native host (see napaapi.c). It holds no steel model and
+ * computes nothing of one: it answers from the descriptions stored under
+ * these names.
+ *   - The steel model: the description named by LoadSteelModel (at first
+ *     "STR*STEEL"); its STRING record 1 lists the main objects, and a main
+ *     object's index (also its engine index) is its place in that list.
+ *   - An object (main object "DECK1", child "S:1/DECK1", profile "FB*100*10"):
+ *     the description "ST:<id>". Record NR(Q) holds quantity Q (REAL a number,
+ *     INT an integer, STRING a text), NR as ADWrapper_GetRecordNumberOfQuantity
+ *     gives it; "Q/x" is stored as the record of "Q/x". Record NR("CSPROP") holds
+ *     the six cross-section values, NR("WEB") and NR("FLANGE") the directions.
+ *   - The children of main object MO are the stored "ST:<T>:<n>/<MO>".
+ *   - The common area: STA475 is a record of the engine indexes 1..n; any other
+ *     variable V is record NR(V) of the description "ST*COMMON", and so is the
+ *     current table of kind t (CURRENT) under "CURRENT/t".
+ * A selection lists the main objects, or the children of one type, whose
+ * stored quantity meets the criterion ("[-]Q=V" or "Q.P='V'"; empty: all) and
+ * whose stored XMIN..ZMAX box meets the box of the last "LIM" command.
  */
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
 #include "napaapi.h"
 
+#define ST 24
 #define U(x) (void)(x)
 
-static void no_quantity(int32_t *ival, double *rval, void *sval, int32_t *type)
+static char model_name[256] = "STR*STEEL";
+static int has_lim;
+static double lim[6];
+
+static int32_t mo_list(void)
 {
+    int32_t m = napa_desc_find(model_name);
+    return m ? napa_rec_get(m, 1, 1) : 0;
+}
+
+static int32_t mo_count(void)
+{
+    int32_t r = mo_list();
+    return r ? napa_rec_size(r) : 0;
+}
+
+static const char *mo_name(int32_t ia)
+{
+    const char *s = ia >= 1 && ia <= mo_count() ? napa_rec_str(mo_list(), ia) : NULL;
+    return s ? s : "";
+}
+
+static int32_t mo_index(const char *name)
+{
+    for (int32_t i = 1; i <= mo_count(); i++)
+        if (strcmp(mo_name(i), name) == 0)
+            return i;
+    return 0;
+}
+
+static int32_t obj(const char *id)
+{
+    char buf[300];
+    snprintf(buf, sizeof buf, "ST:%s", id);
+    return napa_desc_find(buf);
+}
+
+static int32_t child(const char *t, int32_t ind, int32_t ia)
+{
+    char buf[300];
+    snprintf(buf, sizeof buf, "%s:%d/%s", t, ind, mo_name(ia));
+    return obj(buf);
+}
+
+/* the record of quantity qnt (with pattern qual) of description d, 0 if none or empty */
+static int32_t qrec(int32_t d, int32_t qnt, const char *qual)
+{
+    char buf[100];
+    if (qual && qual[0]) {
+        snprintf(buf, sizeof buf, "%s/%s", napa_qnt_sym(qnt), qual);
+        qnt = napa_qnt_nr(buf);
+    }
+    int32_t r = d ? napa_rec_get(d, qnt, 1) : 0;
+    return r && napa_rec_size(r) > 0 ? r : 0;
+}
+
+static int32_t named(int32_t d, const char *q) { return qrec(d, napa_qnt_nr(q), ""); }
+
+static double num(int32_t d, const char *q, double none)
+{
+    int32_t r = named(d, q);
+    if (!r)
+        return none;
+    return napa_rec_type(r) == NAPA_INT ? (double)napa_rec_int(r, 1) : napa_rec_real(r, 1);
+}
+
+/* type -2 a number, -1 an integer, 0 an empty text, > 0 a text, -9 no value */
+static void answer(int32_t d, int32_t qnt, const char *qual, int32_t *ival, double *rval, void *sval, int32_t *type)
+{
+    int32_t r = qrec(d, qnt, qual);
     *ival = 0;
     *rval = 0;
     napa_st_put(sval, "");
-    *type = 0;
+    *type = -9;
+    if (!r)
+        return;
+    if (napa_rec_type(r) == NAPA_REAL) {
+        *rval = napa_rec_real(r, 1);
+        *type = -2;
+    } else if (napa_rec_type(r) == NAPA_INT) {
+        *ival = (int32_t)napa_rec_int(r, 1);
+        *type = -1;
+    } else {
+        const char *s = napa_rec_str(r, 1);
+        napa_st_put(sval, s ? s : "");
+        *type = s ? (int32_t)strlen(s) : 0;
+    }
 }
 
-#define QUANTITY(name) \
+#define QUANTITY(name, t) \
     NAPA_EXPORT void STWrapper_##name(int32_t ia, int32_t ind, int32_t qnt, const char *qual, int32_t *ival, \
                                       double *rval, void *sval, int32_t *type) \
     { \
-        U(ia); U(ind); U(qnt); U(qual); \
-        no_quantity(ival, rval, sval, type); \
+        answer(child(t, ind, ia), qnt, qual, ival, rval, sval, type); \
     }
 
-QUANTITY(GetBracketQuantity)
-QUANTITY(GetCutoutQuantity)
-QUANTITY(GetHoleQuantity)
-QUANTITY(GetOpeningQuantity)
-QUANTITY(GetPlateQuantity)
-QUANTITY(GetSeamQuantity)
-QUANTITY(GetStiffenerQuantity)
+QUANTITY(GetBracketQuantity, "B")
+QUANTITY(GetCutoutQuantity, "C")
+QUANTITY(GetHoleQuantity, "H")
+QUANTITY(GetOpeningQuantity, "O")
+QUANTITY(GetPlateQuantity, "P")
+QUANTITY(GetSeamQuantity, "V")
+QUANTITY(GetStiffenerQuantity, "S")
 
 NAPA_EXPORT void STWrapper_GetMainObjectQuantity(int32_t ia, int32_t qnt, const char *qual, int32_t *ival, double *rval,
                                                  void *sval, int32_t *type)
 {
-    U(ia); U(qnt); U(qual);
-    no_quantity(ival, rval, sval, type);
+    answer(obj(mo_name(ia)), qnt, qual, ival, rval, sval, type);
 }
 
-NAPA_EXPORT void STWrapper_CurveLimitation(int32_t ia, int32_t *curve, const char *name) { U(ia); U(curve); U(name); }
+/* "T:n/MO" into its parts; a plain main object name gives type "M", n 0 */
+static int parse(const char *id, char *t, int32_t *ia, int32_t *ind)
+{
+    const char *colon = strchr(id, ':'), *slash = strchr(id, '/');
+    *ind = 0;
+    strcpy(t, "M");
+    if (colon && slash && colon < slash && colon - id < 3) {
+        memcpy(t, id, colon - id);
+        t[colon - id] = 0;
+        *ind = atoi(colon + 1);
+        *ia = mo_index(slash + 1);
+        return *ia && *ind > 0 && obj(id);
+    }
+    *ia = mo_index(id);
+    return *ia != 0;
+}
 
-NAPA_EXPORT double STWrapper_GetAngle(int32_t ia, int32_t ist, double k) { U(ia); U(ist); U(k); return 0; }
+NAPA_EXPORT void STWrapper_IndexFromStid(const char *id, void *name, int32_t *ia, void *type, int32_t *ind, int32_t c)
+{
+    char t[4];
+    U(c);
+    int ok = parse(id, t, ia, ind);
+    napa_st_put(name, ok ? mo_name(*ia) : "");
+    napa_st_put(type, ok ? t : "");
+    if (!ok) {
+        *ia = *ind = 0;
+        napa_raise(3, 12002, ST, "no such steel object");
+    }
+}
+
+NAPA_EXPORT void STWrapper_IndexFromStidSimple(const char *id, int32_t *ia, int32_t *ind)
+{
+    char t[4];
+    if (!parse(id, t, ia, ind)) {
+        *ia = *ind = 0;
+        napa_raise(3, 12002, ST, "no such steel object");
+    }
+}
+
+NAPA_EXPORT void STWrapper_StidFromIndex(int32_t ia, const char *type, int32_t ind, void *id, int32_t c)
+{
+    char buf[300];
+    U(c);
+    snprintf(buf, sizeof buf, "%s:%d/%s", type, ind, mo_name(ia));
+    napa_st_put(id, buf);
+}
+
+NAPA_EXPORT int32_t STWrapper_MainobjectIndex(const char *name)
+{
+    int32_t i = mo_index(name);
+    if (!i)
+        napa_raise(3, 1002, ST, "no such main object");
+    return i;
+}
+
+/* "[-]Q=V" or "Q.P='V'" against the stored value; an empty criterion meets all */
+static int meets(int32_t d, const char *crit)
+{
+    char q[100], v[200];
+    const char *eq = strchr(crit, '=');
+    if (!crit[0])
+        return 1;
+    if (!eq)
+        return 0;
+    if (crit[0] == '-')
+        crit++;
+    snprintf(q, sizeof q, "%.*s", (int)(eq - crit), crit);
+    char *dot = strchr(q, '.');
+    if (dot)
+        *dot = '/';
+    snprintf(v, sizeof v, "%s", eq + 1);
+    if (v[0] == '\'' && strlen(v) > 1) {
+        memmove(v, v + 1, strlen(v));
+        v[strlen(v) - 1] = 0;
+    }
+    int32_t r = named(d, q);
+    if (!r)
+        return 0;
+    if (napa_rec_type(r) == NAPA_STRING) {
+        const char *s = napa_rec_str(r, 1);
+        return s && strcmp(s, v) == 0;
+    }
+    return num(d, q, 0) == atof(v);
+}
+
+static int in_lim(int32_t d)
+{
+    static const char *q[6] = {"XMIN", "XMAX", "YMIN", "YMAX", "ZMIN", "ZMAX"};
+    if (!has_lim || !named(d, "XMIN"))
+        return 1;
+    for (int i = 0; i < 6; i += 2)
+        if (num(d, q[i], 0) > lim[i + 1] || num(d, q[i + 1], 0) < lim[i])
+            return 0;
+    return 1;
+}
+
+NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mcrit, int32_t *mseld, const char *scrit,
+                                              int32_t *sseld, const char *type, float *box, int32_t saxis, double sq,
+                                              int32_t *list, const char *opt)
+{
+    U(mseld); U(sseld); U(box); U(saxis); U(sq); U(opt);
+    int32_t n = napa_rec_size(*list);
+    if (strcmp(type, "M") == 0) {
+        for (int32_t i = 1; i <= mo_count(); i++) {
+            int32_t d = obj(mo_name(i));
+            if ((!source[0] || strcmp(source, mo_name(i)) == 0) && meets(d, mcrit) && in_lim(d))
+                napa_rec_set_str(*list, ++n, mo_name(i));
+        }
+        return;
+    }
+    size_t tl = strlen(type);
+    for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+        const char *name = napa_desc_name(d), *slash = strchr(name, '/');
+        if (strncmp(name, "ST:", 3) || strncmp(name + 3, type, tl) || name[3 + tl] != ':' || !slash)
+            continue;
+        if ((!source[0] || strcmp(slash + 1, source) == 0) && mo_index(slash + 1) && meets(d, scrit) && in_lim(d))
+            napa_rec_set_str(*list, ++n, name + 3);
+    }
+}
+
+/* STA475: a record of the engine indexes 1..n; else record NR(id) of ST*COMMON */
+NAPA_EXPORT void STWrapper_VarFromCommonArea(const char *id, int32_t *ival, double *r, void *str, int32_t *type)
+{
+    *ival = 0;
+    *r = 0;
+    napa_st_put(str, "");
+    *type = 0;
+    if (strcmp(id, "STA475") == 0) {
+        int32_t d = napa_desc_find("ST*STA475");
+        if (!d)
+            d = napa_desc_create("ST*STA475", 0);
+        int32_t rec = napa_rec_get(d, 1, 1);
+        if (!rec)
+            rec = napa_rec_create(d, 1, NAPA_INT, 0, -1);
+        napa_rec_resize(rec, mo_count());
+        for (int32_t i = 1; i <= mo_count(); i++)
+            napa_rec_set_int(rec, i, i);
+        *r = rec;
+        *type = 2;
+        return;
+    }
+    int32_t rec = named(napa_desc_find("ST*COMMON"), id);
+    if (!rec)
+        return;
+    if (napa_rec_type(rec) == NAPA_STRING) {
+        napa_st_put(str, napa_rec_str(rec, 1));
+        *type = 3;
+    } else {
+        *r = napa_rec_type(rec) == NAPA_INT ? (double)napa_rec_int(rec, 1) : napa_rec_real(rec, 1);
+        *type = 2;
+    }
+}
+
+static void reals(int32_t d, const char *q, float *out, int n)
+{
+    int32_t r = named(d, q);
+    for (int i = 0; i < n; i++)
+        out[i] = r && i < napa_rec_size(r) ? (float)napa_rec_real(r, i + 1) : 0;
+}
 
 NAPA_EXPORT int32_t STWrapper_GetCSProperties(const char *str, double tc, double tca, int32_t ia, int32_t ist,
                                               int32_t axis, double q, float *result, const char *opt)
 {
-    U(str); U(tc); U(tca); U(ia); U(ist); U(axis); U(q); U(result); U(opt);
+    U(tc); U(tca); U(axis); U(q); U(opt);
+    reals(str[0] ? obj(str) : child("S", ist, ia), "CSPROP", result, 6);
     return 0;
 }
+
+NAPA_EXPORT double STWrapper_GetAngle(int32_t ia, int32_t ist, double k)
+{
+    U(k);
+    return num(child("S", ist, ia), "ANGLE", 0);
+}
+
+NAPA_EXPORT void STWrapper_StiffenerDirection(int32_t ia, int32_t ist, double k, float *v, float *vf)
+{
+    U(k);
+    reals(child("S", ist, ia), "WEB", v, 3);
+    reals(child("S", ist, ia), "FLANGE", vf, 3);
+}
+
+NAPA_EXPORT void STWrapper_CurveLimitation(int32_t ia, int32_t *curve, const char *name) { U(ia); U(curve); U(name); }
 
 NAPA_EXPORT void STWrapper_GetGeometryOfObject(const char *id, int32_t *list, int32_t *result, int32_t axis, double q,
                                                const char *type, const char *opt)
@@ -65,45 +335,20 @@ NAPA_EXPORT int32_t STWrapper_GetStiffenerByPoint(int32_t ia, float *p, double t
     return 0;
 }
 
-NAPA_EXPORT void STWrapper_IndexFromStid(const char *id, void *name, int32_t *ia, void *type, int32_t *ind, int32_t c)
-{
-    U(id); U(c);
-    napa_st_put(name, "");
-    napa_st_put(type, "");
-    *ia = *ind = 0;
-}
-
-NAPA_EXPORT void STWrapper_IndexFromStidSimple(const char *id, int32_t *ia, int32_t *ind) { U(id); *ia = *ind = 0; }
-
 NAPA_EXPORT void STWrapper_InitSteel(void) {}
 
 NAPA_EXPORT void STWrapper_Initialize(int32_t opt) { U(opt); }
 
 NAPA_EXPORT int32_t STWrapper_IsTableUsedByST(int32_t *descr, int32_t type) { U(descr); U(type); return 0; }
 
-NAPA_EXPORT void STWrapper_LoadSteelModel(const char *name, const char *opt) { U(name); U(opt); }
-
-NAPA_EXPORT int32_t STWrapper_MainobjectIndex(const char *name) { U(name); return 0; }
+NAPA_EXPORT void STWrapper_LoadSteelModel(const char *name, const char *opt)
+{
+    U(opt);
+    if (name[0])
+        snprintf(model_name, sizeof model_name, "%s", name);
+}
 
 NAPA_EXPORT int32_t STWrapper_RecordLimitation(int32_t ia, int32_t p1) { U(ia); U(p1); return 0; }
-
-NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mcrit, int32_t *mseld, const char *scrit,
-                                              int32_t *sseld, const char *type, float *lim, int32_t saxis, double sq,
-                                              int32_t *list, const char *opt)
-{
-    U(source); U(mcrit); U(mseld); U(scrit); U(sseld); U(type); U(lim); U(saxis); U(sq); U(list); U(opt);
-}
-
-NAPA_EXPORT void STWrapper_StidFromIndex(int32_t ia, const char *type, int32_t ind, void *id, int32_t c)
-{
-    U(ia); U(type); U(ind); U(c);
-    napa_st_put(id, "");
-}
-
-NAPA_EXPORT void STWrapper_StiffenerDirection(int32_t ia, int32_t ist, double k, float *v, float *vf)
-{
-    U(ia); U(ist); U(k); U(v); U(vf);
-}
 
 NAPA_EXPORT void STWrapper_Tidy(int32_t c) { U(c); }
 
@@ -111,11 +356,110 @@ NAPA_EXPORT void STWrapper_UpdateIndeces(void) {}
 
 NAPA_EXPORT void STWrapper_UpdateModel(int32_t *nlist, const char *opt) { U(nlist); U(opt); }
 
-NAPA_EXPORT void STWrapper_VarFromCommonArea(const char *id, int32_t *ival, double *r, void *str, int32_t *type)
+/* ---- service functions ---- */
+
+/* CURRENT("A"): the model (error 24088 when it is not stored); else ST*COMMON's "CURRENT/t" */
+static void sf_current(napa_sf *a)
 {
-    U(id);
-    *ival = 0;
-    *r = 0;
-    napa_st_put(str, "");
-    *type = 0;
+    char q[40];
+    const char *t = napa_sf_str(a, 1);
+    if (strcmp(t, "A") == 0) {
+        if (!napa_desc_find(model_name))
+            napa_raise(3, 24088, ST, "no current steel model");
+        else
+            napa_sf_ret_str(a, model_name);
+        return;
+    }
+    snprintf(q, sizeof q, "CURRENT/%s", t);
+    int32_t r = named(napa_desc_find("ST*COMMON"), q);
+    const char *s = r ? napa_rec_str(r, 1) : NULL;
+    napa_sf_ret_str(a, s ? s : "");
+}
+
+/* COMMAND: "LIM x0 x1 y0 y1 z0 z1" limits the selections, "LIM CANCEL" ends that */
+static void sf_command(napa_sf *a)
+{
+    const char *c = napa_sf_str(a, 1);
+    if (strncmp(c, "LIM ", 4) == 0)
+        has_lim = sscanf(c + 4, "%lf %lf %lf %lf %lf %lf", &lim[0], &lim[1], &lim[2], &lim[3], &lim[4], &lim[5]) == 6;
+    napa_sf_ret_num(a, 0);
+}
+
+/* PSIDE(stid, side): the stored "PSIDE/side" */
+static void sf_pside(napa_sf *a)
+{
+    char q[40];
+    snprintf(q, sizeof q, "PSIDE/%s", napa_sf_str(a, 2));
+    napa_sf_ret_num(a, num(obj(napa_sf_str(a, 1)), q, 0));
+}
+
+/* PDATA(profile, "Q"): the stored Q; PDATA(profile, n): field n of the id split at STPDEL
+ * (0 the text before the first delimiter, n >= 1 the number after the n-th) */
+static void sf_pdata(napa_sf *a)
+{
+    const char *p = napa_sf_str(a, 1);
+    if (napa_sf_type(a, 2) == 2) {
+        napa_sf_ret_num(a, num(obj(p), napa_sf_str(a, 2), 0));
+        return;
+    }
+    int n = (int)napa_sf_num(a, 2);
+    int32_t r = named(napa_desc_find("ST*COMMON"), "STPDEL");
+    const char *del = r ? napa_rec_str(r, 1) : NULL;
+    if (!del || !del[0])
+        del = "*";
+    const char *s = p;
+    for (int i = 0; i < n && s; i++) {
+        s = strstr(s, del);
+        if (s)
+            s += strlen(del);
+    }
+    if (n > 0) {
+        napa_sf_ret_num(a, s ? atof(s) : 0);
+        return;
+    }
+    const char *e = strstr(p, del);
+    char buf[256];
+    snprintf(buf, sizeof buf, "%.*s", e ? (int)(e - p) : (int)strlen(p), p);
+    napa_sf_ret_str(a, buf);
+}
+
+/* LQ(stid, record): the symbols of the quantities stored for the object */
+static void sf_lq(napa_sf *a)
+{
+    int32_t d = obj(napa_sf_str(a, 1)), out = napa_sf_handle(a, 2), n = 0;
+    for (int32_t r = d ? napa_rec_first(d) : 0; r; r = napa_rec_next(r))
+        if (napa_qnt_sym(napa_rec_number(r))[0])
+            napa_rec_set_str(out, ++n, napa_qnt_sym(napa_rec_number(r)));
+    napa_sf_ret_num(a, n);
+}
+
+/* UNSSPAN(name, desc, rec, opt): the stored number of unsupported spans */
+static void sf_unsspan(napa_sf *a) { napa_sf_ret_num(a, num(obj(napa_sf_str(a, 1)), "UNSSPAN", 0)); }
+
+/* TPL CONNTYPE(name, nname, rec, work, opt): the stored INT record "CONN/<nname>" of the main
+ * object, [surface type, curve type], goes to rec; the count is 1, 0 when none is stored */
+static void sf_conntype(napa_sf *a)
+{
+    char q[300];
+    snprintf(q, sizeof q, "CONN/%s", napa_sf_str(a, 2));
+    int32_t r = named(obj(napa_sf_str(a, 1)), q), out = napa_sf_handle(a, 3);
+    if (r)
+        for (int32_t i = 1; i <= napa_rec_size(r); i++)
+            napa_rec_set_int(out, i, napa_rec_int(r, i));
+    napa_sf_ret_num(a, r ? 1 : 0);
+}
+
+/* TPL CONNLINE(name, nname, rname, opt): 0, no connection line is stored */
+static void sf_connline(napa_sf *a) { napa_sf_ret_num(a, 0); }
+
+__attribute__((constructor)) static void register_st_sfs(void)
+{
+    napa_sf_register("ST", "CURRENT", sf_current);
+    napa_sf_register("ST", "COMMAND", sf_command);
+    napa_sf_register("ST", "PSIDE", sf_pside);
+    napa_sf_register("ST", "PDATA", sf_pdata);
+    napa_sf_register("ST", "LQ", sf_lq);
+    napa_sf_register("ST", "UNSSPAN", sf_unsspan);
+    napa_sf_register("TPL", "CONNTYPE", sf_conntype);
+    napa_sf_register("TPL", "CONNLINE", sf_connline);
 }

@@ -1,9 +1,13 @@
 using System;
+using System.IO;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Soldemex;
 using Soldemex.Legacy;
+using Soldemex.Debugging.DM;
 using Soldemex.Legacy.NativeAccess;
+using Soldemex.Legacy.NativeAccess.Events;
 using Xunit;
 
 namespace GartaVia.Tests
@@ -21,6 +25,36 @@ namespace GartaVia.Tests
 
         [DllImport("napaapi")]
         private static extern void napaapi_stub_SetNextOpenError(int ecode);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_RegisteredCallbackCount();
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_Reset();
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_EventRefCount(int ev);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_FireEvent(int ev, SoldemexPointer pardes);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_WriteToConsole(string text, int listclass);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_DebugLogSetDetailLevel(int level);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_DebugLogStartSection(string name, int level);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_DebugLogWriteAttribute(string name, string value, int level);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_DebugLogEndSection(string name, int level);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_DMWatcher(string op, int reference, int access);
 
         [Fact]
         public void OpensAndClosesTheEngineOnTheThreadThatOpenedIt()
@@ -53,6 +87,37 @@ namespace GartaVia.Tests
             Assert.Equal("Soldemex is not opened.", closed.Message);
         }
     
+        [Fact]
+        public void OpensAndClosesThroughTheSoldemexFactory()
+        {
+            var soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
+            Assert.Same(soldemex, SoldemexFactory.DefaultInstance);
+            Assert.False(soldemex.IsOpen());
+            var paras = new C5.HashDictionary<object, object>();
+            paras.Add(NativeSoldemex.LICENSE_FILE, "licence");
+            paras.Add(NativeSoldemex.SYSDB, "sysdb");
+            paras.Add(NativeSoldemex.NAPADB, "napadb");
+            paras.Add(NativeSoldemex.IOF, "iof");
+            Assert.Throws<MissingParameterException>(() => soldemex.Open(paras));
+
+            paras.Add(NativeSoldemex.USERID, "tester");
+            soldemex.Open(paras);
+            try
+            {
+                Assert.True(soldemex.IsOpen());
+                Assert.StartsWith("TESTER", soldemex.RunID);
+                Assert.Equal(1, napaapi_stub_EventRefCount(SoldemexNativeEventArgs.MN_OPENPROJECT));
+                Assert.Throws<InvalidOperationException>(() => soldemex.Open(paras));
+            }
+            finally
+            {
+                soldemex.Close();
+            }
+            Assert.False(soldemex.IsOpen());
+            Assert.False(APIExt.IsSoldemexOpened);
+            Assert.Equal(0, napaapi_stub_EventRefCount(SoldemexNativeEventArgs.MN_OPENPROJECT));
+        }
+
         [Fact]
         public void HostErrorsBecomeSoldemexNativeExceptionsWithTheirMessage()
         {
@@ -113,6 +178,104 @@ namespace GartaVia.Tests
                 DMWrapper.DeleteDescription(d);
                 Assert.False(DMWrapper.CheckReferenceNumber(d));
                 Assert.Equal(SoldemexPointer.None, DMWrapper.FindDescription("NATIVE_RECORDS"));
+            }
+        }
+    
+        [Fact]
+        public void TheStartRegistersEveryProxyOfTheAssemblyWithTheHost()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(NativeEventDispatcher).TypeHandle);
+            using (new Engine())
+            {
+                // 26 proxy callbacks of GartaViaSoldemexAssemblyInitializer and the 3 of the event dispatcher
+                Assert.Equal(29, napaapi_stub_RegisteredCallbackCount());
+            }
+        }
+
+        [Fact]
+        public void AServiceFunctionAnswersThroughServiceFunctionUtil()
+        {
+            using (new Engine())
+            {
+                Assert.Equal(0, DB.Exists("NATIVE_SF"));
+                SoldemexPointer d = DMWrapper.CreateDescription("NATIVE_SF", -2);
+                Assert.Equal(1, DB.Exists("NATIVE_SF"));
+                DMWrapper.DeleteDescription(d);
+
+                var failed = Assert.Throws<SoldemexNativeException>(() => ServiceFunctionUtil.InvokePlain(12, "NOSUCH", 1));
+                Assert.Equal(SoldemexNativeException.OPERATION_FAILED, failed.SoldemexErrorCode);
+                Assert.Equal(19150, ((SoldemexNativeException)failed.InnerException).SoldemexErrorCode);
+            }
+        }
+
+        [Fact]
+        public void AHostEventReachesItsListener()
+        {
+            using (new Engine())
+            {
+                SoldemexNativeEventArgs got = null;
+                EventHandler<SoldemexNativeEventArgs> handler = (sender, e) => got = e;
+                NativeEventDispatcher.RegisterHandler(10001, handler);
+                Assert.Equal(1, napaapi_stub_EventRefCount(10001));
+
+                SoldemexPointer pardes = DMWrapper.CreateDescription("NATIVE_EVENT", 0);
+                SoldemexPointer types = DMWrapper.CreateRecord(pardes, 75002, SFConstants.TYPE_INT, 3, (SoldemexPointer)(-1L));
+                DMWrapper.PutIntArray(types, 1, 3, new[] { 1, 2, 0 });
+                SoldemexPointer numbers = DMWrapper.CreateRecord(pardes, 75003, SFConstants.TYPE_REAL, 3, (SoldemexPointer)(-1L));
+                DMWrapper.SetRealRecElement(numbers, 1, 2.5);
+                SoldemexPointer strings = DMWrapper.CreateRecord(pardes, 75004, SFConstants.TYPE_STRING, 3, (SoldemexPointer)(-1L));
+                DMWrapper.SetStringRecElement(strings, 2, "x");
+                Assert.Equal(1, napaapi_stub_FireEvent(10001, pardes));
+                DMWrapper.DeleteDescription(pardes);
+
+                Assert.Equal(10001, got.EventNumber);
+                Assert.Equal(new object[] { 2.5, "x" }, got.EventParameters);
+
+                NativeEventDispatcher.RemoveHandler(10001, handler);
+                Assert.Equal(0, napaapi_stub_EventRefCount(10001));
+
+                NativeConsoleWriteEventArgs line = null;
+                NativeEventDispatcher.ConsoleTextHandler writer = e => line = e;
+                NativeEventDispatcher.TextWrittenToConsole += writer;
+                napaapi_stub_WriteToConsole("hello", 1);
+                NativeEventDispatcher.TextWrittenToConsole -= writer;
+                Assert.Equal("hello", line.Text);
+            }
+        }
+
+        [Fact]
+        public void DebugLogWritesItsLogForTheHost()
+        {
+            if (Environment.GetEnvironmentVariable("TEMP") == null)
+                Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
+            using (new Engine())
+            {
+                napaapi_stub_DebugLogSetDetailLevel(1);
+                napaapi_stub_DebugLogStartSection("Calc", 1);
+                napaapi_stub_DebugLogWriteAttribute("a", "1", 1);
+                napaapi_stub_DebugLogStartSection("Hidden", 2);
+                napaapi_stub_DebugLogEndSection("Calc", 1);
+                napaapi_stub_DebugLogSetDetailLevel(0);
+            }
+            Assert.Equal(new[] { "<DebugLog>", "    <Calc a=\"1\"/>", "</DebugLog>" }, File.ReadAllLines(DebugLog.DebugFileName));
+        }
+
+        [Fact]
+        public void TheDMWatcherRecordsAnAccessForTheHost()
+        {
+            using (new Engine())
+            {
+                Assert.Equal(0, napaapi_stub_DMWatcher("Add", 4711, (int)AccessType.READ));
+                Assert.Equal(1, napaapi_stub_DMWatcher("IsWatched", 4711, 0));
+                Assert.Equal(1, napaapi_stub_DMWatcher("CheckAccessRight", 4711, (int)(AccessType.READ | AccessType.WRITE)));
+                Assert.Equal(0, napaapi_stub_DMWatcher("CheckAccessRight", 4711, (int)AccessType.WRITE));
+
+                napaapi_stub_DMWatcher("Add", 4711, (int)AccessType.READ);
+                Assert.Equal(new[] { 3, SoldemexNativeException.OPERATION_FAILED, 0 }, ER.GetErrorInfo(false));
+                ER.ResetErrorState();
+
+                Assert.Equal(1, napaapi_stub_Reset());
+                Assert.Equal(0, napaapi_stub_DMWatcher("IsWatched", 4711, 0));
             }
         }
     }

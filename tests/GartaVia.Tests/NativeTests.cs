@@ -215,8 +215,9 @@ namespace GartaVia.Tests
             {
                 SoldemexNativeEventArgs got = null;
                 EventHandler<SoldemexNativeEventArgs> handler = (sender, e) => got = e;
+                int registered = napaapi_stub_EventRefCount(10001);
                 NativeEventDispatcher.RegisterHandler(10001, handler);
-                Assert.Equal(1, napaapi_stub_EventRefCount(10001));
+                Assert.Equal(registered + 1, napaapi_stub_EventRefCount(10001));
 
                 SoldemexPointer pardes = DMWrapper.CreateDescription("NATIVE_EVENT", 0);
                 SoldemexPointer types = DMWrapper.CreateRecord(pardes, 75002, SFConstants.TYPE_INT, 3, (SoldemexPointer)(-1L));
@@ -232,7 +233,7 @@ namespace GartaVia.Tests
                 Assert.Equal(new object[] { 2.5, "x" }, got.EventParameters);
 
                 NativeEventDispatcher.RemoveHandler(10001, handler);
-                Assert.Equal(0, napaapi_stub_EventRefCount(10001));
+                Assert.Equal(registered, napaapi_stub_EventRefCount(10001));
 
                 NativeConsoleWriteEventArgs line = null;
                 NativeEventDispatcher.ConsoleTextHandler writer = e => line = e;

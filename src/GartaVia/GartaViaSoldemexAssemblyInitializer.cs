@@ -1,5 +1,6 @@
 using Soldemex;
 using Soldemex.Debugging.DM.NativeAPI;
+using Soldemex.Legacy.Jservicefunctions.Invoker;
 using Soldemex.Legacy.NativeAccess.NativeAPI;
 
 namespace GartaVia
@@ -26,6 +27,7 @@ namespace GartaVia
 			FortranGartaViaNativeToCsProxy.RegisterDelegatesToEnableCSCallsFromNativeCode();
 			DebugLogNativeToCsProxy. RegisterDelegatesToEnableCSCallsFromNativeCode();
 			CrashDumpLogNativeToCsProxy.RegisterDelegatesToEnableCSCallsFromNativeCode();
+			JSFInvokerNativeToCsProxy.RegisterDelegatesToEnableCSCallsFromNativeCode();
 		}
 	}
 }

@@ -17,7 +17,8 @@ static cb_jsf jsf_fn;
 
 NAPA_EXPORT void RegisterJSFInvoker_InvokeSFstatic(cb_jsf cb) { jsf_fn = cb; }
 
-/* SS.SF with its arguments in the three records; returns the error code, 0 when done */
+/* SS.SF with its arguments in the three records; returns the error code, 0 when done (a failure
+ * stays in the error state) */
 NAPA_EXPORT int32_t napaapi_stub_ScriptCallDotNet(const char *ss, const char *sf, int32_t types, int32_t nums,
                                                   int32_t strs)
 {
@@ -32,8 +33,8 @@ NAPA_EXPORT int32_t napaapi_stub_ScriptCallDotNet(const char *ss, const char *sf
 
 /* the script line SS.SF(a1, ..., an): an argument that reads wholly as a number goes in as a
  * number, any other as a string. Writes the result to out as text (a number as %.15g, a string as
- * it is, an object as its handle), or the error message when the call failed; returns the error
- * code, 0 when done. */
+ * it is, an object as its handle), or the error message when the call failed, which clears the
+ * error state (the script has reported it); returns the error code, 0 when done. */
 NAPA_EXPORT int32_t napaapi_stub_ScriptCall(const char *ss, const char *sf, int32_t argc, const char **argv,
                                             char *out, int32_t size)
 {
@@ -58,6 +59,7 @@ NAPA_EXPORT int32_t napaapi_stub_ScriptCall(const char *ss, const char *sf, int3
         napa_st message;
         ERWrapper_GetAdditionalErrorInfo(&message);
         snprintf(out, (size_t)size, "%s", message.data);
+        napa_reset_error();
     } else {
         int64_t type = napa_rec_size(types) > argc ? napa_rec_int(types, argc + 1) : 0;
         if (type == 1)

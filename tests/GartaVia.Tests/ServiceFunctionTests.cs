@@ -1,0 +1,122 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using GartaVia.ServiceFunctions.Dispatcher;
+using Soldemex.Legacy;
+using Soldemex.Test;
+using Xunit;
+
+namespace GartaVia.Tests
+{
+    /// <summary>
+    /// The host's calls into .NET: the script's service-function calls through the stand-in host
+    /// (JSFInvoker, registered at the start), and the service-function dispatcher.
+    /// </summary>
+    public class ServiceFunctionTests
+    {
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_ScriptCall(string ss, string sf, int argc, string[] argv, StringBuilder text, int size);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_ScriptCallDotNet(string ss, string sf, int types, int nums, int strs);
+
+        // the script line SS.SF(args...): the result (or the error message) as text, and the error code
+        private static string Call(out int code, string ss, string sf, params string[] args)
+        {
+            var text = new StringBuilder(4096);
+            code = napaapi_stub_ScriptCall(ss, sf, args.Length, args, text, text.Capacity);
+            return text.ToString();
+        }
+
+        private static string Call(string ss, string sf, params string[] args)
+        {
+            int code;
+            string result = Call(out code, ss, sf, args);
+            Assert.True(code == 0, result);
+            return result;
+        }
+
+        // SS.SF with records passed by handle, as the script passes its arrays
+        private static void CallWithRecords(string ss, string sf, params NRecord[] records)
+        {
+            NDescription args = NDescription.Create();
+            NIntegerRecord types = args.CreateInt32Record(1);
+            NDoubleRecord nums = args.CreateDoubleRecord(2);
+            NStringRecord strs = args.CreateStringRecord(3);
+            for (int i = 0; i < records.Length; i++)
+            {
+                types.Set(i + 1, (int)(long)records[i].SoldemexPointer);
+                nums.Set(i + 1, 0.0);
+                strs.Set(i + 1, "");
+            }
+            Assert.Equal(0, napaapi_stub_ScriptCallDotNet(ss, sf, (int)(long)types.SoldemexPointer,
+                (int)(long)nums.SoldemexPointer, (int)(long)strs.SoldemexPointer));
+        }
+
+        [Fact]
+        public void ScriptCallsJN()
+        {
+            using (new Engine())
+            {
+                Assert.Equal("4", Call("JN", "INVOKE", "System.Math", "Sqrt", "16"));
+                Assert.Equal("", Call("JN", "ISALIVE"));
+
+                int code;
+                Call(out code, "JN", "INVOKE", "System.Convert", "ToInt32", "x");
+                Assert.Equal(29101, code);
+                NDescription d = NDescription.Create();
+                NStringRecord info = d.CreateStringRecord(10);
+                NStringRecord trace = d.CreateStringRecord(11);
+                CallWithRecords("JN", "GETLASTEXCEPTION", info, trace);
+                Assert.Equal(new[] { "JN.Invoke", "[System.Convert, ToInt32, [x]]", "System.FormatException" },
+                    new[] { info[0], info[1], info[2] });
+                Assert.Equal(1, trace.Size);
+            }
+        }
+
+        [Fact]
+        public void ScriptCallOfAMissingSubsystemOrFunctionIsAnError()
+        {
+            using (new Engine())
+            {
+                int code;
+                Assert.Equal("Subsystem XYZ not found", Call(out code, "XYZ", "ANY"));
+                Assert.Equal(19150, code);
+                Assert.Equal("Function FEMS.Getmetric does not exist", Call(out code, "FEMS", "GETMETRIC", "1"));
+                Assert.Equal(19150, code);
+            }
+        }
+
+        private static readonly string HELPER = typeof(ServiceFunctionDispatcherTestHelper).Name;
+
+        private static ServiceFunctionDispatcher Dispatcher()
+        {
+            var dispatcher = new ServiceFunctionDispatcher();
+            dispatcher.Register(typeof(ServiceFunctionDispatcherTestHelper));
+            return dispatcher;
+        }
+
+        [Fact]
+        public void DispatcherCallsMethodsAndProperties()
+        {
+            var dispatcher = Dispatcher();
+            Assert.Equal(2, dispatcher.Dispatch(HELPER, "MethodWithSingleIntParam", 2.9));
+            Assert.Equal(15.0, dispatcher.Dispatch(HELPER, "SUM", 5.0));
+            Assert.Equal(6.0, dispatcher.Dispatch(HELPER, "Sum", 1.0, 2.0, 3.0));
+            Assert.Equal(7.0, dispatcher.Dispatch(HELPER, "StaticProperty", 7.0));
+            Assert.Equal(7, dispatcher.Dispatch(HELPER, "StaticProperty"));
+        }
+
+        [Fact]
+        public void DispatcherRefusesNoServiceMembersAndReportsUnknownNames()
+        {
+            var dispatcher = Dispatcher();
+            var refused = Assert.Throws<ServiceFunctionDispatchException>(() => dispatcher.Dispatch(HELPER, "NonServiceFunction"));
+            Assert.Equal(ServiceFunctionDispatchException.ServiceFunctionDispatchErrorCode.NoSuchServiceFunction, refused.ErrorCode);
+            var unknown = Assert.Throws<ServiceFunctionDispatchException>(() => dispatcher.Dispatch("Nothing", "Sum"));
+            Assert.Equal("Could not find Nothing", unknown.Message);
+            var unfit = Assert.Throws<ServiceFunctionDispatchException>(() => dispatcher.Dispatch(HELPER, "Sum", "x"));
+            Assert.Equal(ServiceFunctionDispatchException.ServiceFunctionDispatchErrorCode.UnfitParameters, unfit.ErrorCode);
+        }
+    }
+}

@@ -147,7 +147,7 @@ namespace GartaVia.Tests
         }
     
         [Fact]
-        public void WritesAndReadsBackADescriptionWithIntRealAndStringRecords()
+        public void WritesAndReadsBackADescriptionWithIntRealAndStringRecordsThroughDMWrapperAndDMExt()
         {
             using (new Engine())
             {
@@ -175,8 +175,14 @@ namespace GartaVia.Tests
                 Assert.Equal(SFConstants.TYPE_REAL, DMWrapper.GetRecordType(reals));
                 Assert.Equal("Kiel \u00e4", DMWrapper.GetStringRecElem(strings, 1));
 
+                Assert.Equal(42, DMExt.GetIntRecordElement(ints, 1));
+                Assert.Equal(new[] { 1.5, (double)0.1f }, DMExt.GetDoubles(reals, 2, 3));
+                Assert.Equal("Kiel \u00e4", DMExt.GetString(strings, 1));
+                Assert.Equal((int)NObjectType.DoubleRecord, DMExt.TypeInfo(reals));
+
                 DMWrapper.DeleteDescription(d);
                 Assert.False(DMWrapper.CheckReferenceNumber(d));
+                Assert.Equal(NObjectType.InvalidReferenceNumber, DM.GetInfo(reals, DM.INFO_TYPE));
                 Assert.Equal(SoldemexPointer.None, DMWrapper.FindDescription("NATIVE_RECORDS"));
             }
         }

@@ -205,7 +205,7 @@ NAPA_EXPORT void TPWrapper_GetTablePrefix(int32_t *it, void *prefix_str)
     if (d) {
         const char *name = napa_desc_name(d), *star = strchr(name, '*');
         if (star && star - name < (int)sizeof prefix)
-            snprintf(prefix, sizeof prefix, "%.*s", (int)(star - name), name);
+            snprintf(prefix, sizeof prefix, "%.*s", (int)(star - name) + 1, name);
     }
     napa_st_put(prefix_str, prefix);
 }
@@ -499,13 +499,8 @@ NAPA_EXPORT void TPWrapper_RemoveTable(int32_t it, int32_t *tlist, int32_t *chli
     tp_event(190030, 1, it, 0, 0);
 }
 
-NAPA_EXPORT int32_t TPWrapper_LoadTable(const char *table)
-{
-    int32_t h = table_by_name(table);
-    if (!h)
-        napa_raise(3, TP_E_ARG, TP, "table not found");
-    return h;
-}
+/* 0 when there is no such table: TP.Tabref's callers take 0 as "not found" */
+NAPA_EXPORT int32_t TPWrapper_LoadTable(const char *table) { return table_by_name(table); }
 
 /* no combined tables: the parts record stays empty */
 NAPA_EXPORT void TPWrapper_GetTableParts(int32_t it, int32_t *rec_, const char *opt)

@@ -76,7 +76,7 @@ namespace GartaVia.Steel.Legacy
             if (col is NStringColumn)
             {
                 NStringColumn scol = (NStringColumn)col;
-                return scol.GetValueAt(row);
+                return scol.Get(row);
             }
             else if (col is NIntegerColumn)
             {

@@ -64,7 +64,7 @@ namespace GartaVia.Steel.Legacy
 			if (col is NStringColumn)
 			{
 				NStringColumn sCol = (NStringColumn)col;
-				return sCol.GetValueAt(index);
+				return sCol.Get(index);
 			}
 			else if (col is NIntegerColumn)
 			{

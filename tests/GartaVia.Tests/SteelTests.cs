@@ -29,7 +29,7 @@ namespace GartaVia.Tests
         private static IProjectVersion Ship()
         {
             napaapi_stub_AddProject("SHIP", "/tmp/SHIP", "A");
-            IProjectVersion pv = ((NativeSoldemex)SoldemexFactory.DefaultInstance).GetProject("SHIP").DefaultVersion;
+            IProjectVersion pv = new GartaVia.Project.Legacy.NProject("SHIP").DefaultVersion;
             pv.OpenVer();
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;

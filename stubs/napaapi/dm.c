@@ -54,8 +54,14 @@ NAPA_EXPORT int32_t DMWrapper_CreateDescription(const char *name, int32_t type)
     return napa_desc_create(name, type);
 }
 
+/* loc -r (r a record of owner): right before record r */
 NAPA_EXPORT int32_t DMWrapper_CreateRecord(int32_t *owner, int32_t recnr, int32_t rtype, int32_t rsize, int32_t *loc)
 {
+    int32_t before = -*loc, prev;
+    if (before > 1 && napa_is_rec(before) && napa_owner(before) == *owner) {
+        prev = napa_rec_prev(before);
+        return napa_rec_create(prev ? prev : *owner, recnr, rtype, rsize, 0);
+    }
     return napa_rec_create(*owner, recnr, rtype, rsize, *loc);
 }
 
@@ -89,7 +95,16 @@ NAPA_EXPORT void DMWrapper_DeleteRecords(int32_t *owner, int32_t *rec, int32_t o
         napa_rec_delete(cur);
 }
 
-NAPA_EXPORT void DMWrapper_EmptyDescription(int32_t *d) { napa_desc_empty(*d); }
+/* given a record: empties its description after that record */
+NAPA_EXPORT void DMWrapper_EmptyDescription(int32_t *d)
+{
+    int32_t r;
+    if (!napa_is_rec(*d))
+        napa_desc_empty(*d);
+    else
+        while ((r = napa_rec_next(*d)) != 0)
+            napa_rec_delete(r);
+}
 
 NAPA_EXPORT int32_t DMWrapper_FindDescription(const char *name) { return napa_desc_find(name); }
 

@@ -266,5 +266,116 @@ namespace GartaVia.Tests
                 Assert.True(double.IsNaN(all[i].Evaluate(new ArrayList<double>())));
             }
         }
+
+        private static NTriElement Tri(params double[] xy)
+        {
+            return new NTriElement(1, new NNode(xy[0], xy[1], 0, 1), new NNode(xy[2], xy[3], 0, 2), new NNode(xy[4], xy[5], 0, 3));
+        }
+
+        [Fact]
+        public void EveryMetricOnUnitSquareAndRightIsoscelesTriangle()
+        {
+            var square = new System.Collections.Generic.Dictionary<MetricType, double>
+            {
+                { MetricType.ANGLE, 90 }, { MetricType.MAX_ANGLE, 90 }, { MetricType.MIN_ANGLE, 90 }, { MetricType.SHAPE, 1 },
+                { MetricType.AREA, 1 }, { MetricType.ASPECT_RATIO, 1 }, { MetricType.SCALED_JACOBIAN, 1 }, { MetricType.WARPING, 0 },
+                { MetricType.QUAD_AREA, 1 }, { MetricType.QUAD_ASPECT_RATIO, 1 }, { MetricType.QUAD_CONDITION, 1 },
+                { MetricType.QUAD_DISTORTION, 1 }, { MetricType.QUAD_EDGE_RATIO, 1 }, { MetricType.QUAD_JACOBIAN, 1 },
+                { MetricType.QUAD_SCALED_JACOBIAN, 1 }, { MetricType.QUAD_MAX_EDGE_RATIO, 1 }, { MetricType.QUAD_ODDY, 0 },
+                { MetricType.QUAD_RADIUS_RATIO, 11.3137085 }, { MetricType.QUAD_SHAPE, 1 }, { MetricType.QUAD_SHEAR, 1 },
+                { MetricType.QUAD_SKEW, 1 }, { MetricType.QUAD_STRETCH, 1 },
+            };
+            var triangle = new System.Collections.Generic.Dictionary<MetricType, double>
+            {
+                { MetricType.ANGLE, 45 }, { MetricType.MAX_ANGLE, 90 }, { MetricType.MIN_ANGLE, 45 }, { MetricType.SHAPE, 0.8660254 },
+                { MetricType.AREA, 0.5 }, { MetricType.ASPECT_RATIO, 1.3938469 }, { MetricType.SCALED_JACOBIAN, 0.8164966 },
+                { MetricType.WARPING, 0 }, { MetricType.TRI_AREA, 0.5 }, { MetricType.TRI_ASPECT_RATIO, 1.3938469 },
+                { MetricType.TRI_ASPECT_FROBENIUS, 1.1547005 }, { MetricType.TRI_CONDITION, 1.1547005 },
+                { MetricType.TRI_EDGE_RATIO, 1.4142136 }, { MetricType.TRI_SCALED_JACOBIAN, 0.8164966 },
+                { MetricType.TRI_RADIUS_RATIO, 1.2071068 }, { MetricType.TRI_SHAPE, 0.8660254 },
+            };
+            using (new Engine())
+            {
+                foreach (MetricType t in Enum.GetValues(typeof(MetricType)))
+                {
+                    IMetric m = MetricFactory.GetMetric(t);
+                    Assert.Equal(t, m.Type);
+                    if (t.IsForType(TypeofElement.QUAD))
+                        Near(square[t], Quad(0, 0, 1, 0, 1, 1, 0, 1).GetQuality(m));
+                    else
+                        Assert.Throws<ArgumentException>(() => m.Value(Quad(0, 0, 1, 0, 1, 1, 0, 1)));
+                    if (t.IsForType(TypeofElement.TRI))
+                        Near(triangle[t], Tri(0, 0, 1, 0, 0, 1).GetQuality(m));
+                }
+                IMetric area = MetricFactory.GetMetric(MetricType.QUAD_AREA);
+                Limits allowable = new Limits(0.9, 1.1), warning = new Limits(0.5, 1.5);
+                Assert.Equal(MetricStatus.OK, area.GetStatus(Quad(0, 0, 1, 0, 1, 1, 0, 1), allowable, warning));
+                Assert.Equal(MetricStatus.WARNING, area.GetStatus(Quad(0, 0, 1, 0, 1, 1.3, 0, 1.3), allowable, warning));
+                Assert.Equal(MetricStatus.FAILED, area.GetStatus(Quad(0, 0, 2, 0, 2, 1, 0, 1), allowable, warning));
+            }
+        }
+
+        /// <summary>FEM model M1 (four nodes) with object P1: a quad and a triangle.</summary>
+        private static IFEMModel FemModel()
+        {
+            if (NDescription.Find("FEMMODEL*M1") == null)
+            {
+                NDescription model = NDescription.Create("FEMMODEL*M1");
+                model.CreateDoubleRecord(600).Values = new[] { 0.0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 1, 0 };
+                model.CreateStringRecord(201).Values = new[] { "P1" };
+                NDescription.Create("FEMOBJ*P1").CreateInt32Record(400).Values = new[] { -1, 1, 2, 3, 4, -1, 1, 2, 3, -1 };
+            }
+            FEM.GetModel("M1");
+            return Ship().SteelManager.FemManager.FEMModel;
+        }
+
+        [Fact]
+        public void FemModelNodesObjectsAndElements()
+        {
+            using (new Engine())
+            {
+                IFEMModel model = FemModel();
+                Assert.Null(model.Nodes[0]);
+                Assert.Equal(5, model.Nodes.Count);
+                Near(1, model.Nodes[3].Location().Y);
+                Assert.Equal(new[] { "P1" }, model.FEMObjects.Select(o => o.Name).ToArray());
+                GartaVia.Steel.Fem.IElement[] e = model.Elements.ToArray();
+                Assert.Equal(2, e.Length);
+                Assert.IsType<NQuadElement>(e[0]);
+                Assert.Equal(new[] { 1, 2, 3, 4 }, e[0].Nodes.Select(n => n.Number).ToArray());
+                Assert.Equal(TypeofElement.TRI, e[1].Type);
+                Assert.Equal(2, e[1].Number);
+                Assert.Equal(new[] { 1, 2, 3 }, e[1].Nodes.Select(n => n.Number).ToArray());
+                Assert.Equal(TypeofElement.TRI, model.ElementMap.Get(2).Type);
+            }
+        }
+
+        [Fact]
+        public void MeshEvaluationAndStatistics()
+        {
+            using (new Engine())
+            {
+                IFEMModel model = FemModel();
+                var evaluator = new MeshEvaluator(MetricType.AREA, model);
+                Assert.Equal(new[] { 1.0, 0.5 }, evaluator.Values.ToArray());
+                Near(0.75, evaluator.Evaluate(BasicSetting.All.First(b => b.Name == "AVERAGE")));
+                Assert.Equal(new[] { 1.0 }, new MeshEvaluator(MetricType.QUAD_AREA, model).Values.ToArray());
+                Assert.Equal(0, new MeshEvaluator(MetricType.QUAD_AREA, model).GetFailed(new Limits(0.9, 1.1)));
+                var quads = new ElementMaskDecorator(model, TypeofElement.QUAD);
+                Assert.Equal(1, quads.Elements.Count);
+                Assert.Equal(1, new MeshEvaluator(MetricType.AREA, quads).GetFailed(new Limits(0, 0.9)));
+                var byStatus = new MeshEvaluator(MetricType.AREA, model).GetElementByStatus(new Limits(0.9, 1.1), new Limits(0.4, 1.5));
+                Assert.Equal(1, byStatus.Get(MetricStatus.OK).Count);
+                Assert.Equal(1, byStatus.Get(MetricStatus.WARNING).Count);
+                Assert.Equal(0, byStatus.Get(MetricStatus.FAILED).Count);
+
+                var buckets = new MeshStatistics(model, MetricType.AREA).GetValues(2).ToArray();
+                Near(0.625, buckets[0][0]);
+                Near(50, buckets[0][1]);
+                Near(0.875, buckets[1][0]);
+                Near(50, buckets[1][1]);
+                Assert.ThrowsAny<Exception>(() => new MeshStatistics(model, MetricType.AREA).GetValues(0));
+            }
+        }
     }
 }

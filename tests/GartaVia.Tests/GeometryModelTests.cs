@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using GartaVia.Geometry;
@@ -314,6 +315,54 @@ namespace GartaVia.Tests
                 MN.Genevent(200001, "XV2");
                 Assert.Equal("text", vars.GetValue("XV2"));
                 Assert.Equal("ARGO", rs.BackgroundInfo.ShipName);
+            }
+        }
+        [Fact]
+        public void TopologySegmentsOfAPlate()
+        {
+            using (new Engine())
+            {
+                Store("GMT*PL1", 3, 0, 0, -1, 10, 0, -1, 10, 0, 1, 0, 0, 1);
+                NTopology top = new NTopology(null, "GMT*PL1", "");
+                ISegmentList list = top.Select("", "");
+                Assert.Equal(4, list.Count());
+                Assert.Equal(new Box(0, 10, 0, 0, -1, 1), list.BoundingBox);
+                ISegment side = list.Get(2);
+                Assert.Equal(P(10, 0, -1), side.StartPoint);
+                Assert.Equal(P(10, 0, 1), side.EndPoint);
+                Assert.Equal(2.0, side.Length, 6);
+                Assert.True(side.IsIntesectedBy(Plane.XOY_PLANE));
+                Assert.False(list.Get(1).IsIntesectedBy(Plane.XOY_PLANE));
+                Assert.Equal(new[] { 1, 3 }, ((NSegmentList)list).GetSegments(Plane.GetXNormalInstance(5)).Select(g => ((NSegment)g).Index));
+                Assert.Equal(new[] { 2, 4 }, ((NSegmentList)list).GetSegments(Plane.GetInstance(P(5, 0, 0), new Vector3D(0, 0, 1))).Select(g => ((NSegment)g).Index));
+                top.Remove();
+
+                Store("GMT*EMPTY", 3);
+                Assert.Null(new NTopology(null, "GMT*EMPTY", "").Select("", ""));
+                Assert.Throws<SystemException>(() => new NTopology(null, "GMT*NONE", ""));
+            }
+        }
+
+        [Fact]
+        public void TopologyElementsOfAPlate()
+        {
+            using (new Engine())
+            {
+                Store("GMT*PL2", 3, 0, 0, 0, 10, 0, 0, 10, 2, 0, 0, 2, 0);
+                NTopology top = new NTopology(null, "GMT*PL2", "");
+                IElementCollection plain = top.GetElements("", "", "AB");
+                Assert.IsType<NElementCollection>(plain);
+                Assert.Equal(1, plain.Count());
+                IElement e = plain.Get(1);
+                Assert.Equal(20.0, e.Area, 6);
+                Assert.Equal(P(5, 1, 0), e.CenterOfGravity);
+                Assert.Equal(1.0, Math.Abs(e.Normal.Nz), 6);
+                IElementCollection legacy = top.GetElements("", "", "ABG");
+                Assert.IsType<NElementCollectionG>(legacy);
+                Assert.Equal(20.0, legacy.Get(1).Area, 6);
+                Assert.NotNull(plain.FindElement(P(5, 1, 0)));
+                Assert.Null(plain.FindElement(P(50, 1, 0)));
+                top.Remove();
             }
         }
     }

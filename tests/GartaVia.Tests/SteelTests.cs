@@ -40,9 +40,14 @@ namespace GartaVia.Tests
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
                 "CONN/DECK1", new[] { 2, 150 });
             Store("ST:S:1/DECK1", "XMIN", 0.0, "XMAX", 5.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1,
-                "L", 5.0, "MAT", "S235", "PROFILE", "FB100X10", "PSIDE/A", -2.0, "PSIDE/I", 1.0);
+                "L", 5.0, "MAT", "S235", "W", 0.39, "PROFILE", "FB100X10", "AXIS", "X", "PSIDE/A", -2.0, "PSIDE/I", 1.0);
             Store("ST:S:2/DECK1", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
-            Store("ST:B:1/DECK1", "GEOMT", 1, "BRID", "G2X3*1.0*2.0");
+            Store("ST:P:1/DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
+                "ZCG", 10.0, "W/O", 9.42, "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02);
+            Store("ST:O:1/DECK1", "ANG", 0.0, "AREA", 0.5, "X", 3.0, "Y", 1.0, "Z", 10.0);
+            Store("ST:V:1/DECK1", "L", 10.0, "SEAM", "BUTT", "AXIS", "Y", "WLDL", 10.0);
+            Store("ST:C:1/DECK1", "STID/P", "S:1/DECK1", "ANG", 30.0);
+            Store("ST:B:1/DECK1", "GEOMT", 1, "BRID", "G2X3*1.0*2.0", "AREA", 0.05, "PLTH", 0.01);
             Store("ST:B:2/DECK1", "GEOMT", 3);
             Store("ST:FB*100*10", "CSPROP", new[] { 0, 0.05, 24, 4, 2, 0 });
             Table("STMAT", new[] { "MAT", "RHO", "DES" }, "S235", 7.85, "mild", "AH36", 7.80, "high tensile");
@@ -375,6 +380,74 @@ namespace GartaVia.Tests
                 Near(0.875, buckets[1][0]);
                 Near(50, buckets[1][1]);
                 Assert.ThrowsAny<Exception>(() => new MeshStatistics(model, MetricType.AREA).GetValues(0));
+            }
+        }
+
+        [Fact]
+        public void ChildObjectsOfAMainObject()
+        {
+            using (new Engine())
+            {
+                IMainObject deck = Model().GetMainObjectByName("DECK1");
+                IStiffener s1 = deck.GetStiffener("S:1/DECK1");
+                Assert.Equal(new[] { "S:1/DECK1", "S:2/DECK1" }, deck.GetStiffeners("").Select(s => s.ID).ToArray());
+                Assert.Same(s1, deck.GetStiffeners("")[0]);
+                Assert.Equal(new[] { "S:2/DECK1" }, deck.GetStiffeners(Plane.GetXNormalInstance(7), "").Select(s => s.ID).ToArray());
+                Assert.Equal(new[] { "S:1/DECK1" }, deck.GetStiffeners(new Box(-1, 5.5, -1, 1, 9, 11), "").Select(s => s.ID).ToArray());
+                Assert.Null(deck.GetStiffener("S:9/DECK1"));
+                Assert.Equal(new[] { "P:1/DECK1" }, deck.GetPlates(Plane.GetZNormalInstance(10.01)).Select(p => p.ID).ToArray());
+                Assert.Empty(deck.GetPlates(new Box(30, 40, -1, 1, 9, 11)));
+                Assert.Same(deck.GetPlate("P:1/DECK1"), deck.GetPlates("")[0]);
+                Assert.Equal("O:1/DECK1", deck.GetOpenings("").Single().ID);
+                Assert.Equal("V:1/DECK1", deck.GetSeams("").Single().ID);
+                Assert.Equal("C:1/DECK1", ((GartaVia.Steel.Legacy.NMainObject)deck).GetCutouts("").Single().ID);
+                Assert.Equal("C:1/DECK1", deck.GetCutout(s1).ID);
+                Assert.Null(deck.GetCutout(deck.GetStiffener("S:2/DECK1")));
+                Assert.Equal(new[] { "B:1/DECK1", "B:2/DECK1" }, deck.GetBrackets("").Select(b => b.ID).ToArray());
+                Assert.Equal(new[] { "B:2/DECK1" }, deck.GetBrackets("GEOMT=3").Select(b => b.ID).ToArray());
+            }
+        }
+
+        [Fact]
+        public void AttributesOfSteelObjects()
+        {
+            using (new Engine())
+            {
+                ISteelModel m = Model();
+                IMainObject deck = m.GetMainObjectByName("DECK1");
+                IPlate p = deck.GetPlate("P:1/DECK1");
+                Assert.Equal(0.012, p.Thickness);
+                Assert.Equal(100, p.Area.Value);
+                Assert.Equal(9.42, p.Weight.Value);
+                Assert.Equal("mild", p.Material.Description);
+                Assert.Equal(10, p.CG.X);
+                Assert.Equal(SteelObjectType.PLATE, p.ObjectType);
+
+                IStiffener s = (IStiffener)m.GetSteelObject("S:1/DECK1");
+                Assert.Equal(5.0, s.Length.Value);
+                Assert.Equal(Soldemex.Util.Measure.Unit.METRE, s.Length.Unit);
+                Assert.Equal(0.39, s.Weight.Value);
+                Assert.Equal(Axis.X, s.Axis);
+                Assert.Equal("FB*100*10", s.Profile.ProfileId);
+                Assert.Equal(StiffenerASide.MINUS_Y, s.ASide);
+                Assert.Equal(StiffenerISide.OUTSIDE, s.ISide);
+                Assert.Equal(SteelObjectType.STIFFENER, s.ObjectType);
+
+                IOpening o = deck.GetOpening("O:1/DECK1");
+                Assert.Equal(0.5, o.Area);
+                Assert.Equal(3, o.Location.X);
+                ISeam v = deck.GetSeams("").Single();
+                Assert.Equal("BUTT", v.SeamType);
+                Assert.Equal(10, v.WeldingLength);
+                ICutout c = deck.GetCutout("C:1/DECK1");
+                Assert.Same(s, c.GenStiffener);
+                Assert.Equal(30, c.Angle);
+
+                IBracket b = deck.GetBrackets("GEOMT=1").Single();
+                Assert.Equal("G2X3", b.ShortId);
+                Assert.Equal(new[] { 1.0, 2.0 }, b.Parameters);
+                Assert.Equal(0.05, b.Area);
+                Assert.Equal("", deck.GetBrackets("GEOMT=3").Single().BracketName);
             }
         }
     }

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using GartaVia.ServiceFunctions.Dispatcher;
 using Soldemex.Legacy;
+using Soldemex.Legacy.NativeAccess;
 using Soldemex.Test;
 using Xunit;
 
@@ -32,7 +35,7 @@ namespace GartaVia.Tests
         {
             int code;
             string result = Call(out code, ss, sf, args);
-            Assert.True(code == 0, result);
+            Assert.True(code == 0, ss + "." + sf + ": " + code + " " + result);
             return result;
         }
 
@@ -72,6 +75,50 @@ namespace GartaVia.Tests
                     new[] { info[0], info[1], info[2] });
                 Assert.Equal(1, trace.Size);
             }
+        }
+
+        [Fact]
+        public void ScriptCallsDBCToAddALinkAndListTheLinks()
+        {
+            string xml = Path.Combine(Path.GetTempPath(), "gv-dbc-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(xml, "<link name='db' implementation-class='"
+                + typeof(GartaVia.Tableprocessing.Transfer.Link.Rdbms.RdbmsLink).FullName + "'/>");
+            using (new Engine())
+            {
+                Assert.Equal("", Call("DBC", "ADDLINK", xml));
+                var names = (NDescription)NObject.GetSoldemexObject(long.Parse(Call("DBC", "LINKNAMES")));
+                Assert.Equal(new[] { "db", "soldemex" }, ((NStringRecord)names.GetRecordByNumber(1710)).Values.OrderBy(n => n));
+                Call("DBC", "CLOSE");
+            }
+            File.Delete(xml);
+        }
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_AddProject(string name, string path, string versions);
+
+        [Fact]
+        public void ScriptCallsGCSOnAGrainCargoSpace()
+        {
+            string projectFile = Path.GetTempFileName();
+            using (new Engine())
+            {
+                napaapi_stub_AddProject("SFGRAIN", projectFile, "A");
+                APIExt.OpenProjectVersion("SFGRAIN", "A", "");
+                // room R1, the box x 0..30, y -10..10, z 0..15, as the host holds it
+                NDescription room = NDescription.Create("R1", (NDescriptionType)4, NDescriptionCreateOptions.Overwrite);
+                room.CreateInt32Record(1000, 1, NRecordPosition.Last).Set(1, 2);
+                room.CreateDoubleRecord(1001, 2, NRecordPosition.Last).Values = new[] { 0.0, 30 };
+                room.CreateDoubleRecord(1002, 2, NRecordPosition.Last).Values = new[] { -10.0, 10 };
+                room.CreateDoubleRecord(1003, 2, NRecordPosition.Last).Values = new[] { 0.0, 15 };
+
+                Assert.NotEqual("0", Call("GCS", "CREATEHOLD", "SFHOLD", "R1", "1"));
+                Call("GCS", "SETDECK", "SFHOLD", "1", "12");
+                Assert.Equal("2", Call("GCS", "GETNUMBEROFDECKS", "SFHOLD"));
+                Assert.Equal("12", Call("GCS", "GETDECKHEIGHT", "SFHOLD", "1"));
+                Assert.Equal("1", Call("GCS", "ISHATCHINCLUDED", "SFHOLD"));
+                Call("GCS", "REMOVECARGOSPACE", "SFHOLD");
+            }
+            File.Delete(projectFile);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using GartaVia.ServiceFunctions.Dispatcher;
+using Soldemex;
 using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
 using Soldemex.Test;
@@ -96,11 +97,26 @@ namespace GartaVia.Tests
         [DllImport("napaapi")]
         private static extern void napaapi_stub_AddProject(string name, string path, string versions);
 
+        // starts the program through SoldemexFactory.DefaultInstance, where the service classes
+        // find the current project (once this instance was opened itself, it counts as open only
+        // while it holds its own start)
+        private static NativeSoldemex OpenThroughFactory()
+        {
+            var soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
+            var paras = new C5.HashDictionary<object, object>();
+            foreach (string key in new[] { NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB, NativeSoldemex.NAPADB, NativeSoldemex.IOF })
+                paras.Add(key, "x");
+            paras.Add(NativeSoldemex.USERID, "tester");
+            soldemex.Open(paras);
+            return soldemex;
+        }
+
         [Fact]
         public void ScriptCallsGCSOnAGrainCargoSpace()
         {
             string projectFile = Path.GetTempFileName();
-            using (new Engine())
+            NativeSoldemex soldemex = OpenThroughFactory();
+            try
             {
                 napaapi_stub_AddProject("SFGRAIN", projectFile, "A");
                 APIExt.OpenProjectVersion("SFGRAIN", "A", "");
@@ -117,6 +133,10 @@ namespace GartaVia.Tests
                 Assert.Equal("12", Call("GCS", "GETDECKHEIGHT", "SFHOLD", "1"));
                 Assert.Equal("1", Call("GCS", "ISHATCHINCLUDED", "SFHOLD"));
                 Call("GCS", "REMOVECARGOSPACE", "SFHOLD");
+            }
+            finally
+            {
+                soldemex.Close();
             }
             File.Delete(projectFile);
         }

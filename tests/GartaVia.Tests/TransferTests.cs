@@ -1,12 +1,23 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Security;
 using C5;
+using GartaVia.Project.Legacy;
+using GartaVia.Tableprocessing;
+using GartaVia.Tableprocessing.Legacy;
 using GartaVia.Tableprocessing.Transfer;
 using GartaVia.Tableprocessing.Transfer.Bootstrap;
 using GartaVia.Tableprocessing.Transfer.Link;
+using GartaVia.Tableprocessing.Transfer.Link.Napanative;
 using GartaVia.Tableprocessing.Transfer.Link.Rdbms;
 using GartaVia.Tableprocessing.Transfer.Mapping;
+using Soldemex;
+using Soldemex.Legacy;
+using Soldemex.Legacy.NativeAccess;
+using Soldemex.TableProcessing;
+using Soldemex.TableProcessing.Legacy;
 using Soldemex.Util.Sql;
 using Xunit;
 
@@ -83,21 +94,64 @@ namespace GartaVia.Tests
             tx.Commit();
         }
 
-        /// <summary>The rows of a database table as "ID=V" in key order, through the link.</summary>
+        /// <summary>The rows of a database table, values in column order, through the link.</summary>
         static string DbRows(IResourceLink link, string name, string where = null)
         {
             var opts = With(link.TransferOptions, "table-name", name, "order-by-clause", "\"ID\"");
             if (where != null) opts.Add("where-clause", where);
             ITransaction tx = link.GetTransaction(opts);
-            var rows = tx.GetRowSet(opts).Rows;
+            string s = Rows(tx.GetRowSet(opts));
+            tx.Commit();
+            return s;
+        }
+
+        static string Rows(RowSet rs)
+        {
             var s = "";
+            var rows = rs.Rows;
             while (rows.MoveNext())
             {
                 var r = (IDictionary<object, object>)rows.Current;
-                s += (s == "" ? "" : " ") + r.Get("ID") + "=" + r.Get("V");
+                s += (s == "" ? "" : " ") + string.Join(",", rs.Metadata.Columns.Select(c => r.Get(c.Name)));
             }
-            tx.Commit();
             return s;
+        }
+
+        static string Rows(NTable t)
+        {
+            var s = "";
+            for (int i = 0; i < t.RowCount; i++)
+                s += (s == "" ? "" : " ") + string.Join(",", Enumerable.Range(0, t.ColumnCount).Select(c => t[i, c]));
+            return s;
+        }
+
+        [DllImport("napaapi")]
+        static extern void napaapi_stub_AddProject(string name, string path, string versions);
+
+        /// <summary>Opens project CARGOSHIP through the program; its tables are the native ones.</summary>
+        static NProjectVersion Project()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "gv-cargoship.db");
+            File.WriteAllText(file, "");
+            napaapi_stub_AddProject("CARGOSHIP", file, "A");
+            var pv = (NProjectVersion)new NProject("CARGOSHIP").DefaultVersion;
+            pv.OpenVer();
+            return pv;
+        }
+
+        /// <summary>A native table TAB*name (ID key, VOLUME, DECK, NOTE) with rows (id, volume, deck, note).</summary>
+        static NTable Cargo(NProjectVersion pv, string name, params object[] cells)
+        {
+            ITableBuilder tb = pv.TableBuilder;
+            tb.Name = name;
+            tb.AddColumn("ID", typeof(string), true);
+            tb.AddColumn("VOLUME", typeof(double), false);
+            tb.AddColumn("DECK", (int)ColumnType.INTEGER);
+            tb.AddColumn("NOTE", (int)ColumnType.STRING);
+            NTable t = tb.Create();
+            for (int i = 0; i < cells.Length; i += 4)
+                t.Rows.Add(cells.Skip(i).Take(4).ToArray());
+            return t;
         }
 
         [Fact]
@@ -115,7 +169,7 @@ namespace GartaVia.Tests
                                    Opts("link-name", "tgt", "table-name", "k_tgt",
                                         "delete-rows-not-in-source-set", true));
 
-            Assert.Equal("H1=1 H2=2", DbRows(tgt, "k_tgt"));
+            Assert.Equal("H1,1 H2,2", DbRows(tgt, "k_tgt"));
         }
 
         [Fact]
@@ -138,7 +192,7 @@ namespace GartaVia.Tests
             DbTable(db, "k_pre_src", Row("H1", 7.4), Row("H3", 3.0));
             manager.TransferRowSet(Opts("mapping-name", "pre"), Opts());
 
-            Assert.Equal("H1=7 H2=2 H3=3", DbRows(db, "k_pre"));
+            Assert.Equal("H1,7 H2,2 H3,3", DbRows(db, "k_pre"));
         }
 
         [Fact]
@@ -180,13 +234,113 @@ namespace GartaVia.Tests
 
             manager.TransferRowSet(Opts("mapping-name", "m"), Opts());
 
-            Assert.Equal("H1=2", DbRows(db, "x_tgt"));
+            Assert.Equal("H1,2", DbRows(db, "x_tgt"));
             Assert.Throws<SystemException>(() => new ResourceLinkXMLInitializer(manager)
                 .Initialize(new FileInfo(Path.Combine(dir.FullName, "missing.xml"))));
             File.WriteAllText(linkXml, "<link name='db'");
             var ex = Assert.Throws<SystemException>(() => new ResourceLinkXMLInitializer(manager).Initialize(new FileInfo(linkXml)));
             Assert.Contains("Malformed", ex.Message);
             dir.Delete(true);
+        }
+    
+        [Fact]
+        public void TableBuilderCreatesANativeTableOnce()
+        {
+            using (new Engine())
+            {
+                NProjectVersion pv = Project();
+                NTable t = Cargo(pv, "CARGO_I");
+
+                Assert.Equal("TAB*CARGO_I", t.Name);
+                Assert.Equal("ID:String VOLUME:Double DECK:Integer NOTE:String",
+                             string.Join(" ", t.Columns.ToC5().Select(c => c.Name + ":" + c.Type)));
+                Assert.Equal("ID", t.Columns.Key.Name);
+                Assert.Same(t, pv.GetTable("CARGO_I"));
+                ITableBuilder again = pv.TableBuilder;
+                again.Name = "CARGO_I";
+                again.AddColumn("ID", NTableBuilder.KEY_COLUMN);
+                Assert.False(again.Creatable);
+                Assert.Throws<InvalidOperationException>(() => again.Create());
+            }
+        }
+
+        [Fact]
+        public void StaticSubsetCopiesTheRowsMeetingTheCriterion()
+        {
+            using (new Engine())
+            {
+                NTable t = Cargo(Project(), "CARGO_J", "H1", 1.0, 1, "a", "H2", 5.0, 2, "b", "H3", 2.0, 3, "c");
+
+                StaticSubsetTable subset = t.GetStaticSubset("VOLUME < 3");
+
+                Assert.Equal(2, subset.Size);
+                Assert.Equal("H3", subset.GetRows()[1].Get("ID"));
+                Assert.Equal(2.0, subset.GetRows()[1].Get("VOLUME"));
+                Assert.ThrowsAny<Exception>(() => subset.GetRows().Add(subset.GetRows()[0]));
+            }
+        }
+
+        [Fact]
+        public void NativeTablesTransferThroughTheSoldemexLink()
+        {
+            using (new Engine())
+            {
+                NProjectVersion pv = Project();
+                NTable cargo = Cargo(pv, "CARGO_L", "H1", 1.5, 1, "a", "H2", 2.5, 2, "b");
+                int level = TP.Events(TP.EVENTS_WA_ONLY);
+                TP.Events(level);
+                var manager = new TransferManager();
+                manager.RegisterResourceLink("soldemex", new SoldemexLink(SoldemexFactory.DefaultInstance));
+                var source = Opts("link-name", "soldemex", "table-name", "CARGO_L");
+                var target = Opts("link-name", "soldemex", "table-name", "CARGO_L2", "create-missing-table", true);
+
+                manager.TransferRowSet(source, target);
+                cargo[0, 1] = 7.5;
+                manager.TransferRowSet(source, Opts("link-name", "soldemex", "table-name", "CARGO_L2",
+                                                    "separate-insert-and-update", false));
+
+                NTable copy = pv.GetTable("CARGO_L2");
+                Assert.Equal("ID", copy.Columns.Key.Name);
+                Assert.Equal("H1,7.5,1,a H2,2.5,2,b", Rows(copy));
+                Assert.Equal(level, TP.Events(level));
+            }
+        }
+
+        [Fact]
+        public void NativeTableGoesIntoADatabaseTableAndBack()
+        {
+            using (new Engine())
+            {
+                NProjectVersion pv = Project();
+                NTable cargo = Cargo(pv, "CARGO_M", "H1", 1.5, 1, "a", "H2", 2.5, 2, "b");
+                var db = DbLink();
+                DropDbTable(db, "m_cargo");
+                var manager = new TransferManager();
+                manager.RegisterResourceLink("soldemex", new SoldemexLink(SoldemexFactory.DefaultInstance));
+                manager.RegisterResourceLink("db", db);
+                var source = Opts("link-name", "soldemex", "table-name", "CARGO_M");
+
+                manager.TransferRowSet(source, Opts("link-name", "db", "table-name", "m_cargo", "create-missing-table", true));
+                Assert.Equal("H1,1.5,1,a H2,2.5,2,b", DbRows(db, "m_cargo"));
+                cargo[0, 1] = 3.5;
+                cargo.Rows.RemoveByKey("H2");
+                cargo.Rows.Add("H3", 4.5, 3, null);
+                manager.TransferRowSet(source, Opts("link-name", "db", "table-name", "m_cargo",
+                                                    "delete-rows-not-in-source-set", true));
+                Assert.Equal("H1,3.5,1,a H3,4.5,3,", DbRows(db, "m_cargo"));
+                manager.TransferRowSet(Opts("link-name", "db", "table-name", "m_cargo", "where-clause", "\"DECK\" > 0",
+                                            "order-by-clause", "\"ID\" DESC"),
+                                       Opts("link-name", "soldemex", "table-name", "CARGO_M2", "create-missing-table", true));
+
+                Assert.Equal("H3,4.5,3, H1,3.5,1,a", Rows(pv.GetTable("CARGO_M2")));
+                var opts = With(db.TransferOptions, "table-name", "m_cargo");
+                ITransaction tx = db.GetTransaction(opts);
+                tx.FlushTable("m_cargo", opts);
+                Assert.Equal("", Rows(tx.GetRowSet(opts)));
+                tx.DeleteTable("m_cargo", opts);
+                Assert.False(tx.TableExists("m_cargo", opts));
+                tx.Commit();
+            }
         }
     }
 }

@@ -125,6 +125,29 @@ namespace GartaVia.Tests
             return s;
         }
 
+        /// <summary>
+        /// Starts the program through SoldemexFactory.DefaultInstance, the instance the soldemex link
+        /// reads the current project from, and closes it on Dispose.
+        /// </summary>
+        sealed class SoldemexSession : IDisposable
+        {
+            readonly NativeSoldemex _soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
+
+            internal SoldemexSession()
+            {
+                var paras = new HashDictionary<object, object>();
+                foreach (var p in new[] { NativeSoldemex.USERID, NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB,
+                                          NativeSoldemex.NAPADB, NativeSoldemex.IOF })
+                    paras.Add(p, "tester");
+                _soldemex.Open(paras);
+            }
+
+            public void Dispose()
+            {
+                _soldemex.Close();
+            }
+        }
+
         [DllImport("napaapi")]
         static extern void napaapi_stub_AddProject(string name, string path, string versions);
 
@@ -283,7 +306,7 @@ namespace GartaVia.Tests
         [Fact]
         public void NativeTablesTransferThroughTheSoldemexLink()
         {
-            using (new Engine())
+            using (new SoldemexSession())
             {
                 NProjectVersion pv = Project();
                 NTable cargo = Cargo(pv, "CARGO_L", "H1", 1.5, 1, "a", "H2", 2.5, 2, "b");
@@ -309,7 +332,7 @@ namespace GartaVia.Tests
         [Fact]
         public void NativeTableGoesIntoADatabaseTableAndBack()
         {
-            using (new Engine())
+            using (new SoldemexSession())
             {
                 NProjectVersion pv = Project();
                 NTable cargo = Cargo(pv, "CARGO_M", "H1", 1.5, 1, "a", "H2", 2.5, 2, "b");

@@ -142,6 +142,33 @@ namespace GartaVia.Tests
         }
 
         [Fact]
+        public void ScriptCallsFEMSOnTheFemModel()
+        {
+            string projectFile = Path.GetTempFileName();
+            NativeSoldemex soldemex = OpenThroughFactory();
+            try
+            {
+                napaapi_stub_AddProject("SFFEM", projectFile, "A");
+                APIExt.OpenProjectVersion("SFFEM", "A", "");
+                // FEM model SFM (the unit square's corners) with object SFP: a quad and a triangle
+                NDescription model = NDescription.Create("FEMMODEL*SFM", NDescriptionCreateOptions.Overwrite);
+                model.CreateDoubleRecord(600).Values = new[] { 0.0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 1, 0 };
+                model.CreateStringRecord(201).Values = new[] { "SFP" };
+                NDescription.Create("FEMOBJ*SFP", NDescriptionCreateOptions.Overwrite).CreateInt32Record(400).Values
+                    = new[] { -1, 1, 2, 3, 4, -1, 1, 2, 3, -1 };
+                FEM.GetModel("SFM");
+
+                Assert.Equal("0.5", Call("FEMS", "MEASUREELEMENTBYENR", "2", "AREA"));
+                Assert.Equal("1", Call("FEMS", "MEASUREELEMENTBYENR", "1", "5"));
+            }
+            finally
+            {
+                soldemex.Close();
+            }
+            File.Delete(projectFile);
+        }
+
+        [Fact]
         public void ScriptCallOfAMissingSubsystemOrFunctionIsAnError()
         {
             using (new Engine())

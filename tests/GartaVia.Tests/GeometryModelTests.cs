@@ -5,7 +5,11 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using GartaVia.Geometry;
 using GartaVia.Geometry.Legacy;
+using GartaVia.Misc;
 using GartaVia.Misc.Legacy;
+using GartaVia.Project;
+using GartaVia.Project.Legacy;
+using GartaVia.Shipmodel;
 using GartaVia.Referencesystem;
 using GartaVia.Referencesystem.Legacy;
 using GartaVia.Topology;
@@ -13,6 +17,8 @@ using GartaVia.Topology.Legacy;
 using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
 using Soldemex.Legacy.NativeAccess.Events;
+using Soldemex.TableProcessing;
+using Soldemex.TableProcessing.Legacy;
 using Xunit;
 
 namespace GartaVia.Tests
@@ -29,6 +35,15 @@ namespace GartaVia.Tests
 
         [DllImport("napaapi")]
         private static extern void napaapi_stub_SetFrameSpacing(int system, double spacing);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_AddProject(string name, string path, string versions);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_SetArrangement(string name, string compartments);
+
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_ClearArrangements();
 
         [DllImport("napaapi")]
         private static extern void napaapi_stub_SetRefVariable(string name, int type, int group, string description, string value);
@@ -363,6 +378,98 @@ namespace GartaVia.Tests
                 Assert.NotNull(plain.FindElement(P(5, 1, 0)));
                 Assert.Null(plain.FindElement(P(50, 1, 0)));
                 top.Remove();
+            }
+        }
+        private static string ProjectFile(string name)
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name + ".prj");
+            System.IO.File.WriteAllText(path, "");
+            return path;
+        }
+
+        [Fact]
+        public void ProjectsAndTheirVersions()
+        {
+            using (new Engine())
+            {
+                string path = ProjectFile("gmtdemo");
+                napaapi_stub_AddProject("GMTDEMO", path, "A,B");
+                NProject demo = new NProject("gmtdemo");
+                Assert.Equal("GMTDEMO", demo.Name);
+                Assert.Equal("A project named GMTNONE does not exist", Assert.Throws<ProjectException>(() => new NProject("gmtnone")).Message);
+                Assert.Same(demo.GetVersion("a"), demo.GetVersion("A"));
+                Assert.Equal("A", demo.GetVersion("a").Name);
+                Assert.Throws<ArgumentException>(() => demo.GetVersion(""));
+                Assert.Throws<ArgumentException>(() => new NProject(new System.IO.FileInfo("/nope/none.prj")));
+                Assert.Equal(new[] { "A", "B" }, demo.VersionNames.ToArray());
+                Assert.Equal("GMTDEMO", new NProject(new System.IO.FileInfo(path)).Name);
+
+                NProjectVersion b = (NProjectVersion)demo.GetVersion("B");
+                Assert.False(demo.Open);
+                Assert.Equal("A", demo.DefaultVersion.Name);
+                b.OpenVer();
+                Assert.True(demo.Open);
+                Assert.True(b.Open);
+                Assert.False(b.DefaultVersion);
+                Assert.Same(b, demo.CurrentVersion);
+                demo.Close();
+                Assert.False(demo.Open);
+            }
+        }
+
+        [Fact]
+        public void VersionTablesAndVariables()
+        {
+            using (new Engine())
+            {
+                napaapi_stub_AddProject("GMTDATA", ProjectFile("gmtdata"), "A");
+                NProjectVersion v = (NProjectVersion)new NProject("GMTDATA").GetVersion("A");
+                Assert.Throws<InvalidOperationException>(() => v.GetTable("X"));
+                v.OpenVer();
+                NTable x = NTable.Create("TAB*GMTX");
+                Assert.Equal("TAB*GMTX", v.GetTable("GMTX").Name);
+                Assert.Null(v.GetTable("GMTY"));
+                NTable t = NTable.Create("VARDEF*GMT");
+                t.Columns.Add("ID", NColumnType.String);
+                t.Columns.KeyName = "ID";
+                t.Columns.Add("TYPE", NColumnType.String);
+                t.Columns.Add("VALUE", NColumnType.String);
+                t.Rows.Add("L", "N", "3.5");
+                t.Rows.Add("N", "N", "3");
+                t.Rows.Add("S", "S", "text");
+                C5.IDictionary<string, IVariable> vars = v.GetVariableMap("GMT");
+                Assert.Equal(3.5, vars.Get("L").Value);
+                Assert.Equal(3, vars.Get("N").Value);
+                Assert.Equal("text", vars.Get("S").Value);
+                Assert.Equal("No backing table exist, VARDEF*GMTNONE", Assert.Throws<MissingTableException>(() => v.GetVariableMap("GMTNONE")).Message);
+            }
+        }
+
+        [Fact]
+        public void ArrangementAndItsCompartments()
+        {
+            using (new Engine())
+            {
+                napaapi_stub_AddProject("GMTSHIP", ProjectFile("gmtship"), "A");
+                NProjectVersion v = (NProjectVersion)new NProject("GMTSHIP").GetVersion("A");
+                v.OpenVer();
+                napaapi_stub_ClearArrangements();
+                Assert.Null(v.DefaultArrangement);
+                long tank = Store("GMT*TANK1", 4, 0, 0, 0, 10, 4, 3);
+                new NDescription(tank).CreateDoubleRecord(104).Add(120.0);
+                Store("GMT*TANK2", 4, 10, 0, 0, 20, 4, 3);
+                napaapi_stub_SetArrangement("GMTARR", "GMT*TANK1,GMT*TANK2");
+                IArrangement arr = v.DefaultArrangement;
+                Assert.Equal("GMTARR", arr.Name);
+                Assert.Equal(new[] { "GMT*TANK1", "GMT*TANK2" }, ((GartaVia.Shipmodel.Legacy.NArrangement)arr).CompartmentNames.ToArray());
+                ICompartment c = arr.GetCompartment(P(15, 2, 1));
+                Assert.Equal("GMT*TANK2", c.Name);
+                Assert.Null(arr.GetCompartment(P(50, 2, 1)));
+                Assert.Equal(3.0, c.GetHighestPoint(0, 0).Z);
+                Assert.Equal(80.0, c.GetNetVolume(2), 6);
+                Assert.Equal(120.0, arr.GetCompartment("GMT*TANK1").GetQuantity("VOL"));
+                napaapi_stub_ClearArrangements();
+                v.Close();
             }
         }
     }

@@ -54,7 +54,7 @@ namespace Soldemex.Legacy.NativeAccess
 			{
 				// Error code 12002 is treated as "no default arrangement" and gives null. Any
 				// other error is rethrown.
-				if (nne.SoldemexErrorCode == 12002) return null;
+				if (nne.SoldemexErrorCode == 12002 || (nne.InnerException as SoldemexNativeException)?.SoldemexErrorCode == 12002) return null;
 				throw nne;
 			}
 			// A null or blank name also means no default arrangement.

@@ -134,7 +134,7 @@ NAPA_EXPORT int32_t ADWrapper_ParseDate(const char *date, int32_t rep)
     return 0;
 }
 
-NAPA_EXPORT int32_t ADWrapper_GetRecordNumberOfQuantity(const char *q) { return napa_qnt_nr(q); }
+NAPA_EXPORT int32_t ADWrapper_GetRecordNumberOfQuantity(const char *q) { return napa_qnt_known(q); }
 
 /* a criterion restricts values when it has any text; no value is refused */
 NAPA_EXPORT int32_t ADWrapper_CheckCriterion(const char *crit)

@@ -108,10 +108,11 @@ NAPA_EXPORT void DMWrapper_EmptyDescription(int32_t *d)
 
 NAPA_EXPORT int32_t DMWrapper_FindDescription(const char *name) { return napa_desc_find(name); }
 
+/* index: the number of leading elements to skip (the C# callers pass their 0-based start); answers 1-based, 0 if absent */
 NAPA_EXPORT int32_t DMWrapper_FindIntegerInRecordStartAtIndex(int32_t *r, int32_t v, int32_t index)
 {
     int32_t size = napa_rec_size(*r);
-    for (int32_t i = index < 1 ? 1 : index; i <= size; i++)
+    for (int32_t i = index < 0 ? 1 : index + 1; i <= size; i++)
         if (napa_rec_int(*r, i) == v)
             return i;
     return 0;
@@ -119,13 +120,13 @@ NAPA_EXPORT int32_t DMWrapper_FindIntegerInRecordStartAtIndex(int32_t *r, int32_
 
 NAPA_EXPORT int32_t DMWrapper_FindIntegerInRecord(int32_t *r, int32_t v)
 {
-    return DMWrapper_FindIntegerInRecordStartAtIndex(r, v, 1);
+    return DMWrapper_FindIntegerInRecordStartAtIndex(r, v, 0);
 }
 
 NAPA_EXPORT int32_t DMWrapper_FindRealInRecordStartAtIndex(int32_t *r, double v, double tol, int32_t index)
 {
     int32_t size = napa_rec_size(*r);
-    for (int32_t i = index < 1 ? 1 : index; i <= size; i++)
+    for (int32_t i = index < 0 ? 1 : index + 1; i <= size; i++)
         if (napa_fabs(napa_rec_real(*r, i) - v) <= tol)
             return i;
     return 0;
@@ -133,13 +134,13 @@ NAPA_EXPORT int32_t DMWrapper_FindRealInRecordStartAtIndex(int32_t *r, double v,
 
 NAPA_EXPORT int32_t DMWrapper_FindRealInRecord(int32_t *r, double v, double tol)
 {
-    return DMWrapper_FindRealInRecordStartAtIndex(r, v, tol, 1);
+    return DMWrapper_FindRealInRecordStartAtIndex(r, v, tol, 0);
 }
 
 NAPA_EXPORT int32_t DMWrapper_FindStringInRecordStartAtIndex(int32_t *r, const char *s, int32_t index)
 {
     int32_t size = napa_rec_type(*r) == NAPA_STRING ? napa_rec_size(*r) : 0;
-    for (int32_t i = index < 1 ? 1 : index; i <= size; i++)
+    for (int32_t i = index < 0 ? 1 : index + 1; i <= size; i++)
         if (strcmp(napa_rec_str(*r, i), s) == 0)
             return i;
     return 0;
@@ -147,7 +148,7 @@ NAPA_EXPORT int32_t DMWrapper_FindStringInRecordStartAtIndex(int32_t *r, const c
 
 NAPA_EXPORT int32_t DMWrapper_FindStringInRecord(int32_t *r, const char *s)
 {
-    return DMWrapper_FindStringInRecordStartAtIndex(r, s, 1);
+    return DMWrapper_FindStringInRecordStartAtIndex(r, s, 0);
 }
 
 NAPA_EXPORT int32_t DMWrapper_GetDescriptionDate(int32_t *d) { return napa_desc_date(*d); }
@@ -375,11 +376,17 @@ static void sf_delete(napa_sf *a)
     napa_sf_ret_num(a, d != 0);
 }
 
-/* LIST(object): prints it; answers the number of lines printed */
+/* LIST(object): a string record receives the names of the named live descriptions
+ * (MemoryMonitor); anything else is printed. Answers the number of lines. */
 static void sf_list(napa_sf *a)
 {
     int32_t h = napa_sf_handle(a, 1), lines = 0;
-    if (napa_is_rec(h)) {
+    if (napa_is_rec(h) && napa_rec_type(h) == NAPA_STRING) {
+        napa_rec_resize(h, 0);
+        for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d))
+            if (*napa_desc_name(d))
+                napa_rec_set_str(h, ++lines, napa_desc_name(d));
+    } else if (napa_is_rec(h)) {
         printf("record %d: number %d, type %d, size %d\n", h, napa_rec_number(h), napa_rec_type(h), napa_rec_size(h));
         lines = 1;
     } else if (napa_is_desc(h)) {

@@ -108,7 +108,8 @@ double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
 
 /* ---- quantities (quantity.c) ---- */
-int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q/x" too) */
+int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q/x" too), given at first use */
+int32_t napa_qnt_known(const char *sym); /* the same, -1 for a symbol not given one */
 const char *napa_qnt_sym(int32_t nr);  /* its symbol, "" if none */
 
 /* ---- service functions ----

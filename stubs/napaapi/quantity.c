@@ -4,6 +4,7 @@
  * record number, unit and format, answered by the service function AD FORMAT
  * and used by the table columns of tp.c. An unknown quantity has NR -1.
  */
+#include <stdio.h>
 #include <string.h>
 #include <strings.h>
 #include "napaapi.h"
@@ -51,7 +52,8 @@ const napa_qnt *napa_qnt_by_nr(int32_t nr)
 static char given[512][40];
 static int ngiven;
 
-int32_t napa_qnt_nr(const char *sym)
+/* the record number a symbol has, -1 if it is no quantity (ADWrapper_GetRecordNumberOfQuantity) */
+int32_t napa_qnt_known(const char *sym)
 {
     const napa_qnt *q = napa_qnt_find(sym);
     if (q)
@@ -59,10 +61,27 @@ int32_t napa_qnt_nr(const char *sym)
     for (int i = 0; i < ngiven; i++)
         if (strcasecmp(given[i], sym) == 0)
             return 1001 + i;
+    return -1;
+}
+
+int32_t napa_qnt_nr(const char *sym)
+{
+    int32_t nr = napa_qnt_known(sym);
+    if (nr >= 0)
+        return nr;
     if (ngiven == 512 || strlen(sym) >= sizeof given[0])
         return -1;
     strcpy(given[ngiven], sym);
     return 1001 + ngiven++;
+}
+
+/* hook: makes sym (and Q of "Q/x") a quantity of the catalogue; answers its record number */
+NAPA_EXPORT int32_t napaapi_stub_QuantityNumber(const char *sym)
+{
+    char q[40];
+    snprintf(q, sizeof q, "%.*s", (int)strcspn(sym, "/"), sym);
+    napa_qnt_nr(q);
+    return napa_qnt_nr(sym);
 }
 
 /* the symbol of a record number, "" if none */

@@ -28,6 +28,7 @@ namespace GartaVia.Tests
                 r.Values = new[] { 1.0, 2, 3 };
                 r[4] = 9;
                 Assert.Equal(new[] { 1.0, 2, 3, 0, 9 }, r.Values);
+                Assert.False(r.HasDuplicates);
                 r.Insert(1, 7.0);
                 r.RemoveElements(4, 1);
                 Assert.Equal(new[] { 1.0, 7, 2, 3, 9 }, r.Values);
@@ -68,6 +69,34 @@ namespace GartaVia.Tests
                 Assert.Throws<SystemException>(() => NDescriptionUtils.GetNextFreeRecordNumber(d, 10, 11));
                 d.Remove();
             }
+        }
+
+        [Fact]
+        public void ScriptListsSortLocateAndCompute()
+        {
+            var key = new NIntegerList { 3, 1, 2 };
+            var other = new NStringList { "c", "a", "b" };
+            key.DmSort(other);
+            Assert.Equal(new[] { 1, 2, 3 }, key);
+            Assert.Equal(new[] { "a", "b", "c" }, other);
+            var part = new NDoubleList();
+            new NDoubleList { 0, 10, 20 }.DmRpart(part, 0.5, 1.5);
+            Assert.Equal(new[] { 5.0, 10, 15 }, part);
+            Assert.Equal(0.25, new NDoubleList { 0, 10 }.DmLocate(2.5, 0, DMLocateStrOption.Contains));
+            var chain = new NDoubleList { 1.0, 1.000008, 1.000016 };
+            chain.DmRemoveDupl();
+            Assert.Equal(new[] { 1.0, 1.000016 }, chain);
+            Assert.Equal(new[] { 4.0, 6 }, new NDoubleList { 1, 2 } + new NDoubleList { 3, 4 });
+            Assert.Equal(2, new NIntegerList { 1, 2, 3 }.DmDiff(new NIntegerList { 1, 2, 4 }));
+            var names = new NStringList { "P1", "P4", "Q" };
+            Assert.Equal(5, names.DmLocate("P", 0, DMLocateStrOption.FirstFreeIndex));
+            Assert.Equal(1, names.DmLocate("P?", 0, DMLocateStrOption.Wildcards));
+            names.DmMove(0, 2);
+            Assert.Equal(new[] { "P4", "Q", "P1" }, names);
+            var ints = new NIntegerList { 1, 2, 3, 4, 5 };
+            ints.Resize(2);
+            ints.Resize(4);
+            Assert.Equal(new[] { 1, 2, 0, 0 }, ints);
         }
 
         [Fact]
@@ -187,6 +216,8 @@ namespace GartaVia.Tests
                 var missing = Assert.Throws<SoldemexRuntimeException>(() => new NQuantity("NOSUCH"));
                 Assert.Equal("Missing quantity: NOSUCH", missing.Message);
                 Assert.Throws<ArgumentException>(() => new NQuantity(""));
+                Assert.Equal(vt, ADExt.GetQuantity("VT"));
+                Assert.Null(ADExt.GetQuantity("NOSUCH"));
             }
         }
 
@@ -206,6 +237,37 @@ namespace GartaVia.Tests
                 Assert.Equal(NDescriptionType.Data, d.Type);
                 Assert.Equal("DATA*", d.NamePrefix);
                 d.Remove();
+            }
+        }
+
+        [Fact]
+        public void LeakedDescriptionsAreReported()
+        {
+            using (new Engine())
+            {
+                var monitor = new MemoryMonitor();
+                NDescription.Create("DATA*LEAK");
+                NDescription.Create("IN*WORK");
+                Assert.Equal(new[] { "DATA*LEAK" }, monitor.Check().ToArray());
+                NDescription.Delete("DATA*LEAK");
+                Assert.Empty(monitor.Check());
+            }
+            string dir = Path.Combine(Path.GetTempPath(), "leaks" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("IO_TMPDIR", dir);
+            DescriptionLogger logger = DescriptionLogger.Instance;
+            logger.Enable();
+            try
+            {
+                logger.LogCreation(7L);
+                logger.ListGarbage();
+                Assert.True(File.Exists(Path.Combine(dir, "garbage.txt")));
+            }
+            finally
+            {
+                logger.LogRemoval(7L);
+                logger.Disable();
+                Directory.Delete(dir, true);
             }
         }
 

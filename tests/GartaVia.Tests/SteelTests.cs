@@ -21,6 +21,8 @@ namespace GartaVia.Tests
     {
         [DllImport("napaapi")]
         private static extern void napaapi_stub_AddProject(string name, string path, string versions);
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_QuantityNumber(string symbol);
 
         /// <summary>
         /// Opens project SHIP through the program and stores, once, the steel model the stand-in
@@ -62,7 +64,7 @@ namespace GartaVia.Tests
             NDescription d = NDescription.Create(name);
             for (int i = 0; i < qv.Length; i += 2)
             {
-                int nr = ADExt.GetRecordNumberOfQuantity((string)qv[i]);
+                int nr = napaapi_stub_QuantityNumber((string)qv[i]);
                 object v = qv[i + 1];
                 if (v is string) d.CreateStringRecord(nr).Value = (string)v;
                 else if (v is int) d.CreateInt32Record(nr).Value = (int)v;

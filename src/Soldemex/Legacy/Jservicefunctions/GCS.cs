@@ -774,11 +774,8 @@ namespace Soldemex.Legacy.Jservicefunctions
             if (record.Size != 4)
                 record.Size = 4;
 
-            // The side value is used directly as the 1-based entry position. HATCH_GIRDER_LEFT (1)
-            // and HATCH_GIRDER_RIGHT (2) therefore land in the entries the four-name overload uses
-            // for aft and forward, HATCH_BEAM_AFT (3) lands in the left entry, and
-            // HATCH_BEAM_FORWARD (4) lands in the right entry.
-            record.Set(side, table);
+            // The entries are aft, forward, left, right, as in the four-name overload.
+            record.Set(new[] { 0, 3, 4, 1, 2 }[side], table);
         }
 
         /// <summary>

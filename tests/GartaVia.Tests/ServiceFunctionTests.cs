@@ -132,6 +132,10 @@ namespace GartaVia.Tests
                 Assert.Equal("2", Call("GCS", "GETNUMBEROFDECKS", "SFHOLD"));
                 Assert.Equal("12", Call("GCS", "GETDECKHEIGHT", "SFHOLD", "1"));
                 Assert.Equal("1", Call("GCS", "ISHATCHINCLUDED", "SFHOLD"));
+                soldemex.CurrentProjectVersion.GrainManager.GetGrainCargoSpace("SFHOLD").Decks[0]
+                    .AddHatch(new GartaVia.Geometry.Limits(10, 20), new GartaVia.Geometry.Limits(-5, 5), 1.5);
+                Call("GCS", "SETFEEDINGHOLES", "SFHOLD", "0", "0", "3", "FH-AFT");
+                Assert.Equal("FH-AFT", Call("GCS", "GETGRAINFEEDINGHOLES", "SFHOLD", "0", "0", "0"));
                 Call("GCS", "REMOVECARGOSPACE", "SFHOLD");
             }
             finally

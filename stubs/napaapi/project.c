@@ -3,8 +3,10 @@
  * napaapi.c): what a test stored through the hook below, each a name, the path
  * of its project file and its versions (the first one the default). OpenProject
  * (api.c) opens a stored one by name or path; each open changes the project
- * flag (PRFLAG). MN PROGID answers the program id a test stored.
+ * flag (PRFLAG). MN PROGID answers the program id a test stored. AD SELECT
+ * lists the stored descriptions of the database.
  */
+#include <fnmatch.h>
 #include <stdio.h>
 #include <string.h>
 #include "napaapi.h"
@@ -69,4 +71,24 @@ int32_t napa_project_flag(void) { return napa_project()[0] ? opens : 0; }
 
 static void sf_progid(napa_sf *a) { napa_sf_ret_str(a, progid); }
 
-__attribute__((constructor)) static void register_project_sfs(void) { napa_sf_register("MN", "PROGID", sf_progid); }
+/* SELECT(source, prefix, strrec, filter, options, criteria): the stored names that begin with
+ * prefix and whose rest matches filter (* and ?, "" = all), written to strrec */
+static void sf_select(napa_sf *a)
+{
+    const char *prefix = napa_sf_str(a, 2), *filter = napa_sf_str(a, 4);
+    int32_t rec = napa_sf_handle(a, 3), n = 0;
+    size_t len = strlen(prefix);
+    for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+        const char *name = napa_desc_name(d);
+        if (name[0] && strncmp(name, prefix, len) == 0 && fnmatch(filter[0] ? filter : "*", name + len, 0) == 0 &&
+            napa_is_rec(rec))
+            napa_rec_set_str(rec, ++n, name);
+    }
+    napa_sf_ret_num(a, n);
+}
+
+__attribute__((constructor)) static void register_project_sfs(void)
+{
+    napa_sf_register("MN", "PROGID", sf_progid);
+    napa_sf_register("AD", "SELECT", sf_select);
+}

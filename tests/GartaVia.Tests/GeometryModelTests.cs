@@ -429,6 +429,7 @@ namespace GartaVia.Tests
                 NTable x = NTable.Create("TAB*GMTX");
                 Assert.Equal("TAB*GMTX", v.GetTable("GMTX").Name);
                 Assert.Null(v.GetTable("GMTY"));
+                Assert.Equal(new[] { "TAB*GMTX" }, v.SelectFromDataBase("TAB*", "GMT*", "", "").ToArray());
                 NTable t = NTable.Create("VARDEF*GMT");
                 t.Columns.Add("ID", NColumnType.String);
                 t.Columns.KeyName = "ID";

@@ -4,8 +4,8 @@
  * that name: find, create, name, date, type (its description type) and remove
  * answer from the store. Its geometry is the points the store holds for it
  * (curve.c): the bounding box, orientation, plane, area and principal-plane
- * sections come from them, a surface branch taken as a closed polygon. An
- * unknown name raises 1002. Distances and normals answer 0 / nothing found.
+ * sections and normals come from them, a surface branch taken as a closed
+ * polygon. An unknown name raises 1002. Distances answer 0 / nothing found.
  */
 #include <stdlib.h>
 #include "napaapi.h"
@@ -130,11 +130,36 @@ NAPA_EXPORT void GMWrapper_GetBoundingBox(int32_t *obj, float *q)
         q[j] = (float)e[j];
 }
 
+/* the unit normal vn of the object's plane, and in pres the point p moved onto that plane along v
+ * (the closest point when v is 0); 1, or 0 when the object has no plane or v runs parallel to it */
 NAPA_EXPORT int32_t GMWrapper_GetNormal(int32_t *gmr, float *p, float *v, float *pres, float *vn, int32_t nmax,
                                         const char *opt)
 {
-    U(gmr); U(p); U(v); U(pres); U(vn); U(nmax); U(opt);
-    return 0;
+    double nv[3], cg[3], len, d = 0, pn = 0, vv = 0, t;
+    U(nmax); U(opt);
+    newell(*gmr, nv, cg);
+    len = napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]);
+    if (len == 0)
+        return 0;
+    for (int j = 0; j < 3; j++) {
+        nv[j] /= len;
+        d += nv[j] * cg[j];
+        pn += nv[j] * p[j];
+        vv += nv[j] * v[j];
+    }
+    if (v[0] == 0 && v[1] == 0 && v[2] == 0) {
+        for (int j = 0; j < 3; j++)
+            v[j] = (float)nv[j];
+        vv = 1;
+    }
+    if (vv == 0)
+        return 0;
+    t = (d - pn) / vv;
+    for (int j = 0; j < 3; j++) {
+        pres[j] = (float)(p[j] + t * v[j]);
+        vn[j] = (float)nv[j];
+    }
+    return 1;
 }
 
 /* 1, 2, 3 when every point has the same x, y or z; else 0 */

@@ -234,6 +234,8 @@ namespace GartaVia.Tests
                 Plane at = ((NSurface)bhd).LocationPlane;
                 Assert.True(at.XPlane);
                 Assert.Equal(0.0, at.SignedDistance(P(5, 3, 3)), 6);
+                Assert.True(bhd.GetNormal(P(7, 3, 3)).IsParallel(Vector3D.X_UNIT_VECTOR));
+                Assert.Equal(P(5, 3, 3), ((NSurface)bhd).GetClosestPoint(P(7, 3, 3)));
             }
         }
 

@@ -70,7 +70,8 @@ NAPA_EXPORT int32_t GBWrapper_CurveIntersectionsWithPlane(int32_t *c, double a, 
     return m;
 }
 
-/* unit vector of the segment at kp; -1 = the last segment, pointing back */
+/* unit vector of the segment at kp, along the curve; -1 = the last segment (segments chain
+ * where the end direction of one meets the start direction of the next, NPanel.cs:296-325) */
 NAPA_EXPORT void GBWrapper_DirectionOfCurve(int32_t *c, double kp, float *v)
 {
     double *xyz;
@@ -83,7 +84,7 @@ NAPA_EXPORT void GBWrapper_DirectionOfCurve(int32_t *c, double kp, float *v)
             d[j] = xyz[3 * i + j] - xyz[3 * (i - 1) + j];
             len += d[j] * d[j];
         }
-        len = napa_sqrt(len) * (kp == -1 ? -1 : 1);
+        len = napa_sqrt(len);
         for (int j = 0; j < 3; j++)
             v[j] = (float)(len != 0 ? d[j] / len : 0);
     }

@@ -449,6 +449,27 @@ static void sf_conntype(napa_sf *a)
     napa_sf_ret_num(a, r ? 1 : 0);
 }
 
+/* TPL CONNECTIONS(name, set, list, spec, bnr, work, opt): the main objects with a stored
+ * "CONN/<other>" record of name go to list; the count is answered */
+static void sf_connections(napa_sf *a)
+{
+    char q[300];
+    int32_t d = obj(napa_sf_str(a, 1)), out = napa_sf_handle(a, 3), n = 0;
+    for (int32_t i = 1; i <= mo_count(); i++) {
+        snprintf(q, sizeof q, "CONN/%s", mo_name(i));
+        if (named(d, q))
+            napa_rec_set_str(out, ++n, mo_name(i));
+    }
+    napa_sf_ret_num(a, n);
+}
+
+/* TPL TOL(type [, tol [, td]]): the tolerance given, 0 when only read */
+static void sf_tol(napa_sf *a) { napa_sf_ret_num(a, napa_sf_num(a, 2)); }
+
+/* TPL FROMST(name, type, list, td, opt), FROMSTI(name, nname, type, filter, td, tol, opt): the
+ * steel objects add no features to the stand-in's topology */
+static void sf_fromst(napa_sf *a) { napa_sf_ret_num(a, 0); }
+
 /* TPL CONNLINE(name, nname, rname, opt): 0, no connection line is stored */
 static void sf_connline(napa_sf *a) { napa_sf_ret_num(a, 0); }
 
@@ -462,4 +483,8 @@ __attribute__((constructor)) static void register_st_sfs(void)
     napa_sf_register("ST", "UNSSPAN", sf_unsspan);
     napa_sf_register("TPL", "CONNTYPE", sf_conntype);
     napa_sf_register("TPL", "CONNLINE", sf_connline);
+    napa_sf_register("TPL", "CONNECTIONS", sf_connections);
+    napa_sf_register("TPL", "TOL", sf_tol);
+    napa_sf_register("TPL", "FROMST", sf_fromst);
+    napa_sf_register("TPL", "FROMSTI", sf_fromst);
 }

@@ -52,6 +52,9 @@ namespace GartaVia.Tests
             Store("ST:B:1/DECK1", "GEOMT", 1, "BRID", "G2X3*1.0*2.0", "AREA", 0.05, "PLTH", 0.01);
             Store("ST:B:2/DECK1", "GEOMT", 3);
             Store("ST:FB*100*10", "CSPROP", new[] { 0, 0.05, 24, 4, 2, 0 });
+            // the surfaces: DECK1 with a zero-length segment inside its first side, BHD2 starting mid-side
+            Shape("DECK1", 0, 0, 10, 1, 0, 10, 1, 0, 10, 2, 0, 10, 2, 1, 10, 0, 1, 10);
+            Shape("BHD2", 12, 1, 0, 12, 2, 0, 12, 2, 1, 12, 0, 1, 12, 0, 0);
             Table("STMAT", new[] { "MAT", "RHO", "DES" }, "S235", 7.85, "mild", "AH36", 7.80, "high tensile");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
@@ -72,6 +75,20 @@ namespace GartaVia.Tests
                 else if (v is double[]) d.CreateDoubleRecord(nr).Values = (double[])v;
                 else d.CreateDoubleRecord(nr).Value = (double)v;
             }
+        }
+
+        /// <summary>A surface as the host stores it: its points in the records 1001, 1002, 1003.</summary>
+        private static void Shape(string name, params double[] xyz)
+        {
+            var d = new NDescription(DMExt.CreateDescription(name, 3));
+            NDoubleRecord[] r =
+            {
+                d.CreateDoubleRecord(1001, 0, NRecordPosition.Last),
+                d.CreateDoubleRecord(1002, 0, NRecordPosition.Last),
+                d.CreateDoubleRecord(1003, 0, NRecordPosition.Last)
+            };
+            for (int i = 0; i < xyz.Length; i++)
+                r[i % 3].Add(xyz[i]);
         }
 
         /// <summary>A table keyed by its first column; a column is text when its first value is.</summary>
@@ -450,6 +467,29 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { 1.0, 2.0 }, b.Parameters);
                 Assert.Equal(0.05, b.Area);
                 Assert.Equal("", deck.GetBrackets("GEOMT=3").Single().BracketName);
+            }
+        }
+
+        [Fact]
+        public void PanelsOfAMainObjectAndTheirEdges()
+        {
+            using (new Engine())
+            {
+                ISteelModel m = Model();
+                IMainObject deck = m.GetMainObjectByName("DECK1");
+                IStiffenerBoundPanel p = deck.StiffenerBoundPanels.Single();
+                Near(2, p.Area.Value);
+                Assert.StartsWith("DECK1/", p.ID);
+                Assert.Same(p, deck.GetStiffenerBoundPanel(new Point3D(1.5, 0.5, 10)));
+                Assert.Null(deck.GetStiffenerBoundPanel(new Point3D(5, 0.5, 10)));
+                // the zero-length segment inside the first side does not start a side of its own
+                Assert.Equal(new[] { 2.0, 1, 2, 1 }, p.Edges.Select(e => e.Length).ToArray());
+                Assert.Equal(new Point3D(1, 0, 10), p.Edges[0].MidPointOfChord);
+
+                // the last side continues into the first one: both become one edge
+                IPanel q = m.GetMainObjectByName("BHD2").StiffenerBoundPanels.Single();
+                Assert.Equal(new[] { 2.0, 1, 2, 1 }, q.Edges.Select(e => e.Length).ToArray());
+                Assert.Equal(new Point3D(12, 1, 0), q.Edges[0].MidPointOfChord);
             }
         }
     }

@@ -310,8 +310,8 @@ namespace GartaVia.Tests
             {
                 NProjectVersion pv = Project();
                 NTable cargo = Cargo(pv, "CARGO_L", "H1", 1.5, 1, "a", "H2", 2.5, 2, "b");
-                int level = TP.Events(TP.EVENTS_WA_ONLY);
-                TP.Events(level);
+                // the host answers EVENTS(level) with the level before
+                ServiceFunctionUtil.InvokePlain(TP.ID, "EVENTS", TP.EVENTS_WA_ONLY);
                 var manager = new TransferManager();
                 manager.RegisterResourceLink("soldemex", new SoldemexLink(SoldemexFactory.DefaultInstance));
                 var source = Opts("link-name", "soldemex", "table-name", "CARGO_L");
@@ -325,7 +325,7 @@ namespace GartaVia.Tests
                 NTable copy = pv.GetTable("CARGO_L2");
                 Assert.Equal("ID", copy.Columns.Key.Name);
                 Assert.Equal("H1,7.5,1,a H2,2.5,2,b", Rows(copy));
-                Assert.Equal(level, TP.Events(level));
+                Assert.Equal((double)TP.EVENTS_WA_ONLY, ServiceFunctionUtil.InvokePlain(TP.ID, "EVENTS", 1));
             }
         }
 
@@ -347,11 +347,11 @@ namespace GartaVia.Tests
                 Assert.Equal("H1,1.5,1,a H2,2.5,2,b", DbRows(db, "m_cargo"));
                 cargo[0, 1] = 3.5;
                 cargo.Rows.RemoveByKey("H2");
-                cargo.Rows.Add("H3", 4.5, 3, null);
+                cargo.Rows.Add("H3", 4.5, 3, "null");
                 manager.TransferRowSet(source, Opts("link-name", "db", "table-name", "m_cargo",
                                                     "delete-rows-not-in-source-set", true));
                 Assert.Equal("H1,3.5,1,a H3,4.5,3,", DbRows(db, "m_cargo"));
-                manager.TransferRowSet(Opts("link-name", "db", "table-name", "m_cargo", "where-clause", "\"DECK\" > 0",
+                manager.TransferRowSet(Opts("link-name", "db", "table-name", "m_cargo", "where-clause", "\"NOTE\" IS NULL OR \"DECK\" = 1",
                                             "order-by-clause", "\"ID\" DESC"),
                                        Opts("link-name", "soldemex", "table-name", "CARGO_M2", "create-missing-table", true));
 

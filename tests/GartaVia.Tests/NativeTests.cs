@@ -221,9 +221,9 @@ namespace GartaVia.Tests
             {
                 SoldemexNativeEventArgs got = null;
                 EventHandler<SoldemexNativeEventArgs> handler = (sender, e) => got = e;
-                int registered = napaapi_stub_EventRefCount(10001);
-                NativeEventDispatcher.RegisterHandler(10001, handler);
-                Assert.Equal(registered + 1, napaapi_stub_EventRefCount(10001));
+                int registered = napaapi_stub_EventRefCount(10002);
+                NativeEventDispatcher.RegisterHandler(10002, handler);
+                Assert.Equal(registered + 1, napaapi_stub_EventRefCount(10002));
 
                 SoldemexPointer pardes = DMWrapper.CreateDescription("NATIVE_EVENT", 0);
                 SoldemexPointer types = DMWrapper.CreateRecord(pardes, 75002, SFConstants.TYPE_INT, 3, (SoldemexPointer)(-1L));
@@ -232,14 +232,14 @@ namespace GartaVia.Tests
                 DMWrapper.SetRealRecElement(numbers, 1, 2.5);
                 SoldemexPointer strings = DMWrapper.CreateRecord(pardes, 75004, SFConstants.TYPE_STRING, 3, (SoldemexPointer)(-1L));
                 DMWrapper.SetStringRecElement(strings, 2, "x");
-                Assert.Equal(1, napaapi_stub_FireEvent(10001, pardes));
+                Assert.Equal(1, napaapi_stub_FireEvent(10002, pardes));
                 DMWrapper.DeleteDescription(pardes);
 
-                Assert.Equal(10001, got.EventNumber);
+                Assert.Equal(10002, got.EventNumber);
                 Assert.Equal(new object[] { 2.5, "x" }, got.EventParameters);
 
-                NativeEventDispatcher.RemoveHandler(10001, handler);
-                Assert.Equal(registered, napaapi_stub_EventRefCount(10001));
+                NativeEventDispatcher.RemoveHandler(10002, handler);
+                Assert.Equal(registered, napaapi_stub_EventRefCount(10002));
 
                 NativeConsoleWriteEventArgs line = null;
                 NativeEventDispatcher.ConsoleTextHandler writer = e => line = e;

@@ -257,23 +257,29 @@ NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mc
     }
 }
 
-/* STA475: a record of the engine indexes 1..n; else record NR(id) of ST*COMMON */
+/* STA475: a record of the engine indexes 1..n; STA900..STA904: a record whose element i is the
+ * stored description "<id>*<main object i>" (the stiffener, leg-trace, seam, seam-trace and
+ * opening descriptions), 0 if none; else record NR(id) of ST*COMMON */
 NAPA_EXPORT void STWrapper_VarFromCommonArea(const char *id, int32_t *ival, double *r, void *str, int32_t *type)
 {
+    char buf[300];
     *ival = 0;
     *r = 0;
     napa_st_put(str, "");
     *type = 0;
-    if (strcmp(id, "STA475") == 0) {
-        int32_t d = napa_desc_find("ST*STA475");
+    if (strcmp(id, "STA475") == 0 || (strncmp(id, "STA90", 5) == 0 && id[5] >= '0' && id[5] <= '4' && !id[6])) {
+        snprintf(buf, sizeof buf, "ST*%s", id);
+        int32_t d = napa_desc_find(buf);
         if (!d)
-            d = napa_desc_create("ST*STA475", 0);
+            d = napa_desc_create(buf, 0);
         int32_t rec = napa_rec_get(d, 1, 1);
         if (!rec)
             rec = napa_rec_create(d, 1, NAPA_INT, 0, -1);
         napa_rec_resize(rec, mo_count());
-        for (int32_t i = 1; i <= mo_count(); i++)
-            napa_rec_set_int(rec, i, i);
+        for (int32_t i = 1; i <= mo_count(); i++) {
+            snprintf(buf, sizeof buf, "%s*%s", id, mo_name(i));
+            napa_rec_set_int(rec, i, id[3] == '4' ? i : napa_desc_find(buf));
+        }
         *r = rec;
         *type = 2;
         return;
@@ -305,10 +311,18 @@ NAPA_EXPORT int32_t STWrapper_GetCSProperties(const char *str, double tc, double
     return 0;
 }
 
+/* the stored "ANGLE" of the stiffener, one value per trace point, at parameter k (1-based,
+ * straight between two points) */
 NAPA_EXPORT double STWrapper_GetAngle(int32_t ia, int32_t ist, double k)
 {
-    U(k);
-    return num(child("S", ist, ia), "ANGLE", 0);
+    int32_t r = named(child("S", ist, ia), "ANGLE"), n = r ? napa_rec_size(r) : 0, i = (int32_t)k;
+    if (!n)
+        return 0;
+    if (k <= 1 || n == 1)
+        return napa_rec_real(r, 1);
+    if (i >= n)
+        return napa_rec_real(r, n);
+    return napa_rec_real(r, i) + (k - i) * (napa_rec_real(r, i + 1) - napa_rec_real(r, i));
 }
 
 NAPA_EXPORT void STWrapper_StiffenerDirection(int32_t ia, int32_t ist, double k, float *v, float *vf)

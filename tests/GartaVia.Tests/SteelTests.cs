@@ -42,7 +42,15 @@ namespace GartaVia.Tests
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
                 "CONN/DECK1", new[] { 2, 150 });
             Store("ST:S:1/DECK1", "XMIN", 0.0, "XMAX", 5.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1,
-                "L", 5.0, "MAT", "S235", "W", 0.39, "PROFILE", "FB100X10", "AXIS", "X", "PSIDE/A", -2.0, "PSIDE/I", 1.0);
+                "NAME", "DECK1", "L", 5.0, "MAT", "S235", "W", 0.39, "PROFILE", "FB100X10", "AXIS", "X", "PSIDE/A", -2.0, "PSIDE/I", 1.0,
+                "ANGLE", new[] { 10.0, 20, 30, 40, 50 }, "WEB", new[] { 0.0, 0, 1 }, "FLANGE", new[] { 0.0, 1, 0 });
+            // stiffener descriptions (trace 1 between parameters 2 and 4 for both) and the leg traces
+            Store("STA900*DECK1", "", null);
+            var sd = NDescription.Find("STA900*DECK1");
+            sd.CreateInt32Record(1699).Values = new[] { 1, 1 };
+            sd.CreateDoubleRecord(1149).Values = new[] { 2.0, 2.0 };
+            sd.CreateDoubleRecord(2149).Values = new[] { 4.0, 4.0 };
+            Shape("STA901*DECK1", 0, 0, 10, 1, 0, 10, 2, 0, 10, 3, 0, 10, 5, 0, 10);
             Store("ST:S:2/DECK1", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
             Store("ST:P:1/DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
                 "ZCG", 10.0, "W/O", 9.42, "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02);
@@ -65,7 +73,7 @@ namespace GartaVia.Tests
         private static void Store(string name, params object[] qv)
         {
             NDescription d = NDescription.Create(name);
-            for (int i = 0; i < qv.Length; i += 2)
+            for (int i = 0; i < qv.Length && qv[i + 1] != null; i += 2)
             {
                 int nr = napaapi_stub_QuantityNumber((string)qv[i]);
                 object v = qv[i + 1];
@@ -490,6 +498,24 @@ namespace GartaVia.Tests
                 IPanel q = m.GetMainObjectByName("BHD2").StiffenerBoundPanels.Single();
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, q.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(12, 1, 0), q.Edges[0].MidPointOfChord);
+            }
+        }
+
+        [Fact]
+        public void StiffenerGeometryAlongItsTrace()
+        {
+            using (new Engine())
+            {
+                IStiffener s = Model().GetMainObjectByName("DECK1").GetStiffener("S:1/DECK1");
+                // the host is asked at the middle parameter of the stiffener, (2 + 4) / 2
+                Assert.Equal(30, s.AngleAtMidpoint.Value, 6);
+                Assert.Equal(Soldemex.Util.Measure.Unit.Degree, s.AngleAtMidpoint.Unit);
+                Assert.Equal(new Point3D(1, 0, 10), s.StartPoint);
+                Assert.Equal(new Point3D(3, 0, 10), s.EndPoint);
+                Assert.Equal(new Point3D(2, 0, 10), s.MiddlePoint);
+                Near(s.GetDirectionOfWeb(Plane.GetXNormalInstance(2.5)), 0, 0, 1);
+                Near(s.GetDirectionOfFlange(Plane.GetXNormalInstance(2.5)), 0, 1, 0);
+                Assert.Throws<SoldemexRuntimeException>(() => s.GetDirectionOfFlange(Plane.GetXNormalInstance(8)));
             }
         }
     }

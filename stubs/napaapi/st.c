@@ -447,8 +447,25 @@ static void sf_lq(napa_sf *a)
     napa_sf_ret_num(a, n);
 }
 
-/* UNSSPAN(name, desc, rec, opt): the stored number of unsupported spans */
-static void sf_unsspan(napa_sf *a) { napa_sf_ret_num(a, num(obj(napa_sf_str(a, 1)), "UNSSPAN", 0)); }
+/* UNSSPAN(name, desc, rec, opt): the records of the stored beam description "UNSSPAN*<name>"
+ * go to desc, in order; the number of beams is the size of its span record 320 (0 if none) */
+static void sf_unsspan(napa_sf *a)
+{
+    char buf[300];
+    snprintf(buf, sizeof buf, "UNSSPAN*%s", napa_sf_str(a, 1));
+    int32_t from = napa_desc_find(buf), to = napa_sf_handle(a, 2), span = from ? napa_rec_get(from, 320, 1) : 0;
+    for (int32_t r = from ? napa_rec_first(from) : 0; r; r = napa_rec_next(r)) {
+        int32_t t = napa_rec_type(r), c = napa_rec_create(to, napa_rec_number(r), t, 0, -1);
+        for (int32_t i = 1; i <= napa_rec_size(r); i++)
+            if (t == NAPA_INT)
+                napa_rec_set_int(c, i, napa_rec_int(r, i));
+            else if (t == NAPA_REAL)
+                napa_rec_set_real(c, i, napa_rec_real(r, i));
+            else
+                napa_rec_set_str(c, i, napa_rec_str(r, i));
+    }
+    napa_sf_ret_num(a, span ? napa_rec_size(span) : 0);
+}
 
 /* TPL CONNTYPE(name, nname, rec, work, opt): the stored INT record "CONN/<nname>" of the main
  * object, [surface type, curve type], goes to rec; the count is 1, 0 when none is stored */

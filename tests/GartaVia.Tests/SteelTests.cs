@@ -63,6 +63,22 @@ namespace GartaVia.Tests
             // the surfaces: DECK1 with a zero-length segment inside its first side, BHD2 starting mid-side
             Shape("DECK1", 0, 0, 10, 1, 0, 10, 1, 0, 10, 2, 0, 10, 2, 1, 10, 0, 1, 10);
             Shape("BHD2", 12, 1, 0, 12, 2, 0, 12, 2, 1, 12, 0, 1, 12, 0, 0);
+            // two beams of DECK1, as the host describes them: spans, heights, web ends (u, v), connections,
+            // and after the flag record the contour (u, v) of each beam
+            var beams = NDescription.Create("UNSSPAN*DECK1");
+            beams.CreateDoubleRecord(320).Values = new[] { 5.0, 4.0 };
+            beams.CreateDoubleRecord(221).Values = new[] { 0.2, 0.3 };
+            beams.CreateDoubleRecord(101).Values = new[] { 0.0, 5, 6, 10 };
+            beams.CreateDoubleRecord(102).Values = new[] { 1.0, 1, 2, 2 };
+            beams.CreateStringRecord(101610).Values = new[] { "BHD2", "", "", "" };
+            beams.CreateInt32Record(100003).Values = new[] { 0, 0 };
+            for (int i = 0; i < 2; i++)
+            {
+                beams.CreateDoubleRecord(101, 0, NRecordPosition.Last).Values = new[] { 0.0, 5 };
+                beams.CreateDoubleRecord(102, 0, NRecordPosition.Last).Values = new[] { 1.0, 1 };
+            }
+            beams.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0, 0, 0 };
+            beams.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1, 0, 1 };
             Table("STMAT", new[] { "MAT", "RHO", "DES" }, "S235", 7.85, "mild", "AH36", 7.80, "high tensile");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
@@ -516,6 +532,21 @@ namespace GartaVia.Tests
                 Near(s.GetDirectionOfWeb(Plane.GetXNormalInstance(2.5)), 0, 0, 1);
                 Near(s.GetDirectionOfFlange(Plane.GetXNormalInstance(2.5)), 0, 1, 0);
                 Assert.Throws<SoldemexRuntimeException>(() => s.GetDirectionOfFlange(Plane.GetXNormalInstance(8)));
+            }
+        }
+
+        [Fact]
+        public void BeamsOfAMainObject()
+        {
+            using (new Engine())
+            {
+                ISteelModel m = Model();
+                var beams = m.GetMainObjectByName("DECK1").GetBeams(new BeamControl());
+                Assert.Equal(2, beams.Count);
+                Assert.Equal(4.0, ((GartaVia.Geometry.Legacy.NBeam)beams[1]).Span.Value);
+                Assert.Equal(new Point3D(6, 2, 10), ((GartaVia.Geometry.Legacy.NBeam)beams[1]).StartPoint);
+                Assert.Equal(new[] { "BHD2" }, beams[0].Connections.Select(c => c.Name).ToArray());
+                Assert.Empty(m.GetMainObjectByName("BHD2").GetBeams(new BeamControl()));
             }
         }
     }

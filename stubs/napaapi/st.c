@@ -504,6 +504,22 @@ static void sf_fromst(napa_sf *a) { napa_sf_ret_num(a, 0); }
 /* TPL CONNLINE(name, nname, rname, opt): 0, no connection line is stored */
 static void sf_connline(napa_sf *a) { napa_sf_ret_num(a, 0); }
 
+/* GM QNT(name, q, opt) for the box quantities XMIN..ZMAX of a stored object, from its points
+ * (NSteelModelLimited); other quantities are not known here */
+static void sf_gm_qnt(napa_sf *a)
+{
+    static const char *q[6] = {"XMIN", "XMAX", "YMIN", "YMAX", "ZMIN", "ZMAX"};
+    double box[6];
+    int32_t d = napa_desc_find(napa_sf_str(a, 1));
+    for (int i = 0; i < 6; i++)
+        if (d && strcmp(napa_sf_str(a, 2), q[i]) == 0) {
+            napa_curve_box(d, box);
+            napa_sf_ret_num(a, box[i]);
+            return;
+        }
+    napa_raise(3, 1002, 1, "quantity of a geometric object not known");
+}
+
 __attribute__((constructor)) static void register_st_sfs(void)
 {
     napa_sf_register("ST", "CURRENT", sf_current);
@@ -518,4 +534,5 @@ __attribute__((constructor)) static void register_st_sfs(void)
     napa_sf_register("TPL", "TOL", sf_tol);
     napa_sf_register("TPL", "FROMST", sf_fromst);
     napa_sf_register("TPL", "FROMSTI", sf_fromst);
+    napa_sf_register("GM", "QNT", sf_gm_qnt);
 }

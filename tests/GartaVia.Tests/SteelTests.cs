@@ -79,6 +79,7 @@ namespace GartaVia.Tests
             }
             beams.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0, 0, 0 };
             beams.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1, 0, 1 };
+            Shape("X=10", 10, -5, 10, 10, 5, 10, 10, 5, 0, 10, -5, 0);
             Table("STMAT", new[] { "MAT", "RHO", "DES" }, "S235", 7.85, "mild", "AH36", 7.80, "high tensile");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
@@ -547,6 +548,36 @@ namespace GartaVia.Tests
                 Assert.Equal(new Point3D(6, 2, 10), ((GartaVia.Geometry.Legacy.NBeam)beams[1]).StartPoint);
                 Assert.Equal(new[] { "BHD2" }, beams[0].Connections.Select(c => c.Name).ToArray());
                 Assert.Empty(m.GetMainObjectByName("BHD2").GetBeams(new BeamControl()));
+            }
+        }
+
+        [Fact]
+        public void TopologyAtAPlaneAndLimitedModels()
+        {
+            using (new Engine())
+            {
+                IProjectVersion pv = Ship();
+                ISteelModel m = pv.SteelManager.GetModelByName("STR*STEEL");
+                ITopology t = m.GetTopology(Plane.GetXNormalInstance(10), ObjectsToAdd.STIFFENERS);
+                Assert.Equal(4, t.Select("", "").Count());
+                Assert.Throws<ArgumentException>(() => m.GetTopology(Plane.GetInstance(new Point3D(0, 0, 0), new Vector3D(1, 1, 0)), ObjectsToAdd.NONE));
+
+                ISteelModelLimited lim = m.GetLimitedModel(new Box(1.2, 3.45, -1, 1, 9, 11));
+                Assert.Same(lim, m.GetLimitedModel(new Box(1.2, 3.45, -1, 1, 9, 11)));
+                IMainObject deck = lim.GetMainObjects("").Single();
+                Assert.IsAssignableFrom<IMainObjectLimited>(deck);
+                Assert.Equal("P:1/DECK1", deck.GetPlates("").Single().ID);
+                // DECK1 is selected for the box, but its surface lies outside: no main object, no null
+                Assert.Empty(m.GetLimitedModel(new Box(14, 16, -1, 1, 9, 11)).GetMainObjects(""));
+
+                // a change of a steel table resets the limited main objects with all they cache
+                IStiffener s = deck.GetStiffener("S:1/DECK1");
+                Assert.Same(s, deck.GetStiffener("S:1/DECK1"));
+                NTable change = NTable.Create("STR*LIMITS");
+                change.Columns.Add("ID", NColumnType.String);
+                change.Rows.Add("A");
+                change.Dispose();
+                Assert.NotSame(s, deck.GetStiffener("S:1/DECK1"));
             }
         }
     }

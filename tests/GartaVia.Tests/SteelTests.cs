@@ -194,6 +194,16 @@ namespace GartaVia.Tests
                 Assert.Equal(ConnectionType.Side.SAME_PLANE, c.GetSide());
                 Assert.Equal(ConnectionType.Boundary.INNER_BOUNDARY, c.BoundaryType);
                 Assert.Equal(ConnectionType.Side.NOT_CONNECTED, bhd.GetConnectionType(bhd).GetSide());
+
+                // section curves are cached per principal plane until a steel table changes
+                var legacy = (GartaVia.Steel.Legacy.NMainObject)deck;
+                ICurve section = legacy.GetPrincipalPlaneSectionCached(Plane.GetXNormalInstance(1));
+                Assert.Same(section, legacy.GetPrincipalPlaneSectionCached(Plane.GetXNormalInstance(1.00001)));
+                NTable change = NTable.Create("STR*SECTIONS");
+                change.Columns.Add("ID", NColumnType.String);
+                change.Rows.Add("A");
+                change.Dispose();
+                Assert.NotSame(section, legacy.GetPrincipalPlaneSectionCached(Plane.GetXNormalInstance(1)));
             }
         }
 

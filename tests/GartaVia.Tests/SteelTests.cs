@@ -38,11 +38,12 @@ namespace GartaVia.Tests
             NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2" };
             Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
-                "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 });
+                "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
                 "CONN/DECK1", new[] { 2, 150 });
             Store("ST:S:1/DECK1", "XMIN", 0.0, "XMAX", 5.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1,
                 "NAME", "DECK1", "L", 5.0, "MAT", "S235", "W", 0.39, "PROFILE", "FB100X10", "AXIS", "X", "PSIDE/A", -2.0, "PSIDE/I", 1.0,
+                "ID", "L1", "TRACE", "B1", "NODE1", "BHD2", "CSPROP", new[] { 0, 0.03, 12, 2, 4, 1 },
                 "ANGLE", new[] { 10.0, 20, 30, 40, 50 }, "WEB", new[] { 0.0, 0, 1 }, "FLANGE", new[] { 0.0, 1, 0 });
             // stiffener descriptions (trace 1 between parameters 2 and 4 for both) and the leg traces
             Store("STA900*DECK1", "", null);
@@ -51,8 +52,8 @@ namespace GartaVia.Tests
             sd.CreateDoubleRecord(1149).Values = new[] { 2.0, 2.0 };
             sd.CreateDoubleRecord(2149).Values = new[] { 4.0, 4.0 };
             Shape("STA901*DECK1", 0, 0, 10, 1, 0, 10, 2, 0, 10, 3, 0, 10, 5, 0, 10);
-            Store("ST:S:2/DECK1", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
-            Store("ST:P:1/DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
+            Store("ST:S:2/DECK1", "NAME", "DECK1", "ID", "L2", "TRACE", "L5", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
+            Store("ST:P:1/DECK1", "NAME", "DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
                 "ZCG", 10.0, "W/O", 9.42, "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02);
             Store("ST:O:1/DECK1", "ANG", 0.0, "AREA", 0.5, "X", 3.0, "Y", 1.0, "Z", 10.0);
             Store("ST:V:1/DECK1", "L", 10.0, "SEAM", "BUTT", "AXIS", "Y", "WLDL", 10.0);
@@ -80,7 +81,8 @@ namespace GartaVia.Tests
             beams.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0, 0, 0 };
             beams.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1, 0, 1 };
             Shape("X=10", 10, -5, 10, 10, 5, 10, 10, 5, 0, 10, -5, 0);
-            Table("STMAT", new[] { "MAT", "RHO", "DES" }, "S235", 7.85, "mild", "AH36", 7.80, "high tensile");
+            Table("STMAT", new[] { "MAT", "RHO", "DES", "E" }, "S235", 7.85, "mild", 2.06e8, "AH36", 7.80, "high tensile", 2.06e8);
+            Table("STDEF*D1", new[] { "ID", "MAT" }, "L1", "S235", "L2", "AH36");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
             return pv;
@@ -143,6 +145,7 @@ namespace GartaVia.Tests
                 Assert.Same(m, sm.GetModelByName("STR*STEEL"));
                 Assert.Same(m, sm.DefaultModel);
                 Assert.Null(sm.GetModelByName("STR*NONE"));
+                Assert.Same(m, ((GartaVia.Steel.Legacy.NSteelManager)sm).CurrentSteelModel);
 
                 NTable t = NTable.Create("STR*PARTS");
                 t.Columns.Add("ID", NColumnType.String);
@@ -194,6 +197,7 @@ namespace GartaVia.Tests
                 Assert.Equal(ConnectionType.Side.SAME_PLANE, c.GetSide());
                 Assert.Equal(ConnectionType.Boundary.INNER_BOUNDARY, c.BoundaryType);
                 Assert.Equal(ConnectionType.Side.NOT_CONNECTED, bhd.GetConnectionType(bhd).GetSide());
+                Assert.Null(deck.GetConnectionLine(bhd));
 
                 // section curves are cached per principal plane until a steel table changes
                 var legacy = (GartaVia.Steel.Legacy.NMainObject)deck;
@@ -219,7 +223,10 @@ namespace GartaVia.Tests
                 Assert.Equal("high tensile", ah.Description);
                 Assert.Equal("mild", m.GetMaterial("S235").Description);
                 Assert.Contains("Unknown material: X", Assert.Throws<ArgumentException>(() => m.GetMaterial("X")).Message);
-                Assert.Throws<SoldemexRuntimeException>(() => ah.ModulusOfElasticity);
+                Assert.Equal(206000, ah.ModulusOfElasticity.Value, 6);
+                Assert.Equal(Soldemex.Util.Measure.Unit.MPa, ah.ModulusOfElasticity.Unit);
+                Assert.Throws<SoldemexRuntimeException>(() => ah.ShearModulus);
+
                 IStructureType st = m.GetMainObjectByName("DECK1").StructureType;
                 Assert.Equal("deck plating", st.Description);
             }
@@ -486,6 +493,13 @@ namespace GartaVia.Tests
                 Assert.Equal(StiffenerASide.MINUS_Y, s.ASide);
                 Assert.Equal(StiffenerISide.OUTSIDE, s.ISide);
                 Assert.Equal(SteelObjectType.STIFFENER, s.ObjectType);
+                Assert.True(s.FacePlate);
+                Assert.Same(m.GetMainObjectByName("BHD2"), s.ConnectionsLower);
+                Assert.Null(s.ConnectionsUpper);
+                IStiffener s2 = deck.GetStiffener("S:2/DECK1");
+                Assert.False(s2.FacePlate);
+                Assert.Equal("high tensile", s2.Material.Description);
+                Assert.Equal(new[] { "O:1/DECK1" }, p.Openings.Select(x => x.ID).ToArray());
 
                 IOpening o = deck.GetOpening("O:1/DECK1");
                 Assert.Equal(0.5, o.Area);
@@ -588,6 +602,21 @@ namespace GartaVia.Tests
                 change.Rows.Add("A");
                 change.Dispose();
                 Assert.NotSame(s, deck.GetStiffener("S:1/DECK1"));
+            }
+        }
+
+        [Fact]
+        public void CrossSectionOfAStiffener()
+        {
+            using (new Engine())
+            {
+                IStiffener s = Model().GetMainObjectByName("DECK1").GetStiffener("S:1/DECK1");
+                CrossSectionProperties cs = s.CrossSectionProperties;
+                Assert.Equal(12, cs.SectionArea);
+                Near(1.5857864, cs.MomentOfInertiaMin);
+                Near(4.4142136, cs.MomentOfInertiaMax);
+                Near(Math.PI / 8, cs.AngleOfPrincipalAxis);
+                Assert.Equal(Soldemex.Util.Measure.Unit.CENTIMETER_4, cs.Unit);
             }
         }
     }

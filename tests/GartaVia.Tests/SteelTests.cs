@@ -413,6 +413,16 @@ namespace GartaVia.Tests
                 Assert.Equal(2, e[1].Number);
                 Assert.Equal(new[] { 1, 2, 3 }, e[1].Nodes.Select(n => n.Number).ToArray());
                 Assert.Equal(TypeofElement.TRI, model.ElementMap.Get(2).Type);
+
+                // the model is kept until a FEM table changes
+                IFEMManager fm = Ship().SteelManager.FemManager;
+                IFEMModel kept = fm.FEMModel;
+                Assert.Same(kept, fm.FEMModel);
+                NTable change = NTable.Create("FEMDEF*CHANGE");
+                change.Columns.Add("ID", NColumnType.String);
+                change.Rows.Add("A");
+                change.Dispose();
+                Assert.NotSame(kept, fm.FEMModel);
             }
         }
 
@@ -531,6 +541,8 @@ namespace GartaVia.Tests
                 Assert.StartsWith("DECK1/", p.ID);
                 Assert.Same(p, deck.GetStiffenerBoundPanel(new Point3D(1.5, 0.5, 10)));
                 Assert.Null(deck.GetStiffenerBoundPanel(new Point3D(5, 0.5, 10)));
+                INeighbourBoundPanel n = deck.NeighbourBoundPanels.Single();
+                Near(2, n.Area.Value);
                 // the zero-length segment inside the first side does not start a side of its own
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, p.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(1, 0, 10), p.Edges[0].MidPointOfChord);

@@ -112,6 +112,9 @@ int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q
 int32_t napa_qnt_known(const char *sym); /* the same, -1 for a symbol not given one */
 const char *napa_qnt_sym(int32_t nr);  /* its symbol, "" if none */
 
+/* the plate record 1668 of the elements of a steel main object's topology (st.c) */
+void napa_st_element_plates(int32_t td, int32_t ed, int32_t nelem);
+
 /* ---- service functions ----
  * Arguments are elements 1..n of three records (types INT, numbers REAL,
  * strings STRING); a type 1 = number, 2 = string, else a handle. The result

@@ -497,9 +497,43 @@ static void sf_connections(napa_sf *a)
 /* TPL TOL(type [, tol [, td]]): the tolerance given, 0 when only read */
 static void sf_tol(napa_sf *a) { napa_sf_ret_num(a, napa_sf_num(a, 2)); }
 
+/* the main object whose steel objects went into topology td (FROMST), for the plate record */
+#define NTOPO 64
+static struct { int32_t td; char mo[256]; } topos[NTOPO];
+static int ntopos;
+
 /* TPL FROMST(name, type, list, td, opt), FROMSTI(name, nname, type, filter, td, tol, opt): the
- * steel objects add no features to the stand-in's topology */
-static void sf_fromst(napa_sf *a) { napa_sf_ret_num(a, 0); }
+ * steel objects add no features to the stand-in's topology; FROMST keeps whose topology td is */
+static void sf_fromst(napa_sf *a)
+{
+    int32_t td = napa_sf_handle(a, strcmp(a->name, "FROMST") == 0 ? 4 : 5);
+    if (strcmp(a->name, "FROMST") == 0 && ntopos < NTOPO) {
+        topos[ntopos].td = td;
+        snprintf(topos[ntopos++].mo, sizeof topos[0].mo, "%s", napa_sf_str(a, 1));
+    }
+    napa_sf_ret_num(a, 0);
+}
+
+/* record 1668 of the elements ed of a steel main object's topology td: the plate of each
+ * element, here the main object's first stored plate (TPLWrapper_TplElements) */
+void napa_st_element_plates(int32_t td, int32_t ed, int32_t nelem)
+{
+    for (int i = ntopos - 1; i >= 0; i--)
+        if (topos[i].td == td) {
+            size_t l = strlen(topos[i].mo);
+            for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+                const char *name = napa_desc_name(d), *slash = strchr(name, '/');
+                if (strncmp(name, "ST:P:", 5) == 0 && slash && strlen(slash + 1) == l &&
+                    strcmp(slash + 1, topos[i].mo) == 0) {
+                    int32_t r = napa_rec_create(ed, 1668, NAPA_STRING, 0, -1);
+                    for (int32_t k = 1; k <= nelem; k++)
+                        napa_rec_set_str(r, k, name + 3);
+                    return;
+                }
+            }
+            return;
+        }
+}
 
 /* TPL CONNLINE(name, nname, rname, opt): 0, no connection line is stored */
 static void sf_connline(napa_sf *a) { napa_sf_ret_num(a, 0); }

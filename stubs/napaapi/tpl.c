@@ -297,6 +297,7 @@ NAPA_EXPORT void TPLWrapper_TplElements(int32_t *td, const char *ifilter, const 
         napa_rec_set_int(list, 1, el);
         *nelem = 1;
     }
+    napa_st_element_plates(*td, *ed, *nelem);
     *temp = list;
 }
 

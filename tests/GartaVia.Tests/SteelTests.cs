@@ -51,6 +51,7 @@ namespace GartaVia.Tests
             sd.CreateInt32Record(1699).Values = new[] { 1, 1 };
             sd.CreateDoubleRecord(1149).Values = new[] { 2.0, 2.0 };
             sd.CreateDoubleRecord(2149).Values = new[] { 4.0, 4.0 };
+            Store("STA904*DECK1", "", null);
             Shape("STA901*DECK1", 0, 0, 10, 1, 0, 10, 2, 0, 10, 3, 0, 10, 5, 0, 10);
             Store("ST:S:2/DECK1", "NAME", "DECK1", "ID", "L2", "TRACE", "L5", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
             Store("ST:P:1/DECK1", "NAME", "DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
@@ -514,6 +515,7 @@ namespace GartaVia.Tests
                 IOpening o = deck.GetOpening("O:1/DECK1");
                 Assert.Equal(0.5, o.Area);
                 Assert.Equal(3, o.Location.X);
+                Near(o.NormalVector, 0, 0, 1);
                 ISeam v = deck.GetSeams("").Single();
                 Assert.Equal("BUTT", v.SeamType);
                 Assert.Equal(10, v.WeldingLength);
@@ -543,6 +545,13 @@ namespace GartaVia.Tests
                 Assert.Null(deck.GetStiffenerBoundPanel(new Point3D(5, 0.5, 10)));
                 INeighbourBoundPanel n = deck.NeighbourBoundPanels.Single();
                 Near(2, n.Area.Value);
+                ISeamBoundPanel sb = deck.SeamBoundPanels.Single();
+                Assert.Same(deck.GetPlate("P:1/DECK1"), sb.Plate);
+                Assert.Equal(0.012, sb.Thickness);
+                Assert.Equal("mild", sb.Material.Description);
+                Assert.Same(sb, deck.GetSeamBoundPanel(new Point3D(1.5, 0.5, 10)));
+                Assert.Same(deck.GetPlate("P:1/DECK1"), deck.GetPlate(new Point3D(1.5, 0.5, 10)));
+                Assert.Same(deck.GetPlate("P:1/DECK1"), deck.SubPlates.Single().Plate);
                 // the zero-length segment inside the first side does not start a side of its own
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, p.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(1, 0, 10), p.Edges[0].MidPointOfChord);

@@ -148,6 +148,19 @@ namespace GartaVia.Tests
                 Assert.Null(sm.GetModelByName("STR*NONE"));
                 Assert.Same(m, ((GartaVia.Steel.Legacy.NSteelManager)sm).CurrentSteelModel);
 
+                // a model needs the current materials table
+                var current = (NStringRecord)NDescription.Find("ST*COMMON").GetRecordByNumber(ADExt.GetRecordNumberOfQuantity("CURRENT/M"));
+                current.Value = "NOTAB";
+                try
+                {
+                    var e = Assert.Throws<SoldemexRuntimeException>(() => Ship().SteelManager.GetModelByName("STR*STEEL"));
+                    Assert.Equal("materials table missing", e.Message);
+                }
+                finally
+                {
+                    current.Value = "STMAT";
+                }
+
                 NTable t = NTable.Create("STR*PARTS");
                 t.Columns.Add("ID", NColumnType.String);
                 t.Rows.Add("A");

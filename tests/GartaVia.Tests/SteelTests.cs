@@ -36,7 +36,7 @@ namespace GartaVia.Tests
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;
             NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2" };
-            Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "STPDEL", "*");
+            Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
                 "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
@@ -56,7 +56,7 @@ namespace GartaVia.Tests
             Store("ST:S:2/DECK1", "NAME", "DECK1", "ID", "L2", "TRACE", "L5", "XMIN", 6.0, "XMAX", 9.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1);
             Store("ST:P:1/DECK1", "NAME", "DECK1", "STYPE", "DECK", "PLTH", 0.012, "AREA", 100.0, "MAT", "S235", "XCG", 10.0, "YCG", 0.0,
                 "ZCG", 10.0, "W/O", 9.42, "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02);
-            Store("ST:O:1/DECK1", "ANG", 0.0, "AREA", 0.5, "X", 3.0, "Y", 1.0, "Z", 10.0);
+            Store("ST:O:1/DECK1", "OPENING", "MH600X400", "ANG", 0.0, "AREA", 0.5, "X", 3.0, "Y", 1.0, "Z", 10.0);
             Store("ST:V:1/DECK1", "L", 10.0, "SEAM", "BUTT", "AXIS", "Y", "WLDL", 10.0);
             Store("ST:C:1/DECK1", "STID/P", "S:1/DECK1", "ANG", 30.0);
             Store("ST:B:1/DECK1", "GEOMT", 1, "BRID", "G2X3*1.0*2.0", "AREA", 0.05, "PLTH", 0.01);
@@ -85,6 +85,7 @@ namespace GartaVia.Tests
             Table("STMAT", new[] { "MAT", "RHO", "DES", "E" }, "S235", 7.85, "mild", 2.06e8, "AH36", 7.80, "high tensile", 2.06e8);
             Table("STDEF*D1", new[] { "ID", "MAT" }, "L1", "S235", "L2", "AH36");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
+            Table("STOPEN", new[] { "NAME", "FORM" }, "MH600X400", "MH*600*400", "C300", "C*300");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
             return pv;
         }
@@ -259,6 +260,10 @@ namespace GartaVia.Tests
                 Assert.Equal("FB", p.Id);
                 Assert.Equal(new[] { 100.0, 10 }, p.Parameters);
                 Assert.Contains("Profile not found, X", Assert.Throws<SoldemexRuntimeException>(() => m.GetStiffenerProfile("X")).Message);
+                Assert.Equal("FB*100*10", ((GartaVia.Steel.Legacy.NStiffenerProfile)p).GetProperty("profid"));
+                IProfile o = m.GetMainObjectByName("DECK1").GetOpening("O:1/DECK1").Profile;
+                Assert.Equal("MH*600*400", o.ProfileId);
+                Assert.Equal("MH*600*400", ((GartaVia.Steel.Legacy.NOpeningProfile)o).GetProperty("FORM"));
 
                 CrossSectionProperties cs = p.GetProperties(0, 0);
                 Assert.Equal(24, cs.SectionArea);

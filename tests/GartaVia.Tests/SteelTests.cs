@@ -21,6 +21,9 @@ namespace GartaVia.Tests
     {
         [DllImport("napaapi")]
         private static extern void napaapi_stub_AddProject(string name, string path, string versions);
+
+        [DllImport("napaapi")]
+        private static extern int napaapi_stub_FireEvent(int eventNumber, int pardes);
         [DllImport("napaapi")]
         private static extern int napaapi_stub_QuantityNumber(string symbol);
 
@@ -166,7 +169,11 @@ namespace GartaVia.Tests
                 t.Columns.Add("ID", NColumnType.String);
                 t.Rows.Add("A");
                 t.Dispose();
-                Assert.NotSame(m, sm.GetModelByName("STR*STEEL"));
+                ISteelModel again = sm.GetModelByName("STR*STEEL");
+                Assert.NotSame(m, again);
+                // so does an event of the steel subsystem
+                Assert.Equal(1, napaapi_stub_FireEvent(240004, 0));
+                Assert.NotSame(again, sm.GetModelByName("STR*STEEL"));
             }
         }
 

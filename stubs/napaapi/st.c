@@ -342,11 +342,26 @@ NAPA_EXPORT void STWrapper_GetGeometryOfObject(const char *id, int32_t *list, in
 
 NAPA_EXPORT void STWrapper_GetMinRectangle(int32_t *cur, int32_t da, float *arr) { U(cur); U(da); U(arr); }
 
+/* the stiffeners of main object ia whose stored XMIN..ZMAX box, widened by tol, holds the point:
+ * their indexes go to irec; the count is answered */
 NAPA_EXPORT int32_t STWrapper_GetStiffenerByPoint(int32_t ia, float *p, double tol, int32_t *irec, int32_t *krec,
                                                   const char *opt)
 {
-    U(ia); U(p); U(tol); U(irec); U(krec); U(opt);
-    return 0;
+    static const char *q[6] = {"XMIN", "XMAX", "YMIN", "YMAX", "ZMIN", "ZMAX"};
+    char t[4];
+    int32_t n = 0, mo, ind;
+    U(krec); U(opt);
+    for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+        const char *name = napa_desc_name(d);
+        if (strncmp(name, "ST:S:", 5) || !parse(name + 3, t, &mo, &ind) || mo != ia || !named(d, "XMIN"))
+            continue;
+        int in = 1;
+        for (int j = 0; j < 3; j++)
+            in = in && p[j] >= num(d, q[2 * j], 0) - tol && p[j] <= num(d, q[2 * j + 1], 0) + tol;
+        if (in)
+            napa_rec_set_int(*irec, ++n, ind);
+    }
+    return n;
 }
 
 NAPA_EXPORT void STWrapper_InitSteel(void) {}

@@ -492,6 +492,8 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { "S:2/DECK1" }, deck.GetStiffeners(Plane.GetXNormalInstance(7), "").Select(s => s.ID).ToArray());
                 Assert.Equal(new[] { "S:1/DECK1" }, deck.GetStiffeners(new Box(-1, 5.5, -1, 1, 9, 11), "").Select(s => s.ID).ToArray());
                 Assert.Null(deck.GetStiffener("S:9/DECK1"));
+                Assert.Equal(new[] { "S:2/DECK1" }, deck.GetStiffenersByPoint(new Point3D(7, 0.05, 10.05), 0.01).Select(s => s.ID).ToArray());
+                Assert.Empty(deck.GetStiffenersByPoint(new Point3D(5.5, 0.05, 10.05), 0.01));
                 Assert.Equal(new[] { "P:1/DECK1" }, deck.GetPlates(Plane.GetZNormalInstance(10.01)).Select(p => p.ID).ToArray());
                 Assert.Empty(deck.GetPlates(new Box(30, 40, -1, 1, 9, 11)));
                 Assert.Same(deck.GetPlate("P:1/DECK1"), deck.GetPlates("")[0]);

@@ -63,7 +63,8 @@ namespace GartaVia.Tests
             Store("ST:V:1/DECK1", "L", 10.0, "SEAM", "BUTT", "AXIS", "Y", "WLDL", 10.0);
             Store("ST:C:1/DECK1", "STID/P", "S:1/DECK1", "ANG", 30.0);
             Store("ST:B:1/DECK1", "GEOMT", 1, "BRID", "G2X3*1.0*2.0", "AREA", 0.05, "PLTH", 0.01);
-            Store("ST:B:2/DECK1", "GEOMT", 3);
+            Store("ST:B:2/DECK1", "GEOMT", 3, "STID/L1", "S:1/DECK1", "STID/L2", "S:2/DECK1", "NODE1", "DECK1", "NODE2", "BHD2",
+                "X", 4.0, "Y", 0.0, "Z", 10.0);
             Store("ST:FB*100*10", "CSPROP", new[] { 0, 0.05, 24, 4, 2, 0 });
             // the surfaces: DECK1 with a zero-length segment inside its first side, BHD2 starting mid-side
             Shape("DECK1", 0, 0, 10, 1, 0, 10, 1, 0, 10, 2, 0, 10, 2, 1, 10, 0, 1, 10);
@@ -554,7 +555,11 @@ namespace GartaVia.Tests
                 Assert.Equal("G2X3", b.ShortId);
                 Assert.Equal(new[] { 1.0, 2.0 }, b.Parameters);
                 Assert.Equal(0.05, b.Area);
-                Assert.Equal("", deck.GetBrackets("GEOMT=3").Single().BracketName);
+                var docking = (IDockingBracket)deck.GetBrackets("GEOMT=3").Single();
+                Assert.Equal("", docking.BracketName);
+                Assert.Same(s, docking.LimitingStiffener1);
+                Assert.Same(deck.GetStiffener("S:2/DECK1"), docking.LimitingStiffener2);
+                Assert.Equal(new[] { "DECK1", "BHD2" }, docking.Neighbours.Select(x => x.Name).ToArray());
             }
         }
 

@@ -124,15 +124,20 @@ namespace GartaVia.Tests
                 r[i % 3].Add(xyz[i]);
         }
 
-        /// <summary>A table keyed by its first column; a column is text when its first value is.</summary>
+        /// <summary>
+        /// A table stored in the database, keyed by its first column; a column is text when its first
+        /// value is.
+        /// </summary>
         private static void Table(string name, string[] columns, params object[] cells)
         {
-            NTable t = NTable.Create(name);
+            NTable t = NTable.Create("TAB*NEW");
             for (int c = 0; c < columns.Length; c++)
                 t.Columns.Add(columns[c], cells[c] is string ? NColumnType.String : NColumnType.Double);
             t.Columns.KeyName = columns[0];
             for (int i = 0; i < cells.Length; i += columns.Length)
                 t.Rows.Add(cells.Skip(i).Take(columns.Length).ToArray());
+            t.Save(name);
+            t.Dispose();
         }
 
         private static ISteelModel Model()
@@ -249,6 +254,16 @@ namespace GartaVia.Tests
                 Assert.Equal(206000, ah.ModulusOfElasticity.Value, 6);
                 Assert.Equal(Soldemex.Util.Measure.Unit.MPa, ah.ModulusOfElasticity.Unit);
                 Assert.Throws<SoldemexRuntimeException>(() => ah.ShearModulus);
+
+                // the materials are read again after a change of their table
+                Assert.Same(ah, m.GetMaterial("ah36"));
+                NTable table = m.ProjectVersion.GetTable("STMAT");
+                table[1, "DES"] = "higher tensile";
+                IMaterial changed = m.GetMaterial("ah36");
+                string description = changed.Description;
+                table[1, "DES"] = "high tensile";
+                Assert.NotSame(ah, changed);
+                Assert.Equal("higher tensile", description);
 
                 IStructureType st = m.GetMainObjectByName("DECK1").StructureType;
                 Assert.Equal("deck plating", st.Description);

@@ -607,6 +607,9 @@ namespace GartaVia.Tests
                 IPanel q = m.GetMainObjectByName("BHD2").StiffenerBoundPanels.Single();
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, q.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(12, 1, 0), q.Edges[0].MidPointOfChord);
+                Assert.Equal(2, q.GetEdges(Plane.GetYNormalInstance(1)).Count);
+                Assert.Equal(1, Math.Abs(q.Normal.Nx), 6);
+                Assert.Equal(2, q.BoundingBox.YLimits.Max, 6);
             }
         }
 

@@ -8,8 +8,9 @@
  *     object's index (also its engine index) is its place in that list.
  *   - An object (main object "DECK1", child "S:1/DECK1", profile "FB*100*10"):
  *     the description "ST:<id>". Record NR(Q) holds quantity Q (REAL a number,
- *     INT an integer, STRING a text), NR as ADWrapper_GetRecordNumberOfQuantity
- *     gives it; "Q/x" is stored as the record of "Q/x". Record NR("CSPROP") holds
+ *     INT an integer, STRING a text), NR the record number of the quantity
+ *     catalogue (quantity.c; a test adds symbols with napaapi_stub_QuantityNumber);
+ *     "Q/x" is stored as the record of "Q/x". Record NR("CSPROP") holds
  *     the six cross-section values, NR("WEB") and NR("FLANGE") the directions.
  *   - The children of main object MO are the stored "ST:<T>:<n>/<MO>".
  *   - The common area: STA475 is a record of the engine indexes 1..n; any other

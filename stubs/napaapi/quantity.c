@@ -99,13 +99,14 @@ int32_t napa_qnt_type(const napa_qnt *q)
     return strcmp(q->u, "INT") == 0 ? NAPA_INT : strcmp(q->u, "CHAR") == 0 ? NAPA_STRING : NAPA_REAL;
 }
 
-/* FORMAT(qnt, prop): NR/F/D a number, U/S/SH/LH/UO a text */
+/* FORMAT(qnt, prop): NR/F/D a number, U/S/SH/LH/UO a text; a symbol given through the hook has
+ * its number and no format */
 static void sf_format(napa_sf *a)
 {
     const napa_qnt *q = napa_qnt_find(napa_sf_str(a, 1));
     const char *p = napa_sf_str(a, 2);
     if (strcmp(p, "NR") == 0)
-        napa_sf_ret_num(a, q ? q->nr : -1);
+        napa_sf_ret_num(a, q ? q->nr : napa_qnt_known(napa_sf_str(a, 1)));
     else if (strcmp(p, "F") == 0)
         napa_sf_ret_num(a, q ? q->f : 0);
     else if (strcmp(p, "D") == 0)

@@ -548,6 +548,9 @@ namespace GartaVia.Tests
                 Assert.Equal(StiffenerISide.OUTSIDE, s.ISide);
                 Assert.Equal(SteelObjectType.STIFFENER, s.ObjectType);
                 Assert.True(s.FacePlate);
+                Assert.Contains("PROFILE", s.AvailableQuantities.Select(q => q.Symbol));
+                Assert.True(((GartaVia.Steel.Legacy.NSteelObject)s).HasQuantity("PROFILE"));
+                Assert.False(((GartaVia.Steel.Legacy.NSteelObject)s).HasQuantity("PLTH"));
                 Assert.Same(m.GetMainObjectByName("BHD2"), s.ConnectionsLower);
                 Assert.Null(s.ConnectionsUpper);
                 IStiffener s2 = deck.GetStiffener("S:2/DECK1");

@@ -39,7 +39,7 @@ namespace GartaVia.Tests
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;
             NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2" };
-            Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "STPDEL", "*");
+            Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "CURRENT/W", "STW", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
                 "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
@@ -90,6 +90,7 @@ namespace GartaVia.Tests
             Table("STDEF*D1", new[] { "ID", "MAT" }, "L1", "S235", "L2", "AH36");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
             Table("STOPEN", new[] { "NAME", "FORM" }, "MH600X400", "MH*600*400", "C300", "C*300");
+            Table("STW", new[] { "NAME", "DESIGN" }, "DECK1", "D-A", "BHD2", "D-B");
             Table("STT*STD", new[] { "STYPE", "DES", "TGH" }, "DECK", "deck plating", "WT");
             return pv;
         }
@@ -218,6 +219,9 @@ namespace GartaVia.Tests
                 Assert.Equal(10.02, deck.BoundingBox.ZLimits.Max);
                 Assert.Equal("high tensile", deck.Material.Description);
                 Assert.Equal("WT", deck.StructureType.Tightness);
+                // a quantity the host does not give comes from the main object's row of the current table
+                Assert.Equal("D-B", bhd.GetQuantity("DESIGN"));
+                Assert.Null(bhd.GetQuantity("NOSUCH"));
                 ConnectionType c = deck.GetConnectionType(bhd);
                 Assert.Equal(ConnectionType.Side.INTERSECTS, c.GetSide());
                 Assert.Equal(ConnectionType.Boundary.OUTER_BOUNDARY, c.BoundaryType);

@@ -29,7 +29,7 @@ namespace GartaVia.Tests
 
         /// <summary>
         /// Opens project SHIP through the program and stores, once, the steel model the stand-in
-        /// answers from: main objects DECK1 and BHD2 with their children, tables and common area.
+        /// answers from: main objects DECK1, BHD2 and LINE3 with their children, tables and common area.
         /// </summary>
         private static IProjectVersion Ship()
         {
@@ -38,12 +38,13 @@ namespace GartaVia.Tests
             pv.OpenVer();
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;
-            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2" };
+            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2", "LINE3" };
             Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "CURRENT/W", "STW", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
                 "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
             Store("ST:BHD2", "ORNT", "y", "XMIN", 12.0, "XMAX", 12.02, "YMIN", -5.0, "YMAX", 5.0, "ZMIN", 0.0, "ZMAX", 10.0,
                 "CONN/DECK1", new[] { 2, 150 });
+            Store("ST:LINE3", "ORNT", "X", "XMIN", 40.0, "XMAX", 42.0, "YMIN", 0.0, "YMAX", 0.01, "ZMIN", 0.0, "ZMAX", 0.01);
             Store("ST:S:1/DECK1", "XMIN", 0.0, "XMAX", 5.0, "YMIN", 0.0, "YMAX", 0.1, "ZMIN", 10.0, "ZMAX", 10.1,
                 "NAME", "DECK1", "L", 5.0, "MAT", "S235", "W", 0.39, "PROFILE", "FB100X10", "AXIS", "X", "PSIDE/A", -2.0, "PSIDE/I", 1.0,
                 "ID", "L1", "TRACE", "B1", "NODE1", "BHD2", "CSPROP", new[] { 0, 0.03, 12, 2, 4, 1 },
@@ -69,6 +70,7 @@ namespace GartaVia.Tests
             // the surfaces: DECK1 with a zero-length segment inside its first side, BHD2 starting mid-side
             Shape("DECK1", 0, 0, 10, 1, 0, 10, 1, 0, 10, 2, 0, 10, 2, 1, 10, 0, 1, 10);
             Shape("BHD2", 12, 1, 0, 12, 2, 0, 12, 2, 1, 12, 0, 1, 12, 0, 0);
+            Shape("LINE3", 40, 0, 0, 42, 0, 0);
             // two beams of DECK1, as the host describes them: spans, heights, web ends (u, v), connections,
             // and after the flag record the contour (u, v) of each beam
             var beams = NDescription.Create("UNSSPAN*DECK1");
@@ -191,7 +193,7 @@ namespace GartaVia.Tests
             {
                 ISteelModel m = Model();
                 IMainObject deck = m.GetMainObjectByName("DECK1");
-                Assert.Equal(new[] { "DECK1", "BHD2" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
+                Assert.Equal(new[] { "DECK1", "BHD2", "LINE3" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
                 Assert.Equal(new[] { "DECK1" }, m.GetMainObjects("ORNT=Z").Select(o => o.Name).ToArray());
                 Assert.Equal(new[] { deck }, m.GetMainObjects(Plane.GetXNormalInstance(10), "").ToArray());
                 Assert.Equal(new[] { "BHD2" }, m.GetMainObjects(new Box(11, 13, -1, 1, 1, 9), "").Select(o => o.Name).ToArray());
@@ -615,6 +617,10 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, q.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(12, 1, 0), q.Edges[0].MidPointOfChord);
                 Assert.Equal(2, q.GetEdges(Plane.GetYNormalInstance(1)).Count);
+
+                // a panel of one side keeps that side once
+                IPanel line = m.GetMainObjectByName("LINE3").NeighbourBoundPanels.Single();
+                Assert.Equal(new[] { 2.0 }, line.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(1, Math.Abs(q.Normal.Nx), 6);
                 Assert.Equal(2, q.BoundingBox.YLimits.Max, 6);
             }

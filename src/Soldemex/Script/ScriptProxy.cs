@@ -3,7 +3,7 @@ using System;
 namespace Soldemex.Script
 {
 	/// <summary>
-	/// The way into the program's script engine. The engine itself is not part of this assembly;
+	/// Plain stand-in of the way into the program's script engine, which is not part of this project;
 	/// until it is started, Initialized stays false and FortranGartaVia asks it for nothing.
 	/// </summary>
 	public sealed class ScriptProxy

@@ -1,8 +1,9 @@
 /*
  * fem.c - FEMWrapper group of the plain stand-in of the native host (see
  * napaapi.c). Warping is taken as the distance of the fourth corner from the
- * plane of the first three (for every method); the common area holds an empty
- * selection (FEMSRT, a string record) and no model name (FEMMNA).
+ * plane of the first three (for every method); the common area holds the
+ * selection (FEMSRT: string record 1 of the description "FEM*SELECTION", empty
+ * until something is stored there) and no model name (FEMMNA).
  */
 #include <string.h>
 #include "napaapi.h"
@@ -27,8 +28,8 @@ NAPA_EXPORT int32_t FEMWrapper_VariableFromCommonArea(const char *name, int32_t 
     type[0] = 0;
     napa_st_put(text, "");
     if (strcmp(name, "FEMSRT") == 0) {
-        if (!napa_is_desc(selection))
-            selection = napa_desc_create("", 0);
+        if (!napa_is_desc(selection) && !(selection = napa_desc_find("FEM*SELECTION")))
+            selection = napa_desc_create("FEM*SELECTION", 0);
         int32_t rec = napa_rec_get(selection, 1, 1);
         if (!rec)
             rec = napa_rec_create(selection, 1, NAPA_STRING, 0, -1);

@@ -453,6 +453,18 @@ namespace GartaVia.Tests
                 Assert.Equal(5, model.Nodes.Count);
                 Near(1, model.Nodes[3].Location().Y);
                 Assert.Equal(new[] { "P1" }, model.FEMObjects.Select(o => o.Name).ToArray());
+                Assert.Empty(Ship().SteelManager.FemManager.Selection);
+                var selection = (NStringRecord)NDescription.Find("FEM*SELECTION").GetRecordByNumber(1);
+                selection.Values = new[] { "P9" };
+                try
+                {
+                    Assert.Empty(model.FEMObjects);
+                }
+                finally
+                {
+                    selection.Values = new string[0];
+                }
+                Assert.Equal(new[] { "P1" }, model.FEMObjects.Select(o => o.Name).ToArray());
                 GartaVia.Steel.Fem.IElement[] e = model.Elements.ToArray();
                 Assert.Equal(2, e.Length);
                 Assert.IsType<NQuadElement>(e[0]);

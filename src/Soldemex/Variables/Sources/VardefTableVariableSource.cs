@@ -499,7 +499,7 @@ namespace Soldemex.Variables.Sources
                     {
                         colName = Table.Columns[cargs.Column].Name;
                     }
-                    if (cargs.Line >= 0 && cargs.ChangeType != TableContentsChangeType.DelLine)
+                    if (cargs.Line >= 0)
                     {
                         rowName = (string)Table.Rows[cargs.Line][_nameColumnIndex];
                     }
@@ -507,27 +507,9 @@ namespace Soldemex.Variables.Sources
                     switch (cargs.ChangeType)
                     {
                         case TableContentsChangeType.AddLine:
-                            // The line is announced when it is inserted (maybe still without a name)
-                            // and again once its values are written; it becomes a variable when it
-                            // first has a name.
-                            if (_variablesNames.Count < Table.RowCount)
-                            {
-                                _variablesNames.Insert(cargs.Line, null);
-                            }
-                            if (!String.IsNullOrEmpty(rowName) && _variablesNames[cargs.Line] == null)
-                            {
-                                _variablesNames[cargs.Line] = rowName;
-                                RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.AddVariable, rowName));
-                            }
-                            break;
+                            throw new NotImplementedException();
                         case TableContentsChangeType.DelLine:
-                            var removedName = _variablesNames[cargs.Line];
-                            _variablesNames.RemoveAt(cargs.Line);
-                            if (removedName != null)
-                            {
-                                RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.RemoveVariable, removedName));
-                            }
-                            break;
+                            throw new NotImplementedException();
                         case TableContentsChangeType.Change:
                         case TableContentsChangeType.Update:
                             if (cellValue != null)
@@ -536,16 +518,7 @@ namespace Soldemex.Variables.Sources
                                 {
                                     var oldName = _variablesNames[cargs.Line];
                                     _variablesNames[cargs.Line] = rowName;
-                                    // A line that gets its first name becomes a variable.
-                                    if (oldName == null)
-                                    {
-                                        if (String.IsNullOrEmpty(rowName))
-                                            _variablesNames[cargs.Line] = null;
-                                        else
-                                            RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.AddVariable, rowName));
-                                    }
-                                    else
-                                        RaiseNamesChanged(VariableSourceNamesChangeType.Variable, oldName, rowName);
+                                    RaiseNamesChanged(VariableSourceNamesChangeType.Variable, oldName, rowName);
                                 }
                                 else
                                 {

@@ -169,8 +169,9 @@ namespace GartaVia.Tests
             tb.Name = name;
             tb.AddColumn("ID", typeof(string), true);
             tb.AddColumn("VOLUME", typeof(double), false);
-            tb.AddColumn("DECK", (int)ColumnType.INTEGER);
-            tb.AddColumn("NOTE", (int)ColumnType.STRING);
+            // the type codes of AddColumn(name, int): 1 integer, 3 string
+            tb.AddColumn("DECK", 1);
+            tb.AddColumn("NOTE", 3);
             NTable t = tb.Create();
             for (int i = 0; i < cells.Length; i += 4)
                 t.Rows.Add(cells.Skip(i).Take(4).ToArray());

@@ -2,9 +2,9 @@ namespace Soldemex.TableProcessing
 {   
     /// <summary> An enumeration that describes the potential states a value can have in an NTable.  </summary>
     public enum NValueStatus{
-        /// <summary>The value could not be calculated. </summary>
         /// <summary> A value being given in (counts as modified, as do values above Given). </summary>
         JustGivingIn = -2,
+        /// <summary>The value could not be calculated. </summary>
         CalculatedError = -1,
         /// <summary>The value is calculated from a formula. </summary>
         Calculated = 0,

@@ -86,7 +86,6 @@ namespace GartaVia.Tests
             var chain = new NDoubleList { 1.0, 1.000008, 1.000016 };
             chain.DmRemoveDupl();
             Assert.Equal(new[] { 1.0, 1.000016 }, chain);
-            Assert.Equal(new[] { 4.0, 6 }, new NDoubleList { 1, 2 } + new NDoubleList { 3, 4 });
             Assert.Equal(2, new NIntegerList { 1, 2, 3 }.DmDiff(new NIntegerList { 1, 2, 4 }));
             var names = new NStringList { "P1", "P4", "Q" };
             Assert.Equal(5, names.DmLocate("P", 0, DMLocateStrOption.FirstFreeIndex));
@@ -97,6 +96,21 @@ namespace GartaVia.Tests
             ints.Resize(2);
             ints.Resize(4);
             Assert.Equal(new[] { 1, 2, 0, 0 }, ints);
+            var padded = new NList<int>();
+            padded[3] = 7;
+            Assert.Equal(new[] { 0, 0, 0, 7 }, padded);
+        }
+
+        [Fact]
+        public void ScriptListArithmeticIsElementWise()
+        {
+            Assert.Equal(new[] { 4.0, 6.0 }, new NDoubleList { 1, 2 } + new NDoubleList { 3, 4 });
+            Assert.Equal(new[] { 3, -3 }, new NIntegerList { 7, -7 } / 2);
+            Assert.Equal(new[] { "ax", "bx" }, new NStringList { "a", "b" } + "x");
+            Assert.Throws<NotSupportedException>(() => new NDoubleList { 1 } - new NDoubleList { 1, 2 });
+            Assert.Throws<ArgumentException>(() => new NDoubleList { 1 } / 0.0);
+            Assert.Throws<NotSupportedException>(() => new NStringList { "a" } * "b");
+            Assert.Throws<NotImplementedException>(() => new NList<int> { 1 } + 1);
         }
 
         [Fact]

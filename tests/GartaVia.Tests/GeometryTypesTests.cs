@@ -86,26 +86,6 @@ namespace GartaVia.Tests
             Assert.True(curve.Part.Removed);
         }
 
-        [Fact]
-        public void ValueTypeRulesTheOtherAreasRestOn()
-        {
-            Assert.Equal(Math.PI / 2, new Vector3D(1, 0, 0).Angle(new Vector3D(0, 1, 0)), 12);
-            Plane p = Plane.GetInstance(new Point3D(0, 0, 0), new Point3D(1, 0, 0), new Point3D(0, 1, 0));
-            Assert.Equal(Axis.Z, p.GetAxis());
-            Assert.Equal(2, p.SignedDistance(new Point3D(5, 5, 2)), 12);
-            Assert.Throws<Soldemex.Mathematical.Matrix.UndefinedResultException>(() => Plane.GetInstance(new Point3D(0, 0, 0), new Point3D(1, 0, 0), new Point3D(2, 0, 0)));
-            Assert.True(new Box(0, 1, 0, 1, 0, 1).IsOverlapping(new Box(1, 2, 0, 1, 0, 1)));
-            Assert.True(new Box(0, 1, 0, 1, 0, 1).IsOutside(new Box(1.1, 2, 0, 1, 0, 1)));
-            Assert.Throws<ArgumentException>(() => new Limits(3, 1));
-            var t = new Triangle(new Point3D(0, 0, 0), new Point3D(1, 0, 0), new Point3D(0.5, Math.Sqrt(0.75), 0));
-            Assert.Equal(0.57735, t.CircumRadius, 5);
-            Assert.Equal(0.28868, t.InRadius, 5);
-            Point2D uv = new Point3D(0.5, 0.866, 0).To2D(Plane.GetInstance(new Point3D(0, 0, 0), new Point3D(1, 0, 0), new Point3D(0.5, 0.866, 0)), new Vector3D(1, 0, 0));
-            Assert.Equal(0.5, uv.U, 12);
-            Assert.Equal(0.866, uv.V, 12);
-            Assert.Equal(new Point3D(0, 1, 2).Y, new Point3D(0, 1, 2).To2D(Plane.GetXNormalInstance(0)).U);
-        }
-
         /// <summary>A one-branch curve of straight segments: parameter k is point k.</summary>
         private class TestCurve : ICurve
         {

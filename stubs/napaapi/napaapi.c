@@ -292,14 +292,6 @@ NAPA_EXPORT int32_t napaapi_stub_WriteToConsole(const char *text, int32_t listcl
     return 1;
 }
 
-NAPA_EXPORT int32_t napaapi_stub_ReportError(int32_t level, int32_t code, const char *func, const char *info)
-{
-    if (!cb_error_listener)
-        return 0;
-    cb_error_listener(level, code, func, info);
-    return 1;
-}
-
 NAPA_EXPORT int32_t napaapi_stub_Reset(void)
 {
     if (!RegisterDotSoldemexInitializer_OnReset_fn)
@@ -308,46 +300,10 @@ NAPA_EXPORT int32_t napaapi_stub_Reset(void)
     return 1;
 }
 
-NAPA_EXPORT void *napaapi_stub_StringToHandle(const char *text)
-{
-    if (!RegisterHelpers_StringToHandle_fn)
-        return NULL;
-    return ((void *(*)(const char *, int32_t))RegisterHelpers_StringToHandle_fn)(text, (int32_t)strlen(text));
-}
-
-/* writes the text of a handle to buf (NUL-terminated); returns its length */
-NAPA_EXPORT int32_t napaapi_stub_HandleToString(void *handle, char *buf, int32_t size)
-{
-    int32_t len = 0;
-    if (!RegisterHelpers_HandleToString_fn || size < 1)
-        return -1;
-    ((void (*)(void *, char *, int32_t, int32_t *))RegisterHelpers_HandleToString_fn)(handle, buf, size - 1, &len);
-    buf[len < size ? len : size - 1] = 0;
-    return len;
-}
-
-NAPA_EXPORT void napaapi_stub_FreeHandle(void *handle)
-{
-    if (RegisterHelpers_Free_fn)
-        ((void (*)(void *))RegisterHelpers_Free_fn)(handle);
-}
-
-NAPA_EXPORT void napaapi_stub_CrashDumpAddItem(const char *text)
-{
-    if (RegisterCrashDumpLog_AddItem_fn)
-        ((void (*)(const char *, int32_t))RegisterCrashDumpLog_AddItem_fn)(text, (int32_t)strlen(text));
-}
-
 NAPA_EXPORT void napaapi_stub_DebugLogSetDetailLevel(int32_t level)
 {
     if (RegisterDebugLog_LogSetDetailLevel_fn)
         ((void (*)(int32_t))RegisterDebugLog_LogSetDetailLevel_fn)(level);
-}
-
-NAPA_EXPORT void napaapi_stub_DebugLogPrint(const char *text, int32_t level)
-{
-    if (RegisterDebugLog_LogPrint_fn)
-        ((void (*)(const char *, int32_t, int32_t))RegisterDebugLog_LogPrint_fn)(text, (int32_t)strlen(text), level);
 }
 
 NAPA_EXPORT void napaapi_stub_DebugLogStartSection(const char *name, int32_t level)
@@ -399,13 +355,6 @@ NAPA_EXPORT int32_t napaapi_stub_DMWatcher(const char *op, int32_t ref, int32_t 
         }
     }
     return -1;
-}
-
-NAPA_EXPORT int32_t napaapi_stub_UnitTestRunning(void)
-{
-    if (!RegisterFortranGartaVia_UnitTestRunning_fn)
-        return -1;
-    return ((int32_t (*)(void))RegisterFortranGartaVia_UnitTestRunning_fn)();
 }
 
 /* ===================== the store ===================== */

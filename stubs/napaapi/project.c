@@ -29,9 +29,6 @@ NAPA_EXPORT void napaapi_stub_AddProject(const char *name, const char *path, con
     snprintf(projs[i].versions, sizeof projs[i].versions, "%s", versions);
 }
 
-/* hook: forgets every project */
-NAPA_EXPORT void napaapi_stub_ClearProjects(void) { nprojs = 0; }
-
 /* hook: the program id PROGID answers */
 NAPA_EXPORT void napaapi_stub_SetProgramId(const char *id) { snprintf(progid, sizeof progid, "%s", id); }
 

@@ -31,9 +31,6 @@ NAPA_EXPORT void napaapi_stub_SetRefVariable(const char *name, int32_t type, int
     snprintf(vars[i].value, sizeof vars[i].value, "%s", value);
 }
 
-/* hook: forgets every variable */
-NAPA_EXPORT void napaapi_stub_ClearRefVariables(void) { nvars = 0; }
-
 /* type -1 and the number, 0 and the text, or -9 when not stored */
 NAPA_EXPORT void REFWrapper_GetRefSysValue(const char *id, double *value, void *text, int32_t *type)
 {

@@ -1,5 +1,4 @@
 using System;
-using Soldemex.Util.Assertion;
 
 namespace Soldemex.Legacy
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using Soldemex;
 using Soldemex.Utils;
-using Soldemex.Utils.Convert;
-using Soldemex.ErrorHandling;
 using Soldemex.Variables.Sources;
 
 namespace Soldemex.Variables

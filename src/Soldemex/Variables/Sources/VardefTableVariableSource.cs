@@ -1,13 +1,11 @@
 using System;
 using Soldemex.TableProcessing.Legacy;
 using Soldemex.TableProcessing;
-using Soldemex.Utils.Ole;
 using System.Globalization;
 using Soldemex.Utils;
 using System.Collections.Generic;
 using System.Text;
 
-using Soldemex.ErrorHandling;
 
 namespace Soldemex.Variables.Sources
 {

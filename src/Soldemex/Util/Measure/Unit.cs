@@ -63,8 +63,6 @@ namespace Soldemex.Util.Measure
 
 		// Other names of the same units.
 		public static readonly Unit MILLIMETER = MILLIMETRE;
-		public static readonly Unit Millimeter = MILLIMETRE;
-		public static readonly Unit METER_4 = QUARTIC_METRE;
 		public static readonly Unit CENTIMETER_4 = QUARTIC_CENTIMETRE;
 		public static readonly Unit CentiMeter4 = QUARTIC_CENTIMETRE;
 		public static readonly Unit MPa = MEGANEWTON_PER_SQUARE_METRE;

@@ -112,6 +112,9 @@ int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q
 int32_t napa_qnt_known(const char *sym); /* the same, -1 for a symbol not given one */
 const char *napa_qnt_sym(int32_t nr);  /* its symbol, "" if none */
 
+/* the stored curve c as the feature name of topology td (tpl.c) */
+void napa_tpl_feature(int32_t td, const char *name, int32_t c);
+
 /* the plate record 1668 of the elements of a steel main object's topology (st.c) */
 void napa_st_element_plates(int32_t td, int32_t ed, int32_t nelem);
 

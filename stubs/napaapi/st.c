@@ -18,7 +18,9 @@
  *     current table of kind t (CURRENT) under "CURRENT/t".
  * A selection lists the main objects, or the children of one type, whose
  * stored quantity meets the criterion ("[-]Q=V" or "Q.P='V'"; empty: all) and
- * whose stored XMIN..ZMAX box meets the box of the last "LIM" command.
+ * whose stored XMIN..ZMAX box meets the box of the last "LIM" command (and, for
+ * children, the box of the curve that CurveLimitation last set for their main object).
+ * TPL FROMST adds a child's curve stored under its id ("S:1/DECK1") to a topology.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -31,6 +33,8 @@
 static char model_name[256] = "STR*STEEL";
 static int has_lim;
 static double lim[6];
+static int32_t curve_mo;  /* the main object whose children a curve limits (CurveLimitation), 0 none */
+static double curve_box[6];
 
 static int32_t mo_list(void)
 {
@@ -223,15 +227,22 @@ static int meets(int32_t d, const char *crit)
     return num(d, q, 0) == atof(v);
 }
 
-static int in_lim(int32_t d)
+static int meets_box(int32_t d, const double *box)
 {
     static const char *q[6] = {"XMIN", "XMAX", "YMIN", "YMAX", "ZMIN", "ZMAX"};
-    if (!has_lim || !named(d, "XMIN"))
-        return 1;
     for (int i = 0; i < 6; i += 2)
-        if (num(d, q[i], 0) > lim[i + 1] || num(d, q[i + 1], 0) < lim[i])
+        if (num(d, q[i], 0) > box[i + 1] || num(d, q[i + 1], 0) < box[i])
             return 0;
     return 1;
+}
+
+/* the stored box of d meets the box of the last LIM and, for a child of the main object ia that
+ * a curve limits, the box of that curve */
+static int in_lim(int32_t d, int32_t ia)
+{
+    if (!named(d, "XMIN"))
+        return 1;
+    return (!has_lim || meets_box(d, lim)) && (!curve_mo || ia != curve_mo || meets_box(d, curve_box));
 }
 
 NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mcrit, int32_t *mseld, const char *scrit,
@@ -243,7 +254,7 @@ NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mc
     if (strcmp(type, "M") == 0) {
         for (int32_t i = 1; i <= mo_count(); i++) {
             int32_t d = obj(mo_name(i));
-            if ((!source[0] || strcmp(source, mo_name(i)) == 0) && meets(d, mcrit) && in_lim(d))
+            if ((!source[0] || strcmp(source, mo_name(i)) == 0) && meets(d, mcrit) && in_lim(d, 0))
                 napa_rec_set_str(*list, ++n, mo_name(i));
         }
         return;
@@ -253,7 +264,8 @@ NAPA_EXPORT void STWrapper_SelectSteelObjects(const char *source, const char *mc
         const char *name = napa_desc_name(d), *slash = strchr(name, '/');
         if (strncmp(name, "ST:", 3) || strncmp(name + 3, type, tl) || name[3 + tl] != ':' || !slash)
             continue;
-        if ((!source[0] || strcmp(slash + 1, source) == 0) && mo_index(slash + 1) && meets(d, scrit) && in_lim(d))
+        if ((!source[0] || strcmp(slash + 1, source) == 0) && mo_index(slash + 1) && meets(d, scrit) &&
+            in_lim(d, mo_index(slash + 1)))
             napa_rec_set_str(*list, ++n, name + 3);
     }
 }
@@ -333,7 +345,14 @@ NAPA_EXPORT void STWrapper_StiffenerDirection(int32_t ia, int32_t ist, double k,
     reals(child("S", ist, ia), "FLANGE", vf, 3);
 }
 
-NAPA_EXPORT void STWrapper_CurveLimitation(int32_t ia, int32_t *curve, const char *name) { U(ia); U(curve); U(name); }
+/* ia > 0: later selections of its children keep those whose box meets the box of the curve; 0 ends that */
+NAPA_EXPORT void STWrapper_CurveLimitation(int32_t ia, int32_t *curve, const char *name)
+{
+    U(name);
+    curve_mo = ia > 0 ? ia : 0;
+    if (curve_mo)
+        napa_curve_box(*curve, curve_box);
+}
 
 NAPA_EXPORT void STWrapper_GetGeometryOfObject(const char *id, int32_t *list, int32_t *result, int32_t axis, double q,
                                                const char *type, const char *opt)
@@ -406,12 +425,14 @@ static void sf_current(napa_sf *a)
     napa_sf_ret_str(a, s ? s : "");
 }
 
-/* COMMAND: "LIM x0 x1 y0 y1 z0 z1" limits the selections, "LIM CANCEL" ends that */
+/* COMMAND: "LIM x0 x1 y0 y1 z0 z1" limits the selections, "LIM CANCEL" ends that and a curve limitation */
 static void sf_command(napa_sf *a)
 {
     const char *c = napa_sf_str(a, 1);
     if (strncmp(c, "LIM ", 4) == 0)
         has_lim = sscanf(c + 4, "%lf %lf %lf %lf %lf %lf", &lim[0], &lim[1], &lim[2], &lim[3], &lim[4], &lim[5]) == 6;
+    if (strcmp(c, "LIM CANCEL") == 0)
+        curve_mo = 0;
     napa_sf_ret_num(a, 0);
 }
 
@@ -518,14 +539,23 @@ static void sf_tol(napa_sf *a) { napa_sf_ret_num(a, napa_sf_num(a, 2)); }
 static struct { int32_t td; char mo[256]; } topos[NTOPO];
 static int ntopos;
 
-/* TPL FROMST(name, type, list, td, opt), FROMSTI(name, nname, type, filter, td, tol, opt): the
- * steel objects add no features to the stand-in's topology; FROMST keeps whose topology td is */
+/* TPL FROMST(name, type, list, td, opt): each stored steel object "<type>:<n>/<name>" whose curve
+ * is stored under its id adds that curve to topology td as a feature (tpl.c); FROMST keeps whose
+ * topology td is. FROMSTI(name, nname, type, filter, td, tol, opt) adds nothing */
 static void sf_fromst(napa_sf *a)
 {
     int32_t td = napa_sf_handle(a, strcmp(a->name, "FROMST") == 0 ? 4 : 5);
     if (strcmp(a->name, "FROMST") == 0 && ntopos < NTOPO) {
+        const char *mo = napa_sf_str(a, 1), *type = napa_sf_str(a, 2);
+        size_t tl = strlen(type);
         topos[ntopos].td = td;
-        snprintf(topos[ntopos++].mo, sizeof topos[0].mo, "%s", napa_sf_str(a, 1));
+        snprintf(topos[ntopos++].mo, sizeof topos[0].mo, "%s", mo);
+        for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+            const char *name = napa_desc_name(d), *slash = strchr(name, '/');
+            if (strncmp(name, "ST:", 3) == 0 && strncmp(name + 3, type, tl) == 0 && name[3 + tl] == ':' && slash &&
+                strcmp(slash + 1, mo) == 0 && napa_desc_find(name + 3))
+                napa_tpl_feature(td, name + 3, napa_desc_find(name + 3));
+        }
     }
     napa_sf_ret_num(a, 0);
 }

@@ -26,10 +26,15 @@ namespace GartaVia.Tests
         private static extern int napaapi_stub_FireEvent(int eventNumber, int pardes);
         [DllImport("napaapi")]
         private static extern int napaapi_stub_QuantityNumber(string symbol);
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_SetArrangement(string name, string compartments);
+        [DllImport("napaapi")]
+        private static extern void napaapi_stub_ClearArrangements();
 
         /// <summary>
         /// Opens project SHIP through the program and stores, once, the steel model the stand-in
-        /// answers from: main objects DECK1, BHD2 and LINE3 with their children, tables and common area.
+        /// answers from: main objects DECK1, BHD2, LINE3, DECK4 and WEB5 with their children, tables and
+        /// common area.
         /// </summary>
         private static IProjectVersion Ship()
         {
@@ -38,7 +43,7 @@ namespace GartaVia.Tests
             pv.OpenVer();
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;
-            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2", "LINE3" };
+            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5" };
             Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "CURRENT/W", "STW", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
                 "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
@@ -88,6 +93,39 @@ namespace GartaVia.Tests
             beams.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0, 0, 0 };
             beams.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1, 0, 1 };
             Shape("X=10", 10, -5, 10, 10, 5, 10, 10, 5, 0, 10, -5, 0);
+            // DECK4 (4 x 2 at z = 20) crossed by the web WEB5 at x = 2; stiffeners at x = 1 and 3.99992, seams at
+            // x = 0.00005 and 0.01505, each the line stored under its id, all across the deck
+            Store("ST:DECK4", "ORNT", "Z", "XMIN", 0.0, "XMAX", 4.0, "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 20.0, "ZMAX", 20.0,
+                "CONN/WEB5", new[] { 0, 5 });
+            Store("ST:WEB5", "ORNT", "X", "XMIN", 2.0, "XMAX", 2.0, "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 15.0, "ZMAX", 25.0,
+                "CONN/DECK4", new[] { 0, 5 });
+            Shape("DECK4", 0, 0, 20, 4, 0, 20, 4, 2, 20, 0, 2, 20);
+            Shape("WEB5", 2, 0, 15, 2, 2, 15, 2, 2, 25, 2, 0, 25);
+            Store("ST:P:1/DECK4", "NAME", "DECK4", "PLTH", 0.01, "XMIN", 0.0, "XMAX", 4.0, "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 20.0, "ZMAX", 20.0);
+            string[] lines = { "S:1/DECK4", "S:2/DECK4", "V:1/DECK4", "V:2/DECK4" };
+            double[] at = { 1, 3.99992, 0.00005, 0.01505 };
+            for (int i = 0; i < lines.Length; i++)
+            {
+                Store("ST:" + lines[i], "NAME", "DECK4", "XMIN", at[i], "XMAX", at[i], "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 20.0, "ZMAX", 20.1);
+                Shape(lines[i], at[i], 0, 20, at[i], 2, 20);
+            }
+            // WEB5's stiffeners at z = 19 and 24 and its beam, its contour y 0..2, z 18..22, meeting DECK4
+            Store("ST:S:1/WEB5", "NAME", "WEB5", "TRACE", "B1", "XMIN", 2.0, "XMAX", 2.1, "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 19.0, "ZMAX", 19.1);
+            Store("ST:S:2/WEB5", "NAME", "WEB5", "TRACE", "B2", "XMIN", 2.0, "XMAX", 2.1, "YMIN", 0.0, "YMAX", 2.0, "ZMIN", 24.0, "ZMAX", 24.1);
+            var web = NDescription.Create("UNSSPAN*WEB5");
+            web.CreateDoubleRecord(320).Values = new[] { 2.0 };
+            web.CreateDoubleRecord(221).Values = new[] { 0.4 };
+            web.CreateDoubleRecord(101).Values = new[] { 0.0, 2 };
+            web.CreateDoubleRecord(102).Values = new[] { 20.0, 20 };
+            web.CreateStringRecord(101610).Values = new[] { "DECK4", "" };
+            web.CreateInt32Record(100003, 0, NRecordPosition.Last).Values = new[] { 0 };
+            web.CreateDoubleRecord(101, 0, NRecordPosition.Last).Values = new[] { 0.0, 2, 2, 0 };
+            web.CreateDoubleRecord(102, 0, NRecordPosition.Last).Values = new[] { 18.0, 18, 22, 22 };
+            web.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0 };
+            web.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1 };
+            // the rooms above and below DECK4
+            Geometry("R*UP", 4, 0, 0, 20, 4, 2, 25);
+            Geometry("R*LOW", 4, 0, 0, 15, 4, 2, 20);
             Table("STMAT", new[] { "MAT", "RHO", "DES", "E" }, "S235", 7.85, "mild", 2.06e8, "AH36", 7.80, "high tensile", 2.06e8);
             Table("STDEF*D1", new[] { "ID", "MAT" }, "L1", "S235", "L2", "AH36");
             Table("STPROF", new[] { "NAME", "PROFID" }, "HP200X10", "HP*200*10", "FB100X10", "FB*100*10");
@@ -116,7 +154,13 @@ namespace GartaVia.Tests
         /// <summary>A surface as the host stores it: its points in the records 1001, 1002, 1003.</summary>
         private static void Shape(string name, params double[] xyz)
         {
-            var d = new NDescription(DMExt.CreateDescription(name, 3));
+            Geometry(name, 3, xyz);
+        }
+
+        /// <summary>A geometric object of the given type (3 surface, 4 room) with its points.</summary>
+        private static void Geometry(string name, int type, params double[] xyz)
+        {
+            var d = new NDescription(DMExt.CreateDescription(name, type));
             NDoubleRecord[] r =
             {
                 d.CreateDoubleRecord(1001, 0, NRecordPosition.Last),
@@ -193,8 +237,8 @@ namespace GartaVia.Tests
             {
                 ISteelModel m = Model();
                 IMainObject deck = m.GetMainObjectByName("DECK1");
-                Assert.Equal(new[] { "DECK1", "BHD2", "LINE3" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
-                Assert.Equal(new[] { "DECK1" }, m.GetMainObjects("ORNT=Z").Select(o => o.Name).ToArray());
+                Assert.Equal(new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
+                Assert.Equal(new[] { "DECK1", "DECK4" }, m.GetMainObjects("ORNT=Z").Select(o => o.Name).ToArray());
                 Assert.Equal(new[] { deck }, m.GetMainObjects(Plane.GetXNormalInstance(10), "").ToArray());
                 Assert.Equal(new[] { "BHD2" }, m.GetMainObjects(new Box(11, 13, -1, 1, 1, 9), "").Select(o => o.Name).ToArray());
                 Assert.Throws<ArgumentException>(() => m.GetMainObjects(Plane.GetInstance(new Point3D(0, 0, 0), new Vector3D(1, 1, 0)), ""));
@@ -635,7 +679,38 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { 2.0 }, line.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(1, Math.Abs(q.Normal.Nx), 6);
                 Assert.Equal(2, q.BoundingBox.YLimits.Max, 6);
+
+                // DECK4: the stiffener-bound element of 0.00016 m2 gives no panel; of the seam-bound ones
+                // 0.0001 and 0.00016 m2 are dropped and 0.03 m2 is kept inside its stiffener-bound panel
+                IMainObject deck4 = m.GetMainObjectByName("DECK4");
+                Assert.Equal(new[] { 2, 2, 3.99984 }, Areas(deck4.StiffenerBoundPanels));
+                Assert.Equal(new[] { 0.03, 1.9699, 2, 3.99984 }, Areas(deck4.SeamBoundPanels));
+                Assert.Equal(new[] { 2, 3.99984 }, Areas(deck4.GetStiffenerBoundPanels(new Box(1.5, 2.5, -1, 3, 19, 21))));
+                Assert.Equal(new[] { 2.0 }, Areas(deck4.GetStiffenerBoundPanels(Plane.GetXNormalInstance(1.5))));
+                Assert.Equal(new[] { 4.0, 4 }, Areas(deck4.NeighbourBoundPanels));
+
+                // a flat panel has an infinite radius, and no section at a plane that misses it; its section at
+                // a plane of any direction, its compartments on either side
+                IStiffenerBoundPanel left = deck4.GetStiffenerBoundPanel(new Point3D(0.5, 1, 20));
+                Assert.True(double.IsPositiveInfinity(left.GetRadius(Plane.GetYNormalInstance(1)).Value));
+                Assert.Throws<SoldemexRuntimeException>(() => left.GetRadius(Plane.GetXNormalInstance(3)));
+                Near(Math.Sqrt(2), left.GetSection(Plane.GetInstance(new Point3D(0.5, 1, 20), new Vector3D(1, 1, 0))).Length());
+                Near(1, left.GetSection(Plane.GetYNormalInstance(1)).Length());
+                napaapi_stub_SetArrangement("ARR*STEEL", "R*UP,R*LOW");
+                try
+                {
+                    Assert.Equal(new[] { "R*UP", "R*LOW" }, left.AdjacentCompartments.Select(c => c.Name).ToArray());
+                }
+                finally
+                {
+                    napaapi_stub_ClearArrangements();
+                }
             }
+        }
+
+        private static double[] Areas<T>(System.Collections.Generic.IEnumerable<T> panels) where T : IPanel
+        {
+            return panels.Select(p => Math.Round(p.Area.Value, 6)).OrderBy(a => a).ToArray();
         }
 
         [Fact]
@@ -653,6 +728,15 @@ namespace GartaVia.Tests
                 Near(s.GetDirectionOfWeb(Plane.GetXNormalInstance(2.5)), 0, 0, 1);
                 Near(s.GetDirectionOfFlange(Plane.GetXNormalInstance(2.5)), 0, 1, 0);
                 Assert.Throws<SoldemexRuntimeException>(() => s.GetDirectionOfFlange(Plane.GetXNormalInstance(8)));
+
+                // the panels left and right of a stiffener at a plane across it
+                IStiffener s4 = Model().GetMainObjectByName("DECK4").GetStiffener("S:1/DECK4");
+                Plane across = Plane.GetYNormalInstance(1);
+                Assert.Equal(0, s4.GetStiffenerBoundPanelLeft(across).BoundingBox.XLimits.Min);
+                Assert.Equal(2, s4.GetStiffenerBoundPanelRight(across).BoundingBox.XLimits.Max);
+                Near(1.9699, s4.GetSeamBoundPanelLeft(across).Area.Value);
+                Near(2, s4.GetSeamBoundPanelRight(across).Area.Value);
+                Assert.Null(s4.GetStiffenerBoundPanelLeft(Plane.GetYNormalInstance(3)));
             }
         }
 
@@ -668,6 +752,14 @@ namespace GartaVia.Tests
                 Assert.Equal(new Point3D(6, 2, 10), ((GartaVia.Geometry.Legacy.NBeam)beams[1]).StartPoint);
                 Assert.Equal(new[] { "BHD2" }, beams[0].Connections.Select(c => c.Name).ToArray());
                 Assert.Empty(m.GetMainObjectByName("BHD2").GetBeams(new BeamControl()));
+
+                // the stiffeners within a beam's contour, and the panels of the object it meets beside it
+                IMainObject web = m.GetMainObjectByName("WEB5");
+                ISteelBeam frame = web.GetBeams(new BeamControl()).Single();
+                Assert.Equal(new[] { "S:1/WEB5" }, frame.Stiffeners.Select(s => s.ID).ToArray());
+                Assert.IsType<GartaVia.Steel.Legacy.NPartialStiffener>(frame.FacePlate);
+                Assert.Equal(2, web.GetStiffeners("").Count);
+                Assert.Equal(new[] { 2, 3.99984 }, Areas(frame.AttachedPanels));
             }
         }
 

@@ -25,7 +25,7 @@
 #define U(x) (void)(x)
 #define NAMES 2003
 #define TOL 1e-6
-#define NPC 64
+#define NPC 256
 
 typedef struct { double a[3], b[3]; const char *name; } tseg;
 typedef struct { tseg *s; int32_t n, nb; } topo_t; /* segments, their number, the polygon's */

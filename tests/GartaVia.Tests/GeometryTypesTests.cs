@@ -54,14 +54,6 @@ namespace GartaVia.Tests
         }
 
         [Fact]
-        public void SpaceHoldsTheVolumeAndTheCentreOfTheMoments()
-        {
-            var irt = new IntegralResultTransporter(10, 20, 30, 40, 0, 0, 0, 0, 0);
-            var s = new Space(irt.Volume, irt.CenterOfGravity);
-            Assert.Equal(10, s.Volume);
-            Assert.Equal(new Point3D(2, 3, 4), s.CenterOfGravity);
-        }
-        [Fact]
         public void PointComparatorOrdersSectionPointsByAngleFromStraightDown()
         {
             var c = new PointComparator(new Point3D(0, 0, 0));

@@ -277,22 +277,16 @@ namespace GartaVia.Tests
         [Fact]
         public void ConsoleMessagesLoseTheirControlCharacters()
         {
-            var soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
-            var paras = new C5.HashDictionary<object, object>();
-            foreach (string p in new[] { NativeSoldemex.USERID, NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB,
-                NativeSoldemex.NAPADB, NativeSoldemex.IOF })
-                paras.Add(p, "tester");
             TextWriter console = Console.Out;
             var text = new StringWriter();
             Console.SetOut(text);
-            soldemex.Open(paras);
             try
             {
-                JN.WriteJConsole("a\u0001b\u0002c");
+                using (new SoldemexSession())
+                    JN.WriteJConsole("a\u0001b\u0002c");
             }
             finally
             {
-                soldemex.Close();
                 Console.SetOut(console);
             }
             Assert.Equal("a b c" + Environment.NewLine, text.ToString());

@@ -1,4 +1,6 @@
 using System;
+using Soldemex;
+using Soldemex.Legacy;
 using Soldemex.Legacy.NativeAccess;
 
 namespace GartaVia.Tests
@@ -20,6 +22,33 @@ namespace GartaVia.Tests
         public void Dispose()
         {
             APIExt.CloseSoldemex();
+        }
+    }
+
+    /// <summary>
+    /// Starts the program through SoldemexFactory.DefaultInstance (NativeSoldemex.Open), the
+    /// instance the service classes and the soldemex link read the current project from, and
+    /// closes it on Dispose. Create and dispose it on the same thread.
+    /// </summary>
+    public sealed class SoldemexSession : IDisposable
+    {
+        public SoldemexSession()
+        {
+            var paras = new C5.HashDictionary<object, object>();
+            foreach (string p in new[] { NativeSoldemex.USERID, NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB,
+                                         NativeSoldemex.NAPADB, NativeSoldemex.IOF })
+                paras.Add(p, "tester");
+            Soldemex.Open(paras);
+        }
+
+        public NativeSoldemex Soldemex
+        {
+            get { return (NativeSoldemex)SoldemexFactory.DefaultInstance; }
+        }
+
+        public void Dispose()
+        {
+            Soldemex.Close();
         }
     }
 }

@@ -98,26 +98,11 @@ namespace GartaVia.Tests
         [DllImport("napaapi")]
         private static extern void napaapi_stub_AddProject(string name, string path, string versions);
 
-        // starts the program through SoldemexFactory.DefaultInstance, where the service classes
-        // find the current project (once this instance was opened itself, it counts as open only
-        // while it holds its own start)
-        private static NativeSoldemex OpenThroughFactory()
-        {
-            var soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
-            var paras = new C5.HashDictionary<object, object>();
-            foreach (string key in new[] { NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB, NativeSoldemex.NAPADB, NativeSoldemex.IOF })
-                paras.Add(key, "x");
-            paras.Add(NativeSoldemex.USERID, "tester");
-            soldemex.Open(paras);
-            return soldemex;
-        }
-
         [Fact]
         public void ScriptCallsGCSOnAGrainCargoSpace()
         {
             string projectFile = Path.GetTempFileName();
-            NativeSoldemex soldemex = OpenThroughFactory();
-            try
+            using (var session = new SoldemexSession())
             {
                 napaapi_stub_AddProject("SFGRAIN", projectFile, "A");
                 APIExt.OpenProjectVersion("SFGRAIN", "A", "");
@@ -133,15 +118,11 @@ namespace GartaVia.Tests
                 Assert.Equal("2", Call("GCS", "GETNUMBEROFDECKS", "SFHOLD"));
                 Assert.Equal("12", Call("GCS", "GETDECKHEIGHT", "SFHOLD", "1"));
                 Assert.Equal("1", Call("GCS", "ISHATCHINCLUDED", "SFHOLD"));
-                soldemex.CurrentProjectVersion.GrainManager.GetGrainCargoSpace("SFHOLD").Decks[0]
+                session.Soldemex.CurrentProjectVersion.GrainManager.GetGrainCargoSpace("SFHOLD").Decks[0]
                     .AddHatch(new GartaVia.Geometry.Limits(10, 20), new GartaVia.Geometry.Limits(-5, 5), 1.5);
                 Call("GCS", "SETFEEDINGHOLES", "SFHOLD", "0", "0", "3", "FH-AFT");
                 Assert.Equal("FH-AFT", Call("GCS", "GETGRAINFEEDINGHOLES", "SFHOLD", "0", "0", "0"));
                 Call("GCS", "REMOVECARGOSPACE", "SFHOLD");
-            }
-            finally
-            {
-                soldemex.Close();
             }
             File.Delete(projectFile);
         }
@@ -150,8 +131,7 @@ namespace GartaVia.Tests
         public void ScriptCallsFEMSOnTheFemModel()
         {
             string projectFile = Path.GetTempFileName();
-            NativeSoldemex soldemex = OpenThroughFactory();
-            try
+            using (new SoldemexSession())
             {
                 napaapi_stub_AddProject("SFFEM", projectFile, "A");
                 APIExt.OpenProjectVersion("SFFEM", "A", "");
@@ -165,10 +145,6 @@ namespace GartaVia.Tests
 
                 Assert.Equal("0.5", Call("FEMS", "MEASUREELEMENTBYENR", "2", "AREA"));
                 Assert.Equal("1", Call("FEMS", "MEASUREELEMENTBYENR", "1", "5"));
-            }
-            finally
-            {
-                soldemex.Close();
             }
             File.Delete(projectFile);
         }

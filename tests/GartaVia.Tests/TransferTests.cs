@@ -125,29 +125,6 @@ namespace GartaVia.Tests
             return s;
         }
 
-        /// <summary>
-        /// Starts the program through SoldemexFactory.DefaultInstance, the instance the soldemex link
-        /// reads the current project from, and closes it on Dispose.
-        /// </summary>
-        sealed class SoldemexSession : IDisposable
-        {
-            readonly NativeSoldemex _soldemex = (NativeSoldemex)SoldemexFactory.DefaultInstance;
-
-            internal SoldemexSession()
-            {
-                var paras = new HashDictionary<object, object>();
-                foreach (var p in new[] { NativeSoldemex.USERID, NativeSoldemex.LICENSE_FILE, NativeSoldemex.SYSDB,
-                                          NativeSoldemex.NAPADB, NativeSoldemex.IOF })
-                    paras.Add(p, "tester");
-                _soldemex.Open(paras);
-            }
-
-            public void Dispose()
-            {
-                _soldemex.Close();
-            }
-        }
-
         [DllImport("napaapi")]
         static extern void napaapi_stub_AddProject(string name, string path, string versions);
 

@@ -376,26 +376,19 @@ static void sf_delete(napa_sf *a)
     napa_sf_ret_num(a, d != 0);
 }
 
-/* LIST(object): a string record receives the names of the named live descriptions
- * (MemoryMonitor); anything else is printed. Answers the number of lines. */
+/* LIST(record): a string record receives the names of the named live descriptions
+ * (MemoryMonitor). Answers the number of lines. */
 static void sf_list(napa_sf *a)
 {
     int32_t h = napa_sf_handle(a, 1), lines = 0;
-    if (napa_is_rec(h) && napa_rec_type(h) == NAPA_STRING) {
-        napa_rec_resize(h, 0);
-        for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d))
-            if (*napa_desc_name(d))
-                napa_rec_set_str(h, ++lines, napa_desc_name(d));
-    } else if (napa_is_rec(h)) {
-        printf("record %d: number %d, type %d, size %d\n", h, napa_rec_number(h), napa_rec_type(h), napa_rec_size(h));
-        lines = 1;
-    } else if (napa_is_desc(h)) {
-        printf("description %d: %s, %d records\n", h, napa_desc_name(h), napa_desc_record_count(h, 0));
-        lines = 1;
-    } else {
+    if (!napa_is_rec(h) || napa_rec_type(h) != NAPA_STRING) {
         bad_handle();
         return;
     }
+    napa_rec_resize(h, 0);
+    for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d))
+        if (*napa_desc_name(d))
+            napa_rec_set_str(h, ++lines, napa_desc_name(d));
     napa_sf_ret_num(a, lines);
 }
 

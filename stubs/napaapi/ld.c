@@ -63,11 +63,8 @@ NAPA_EXPORT int32_t LDWrapper_GetLightweight(const char *name, const char *ver, 
 
 static int32_t find_element(int32_t lw, const char *name)
 {
-    int32_t names = rec(lw, 1), n = napa_rec_size(names);
-    for (int32_t i = 1; i <= n; i++)
-        if (strcmp(napa_rec_str(names, i), name) == 0)
-            return i;
-    return 0;
+    int32_t names = rec(lw, 1);
+    return DMWrapper_FindStringInRecord(&names, name);
 }
 
 NAPA_EXPORT void LDWrapper_AddElement(const char *name, double w, double x, double y, double z, double xaf, double xff,

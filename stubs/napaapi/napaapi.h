@@ -94,6 +94,7 @@ int napa_rec_set_str(int32_t r, int32_t i, const char *s);
 int64_t napa_rec_int(int32_t r, int32_t i);
 double napa_rec_real(int32_t r, int32_t i);
 const char *napa_rec_str(int32_t r, int32_t i);         /* NULL on error */
+int32_t DMWrapper_FindStringInRecord(int32_t *r, const char *s); /* dm.c: 1-based index of s, 0 if absent */
 int napa_rec_move_after(int32_t r, int32_t after, int32_t owner); /* after 0 = first */
 
 /* ---- curves and point sets (curve.c): a description with INT record 1000 and

@@ -64,11 +64,8 @@ static int32_t valrec(int32_t d, int32_t c) { return napa_rec_get(d, REC_VALUE, 
 
 static int32_t col_of_name(int32_t d, const char *name)
 {
-    int32_t r = rec(d, 1), n = napa_rec_size(r);
-    for (int32_t c = 1; c <= n; c++)
-        if (strcmp(napa_rec_str(r, c), name) == 0)
-            return c;
-    return 0;
+    int32_t r = rec(d, 1);
+    return DMWrapper_FindStringInRecord(&r, name);
 }
 
 /* sends a table event with up to three numeric parameters */

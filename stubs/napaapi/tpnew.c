@@ -68,9 +68,7 @@ static void sf_subsel(napa_sf *a)
         memmove(value, value + 1, vl - 1);
     }
     int32_t names = d ? napa_rec_get(d, 1, 1) : 0;
-    for (int32_t c = 1; names && c <= napa_rec_size(names); c++)
-        if (strcmp(napa_rec_str(names, c), name) == 0)
-            col = c;
+    col = DMWrapper_FindStringInRecord(&names, name);
     if (!col || !*op) {
         free(value);
         napa_raise(3, TP_E_ARG, TP, "criterion not understood");

@@ -198,7 +198,18 @@ namespace GartaVia.Tests
                 vc.SetPropertyValue("L", "VALUE", "13");
                 Assert.Equal("13", t["L", "VALUE"]);
                 Assert.Equal(13, vc["L"].Value);
-                Assert.Equal(new[] { VariableCollectionChangeActions.ModifyVariable }, actions.ToArray());
+
+                vc.AddVariable("B");
+                vc["B", "TYPE"] = "S";
+                vc["B"].Value = "John Smith";
+                Assert.Equal("John Smith", t["B", "VALUE"]);
+                Assert.Equal(new[] { "L", "B" }, vc.Names);
+                vc.DeleteVariable("B");
+                Assert.Equal(new[] { "L" }, vc.Names);
+                Assert.Equal(1, t.RowCount);
+                Assert.Equal(new[] { VariableCollectionChangeActions.ModifyVariable, VariableCollectionChangeActions.AddVariable,
+                    VariableCollectionChangeActions.ModifyVariable, VariableCollectionChangeActions.ModifyVariable,
+                    VariableCollectionChangeActions.RemoveVariable }, actions.ToArray());
                 t.Dispose();
             }
         }

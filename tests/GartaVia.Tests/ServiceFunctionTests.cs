@@ -62,20 +62,19 @@ namespace GartaVia.Tests
         {
             using (new Engine())
             {
+                Assert.Equal("4", Call("JN", "INVOKE", "System.Math", "Sqrt", "16"));
                 Assert.Equal("", Call("JN", "ISALIVE"));
 
                 int code;
-                string missing = Path.Combine(Path.GetTempPath(), "gv-none-" + Guid.NewGuid() + ".xml");
-                Call(out code, "DBC", "ADDLINK", missing);
+                Call(out code, "JN", "INVOKE", "System.Convert", "ToInt32", "x");
                 Assert.Equal(29101, code);
                 NDescription d = NDescription.Create();
                 NStringRecord info = d.CreateStringRecord(10);
                 NStringRecord trace = d.CreateStringRecord(11);
                 CallWithRecords("JN", "GETLASTEXCEPTION", info, trace);
-                Assert.Equal(new[] { "DBC.Addlink", "[" + missing + "]", typeof(SoldemexRuntimeException).FullName,
-                    "The given string does not represent a valid file" }, new[] { info[0], info[1], info[2], info[3] });
+                Assert.Equal(new[] { "JN.Invoke", "[System.Convert, ToInt32, [x]]", "System.FormatException" },
+                    new[] { info[0], info[1], info[2] });
                 Assert.Equal(1, trace.Size);
-                Call("DBC", "CLOSE");
             }
         }
 

@@ -146,9 +146,8 @@ namespace GartaVia.Tests
             tb.Name = name;
             tb.AddColumn("ID", typeof(string), true);
             tb.AddColumn("VOLUME", typeof(double), false);
-            // the type codes of AddColumn(name, int): 1 integer, 3 string
-            tb.AddColumn("DECK", 1);
-            tb.AddColumn("NOTE", 3);
+            tb.AddColumn("DECK", (int)ColumnType.INTEGER);
+            tb.AddColumn("NOTE", (int)ColumnType.STRING);
             NTable t = tb.Create();
             for (int i = 0; i < cells.Length; i += 4)
                 t.Rows.Add(cells.Skip(i).Take(4).ToArray());

@@ -17,7 +17,7 @@ namespace GartaVia.Tableprocessing {
         /// <summary>
         /// Explicit codes matching the int overload of AddColumn.
         /// </summary>
-        INTEGER = 0, REAL = 1, STRING = 2
+        INTEGER = 1, REAL = 2, STRING = 3
     }
 
     /// <summary>

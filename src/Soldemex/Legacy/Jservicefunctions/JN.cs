@@ -31,9 +31,18 @@ namespace Soldemex.Legacy.Jservicefunctions
 		private static Object[] _lastParameters;
 		private static String _lastCalledSFName;
 
+		/// <summary>
+		/// Calls the static method methodName of the class fullyQualifiedClassName with the given
+		/// arguments, bound the way the service functions themselves are bound.
+		/// </summary>
 		internal static Object Invoke(String fullyQualifiedClassName, String methodName, params Object[] paras)
 		{
-			throw new System.NotSupportedException("To be done");
+			Object curryer = CurryerFactory.GetMethodCurryer(Type.GetType(fullyQualifiedClassName, true), methodName, paras);
+			if (curryer is MethodCurryer)
+				return ((MethodCurryer)curryer).Invoke();
+			// true: a method of that name exists, but not for these arguments
+			throw new SoldemexNativeException(((bool)curryer ? "Incorrect parameters for method " : "No method ")
+				+ fullyQualifiedClassName + "." + methodName);
 		}
 
 		/// <summary>

@@ -497,7 +497,7 @@ namespace Soldemex.Variables.Sources
                     {
                         colName = Table.Columns[cargs.Column].Name;
                     }
-                    if (cargs.Line >= 0)
+                    if (cargs.Line >= 0 && cargs.ChangeType != TableContentsChangeType.DelLine)
                     {
                         rowName = (string)Table.Rows[cargs.Line][_nameColumnIndex];
                     }
@@ -505,9 +505,27 @@ namespace Soldemex.Variables.Sources
                     switch (cargs.ChangeType)
                     {
                         case TableContentsChangeType.AddLine:
-                            throw new NotImplementedException();
+                            // The line is announced when it is inserted (maybe still without a name)
+                            // and again once its values are written; it becomes a variable when it
+                            // first has a name.
+                            if (_variablesNames.Count < Table.RowCount)
+                            {
+                                _variablesNames.Insert(cargs.Line, null);
+                            }
+                            if (!String.IsNullOrEmpty(rowName) && _variablesNames[cargs.Line] == null)
+                            {
+                                _variablesNames[cargs.Line] = rowName;
+                                RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.AddVariable, rowName));
+                            }
+                            break;
                         case TableContentsChangeType.DelLine:
-                            throw new NotImplementedException();
+                            var removedName = _variablesNames[cargs.Line];
+                            _variablesNames.RemoveAt(cargs.Line);
+                            if (removedName != null)
+                            {
+                                RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.RemoveVariable, removedName));
+                            }
+                            break;
                         case TableContentsChangeType.Change:
                         case TableContentsChangeType.Update:
                             if (cellValue != null)
@@ -516,7 +534,16 @@ namespace Soldemex.Variables.Sources
                                 {
                                     var oldName = _variablesNames[cargs.Line];
                                     _variablesNames[cargs.Line] = rowName;
-                                    RaiseNamesChanged(VariableSourceNamesChangeType.Variable, oldName, rowName);
+                                    // A line that gets its first name becomes a variable.
+                                    if (oldName == null)
+                                    {
+                                        if (String.IsNullOrEmpty(rowName))
+                                            _variablesNames[cargs.Line] = null;
+                                        else
+                                            RaiseChanged(new VariableSourceChangedArgs(VariableSourceChangeActions.AddVariable, rowName));
+                                    }
+                                    else
+                                        RaiseNamesChanged(VariableSourceNamesChangeType.Variable, oldName, rowName);
                                 }
                                 else
                                 {

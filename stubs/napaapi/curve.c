@@ -123,6 +123,20 @@ double napa_curve_parameter_at(const double *xyz, int32_t n, double len)
     return n;
 }
 
+double napa_newell(const double *xyz, int32_t n, double *nv, double *cg)
+{
+    nv[0] = nv[1] = nv[2] = cg[0] = cg[1] = cg[2] = 0;
+    for (int32_t i = 0; i < n; i++) {
+        const double *a = xyz + 3 * i, *b = xyz + 3 * ((i + 1) % n);
+        nv[0] += (a[1] - b[1]) * (a[2] + b[2]);
+        nv[1] += (a[2] - b[2]) * (a[0] + b[0]);
+        nv[2] += (a[0] - b[0]) * (a[1] + b[1]);
+        for (int j = 0; j < 3; j++)
+            cg[j] += a[j] / n;
+    }
+    return napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]) / 2;
+}
+
 void napa_curve_box(int32_t h, double *q)
 {
     int any = 0;

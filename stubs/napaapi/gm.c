@@ -101,17 +101,9 @@ static double newell(int32_t gmr, double *nv, double *cg)
 {
     double *xyz;
     int32_t n = napa_curve_points(gmr, &xyz);
-    nv[0] = nv[1] = nv[2] = cg[0] = cg[1] = cg[2] = 0;
-    for (int32_t i = 0; i < n; i++) {
-        double *a = xyz + 3 * i, *b = xyz + 3 * ((i + 1) % n);
-        nv[0] += (a[1] - b[1]) * (a[2] + b[2]);
-        nv[1] += (a[2] - b[2]) * (a[0] + b[0]);
-        nv[2] += (a[0] - b[0]) * (a[1] + b[1]);
-        for (int j = 0; j < 3; j++)
-            cg[j] += a[j] / n;
-    }
+    double area = napa_newell(xyz, n, nv, cg);
     free(xyz);
-    return napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]) / 2;
+    return area;
 }
 
 NAPA_EXPORT void GMWrapper_GetArea(int32_t *gmr, double *area, float *cg)

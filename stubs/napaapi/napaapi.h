@@ -106,6 +106,7 @@ int32_t napa_curve_write(int32_t d, const double *xyz, int32_t n); /* appends a 
 int napa_curve_at(const double *xyz, int32_t n, double k, double *p); /* k 1-based, -1 last; 0 out of range */
 double napa_curve_length_to(const double *xyz, int32_t n, double k);
 double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
+double napa_newell(const double *xyz, int32_t n, double *nv, double *cg); /* normal (length 2 x area) and centre of a closed polygon; returns the area */
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
 
 /* ---- quantities (quantity.c) ---- */

@@ -139,19 +139,18 @@ static void seg_box(int32_t td, int32_t slist, int32_t ind, double *e)
 /* Newell normal (length 2 x area) and centre of the polygon of the start points of the slist segments */
 static double loop_area(const topo_t *t, int32_t slist, double *nv, double *cg)
 {
-    const double *a, *b, *a2, *b2;
-    int32_t m = napa_is_rec(slist) ? napa_rec_size(slist) : 0;
-    for (int j = 0; j < 3; j++)
-        nv[j] = cg[j] = 0;
+    const double *a, *b;
+    int32_t m = napa_is_rec(slist) ? napa_rec_size(slist) : 0, n = 0;
+    double *xyz = malloc(3 * sizeof(double) * (m ? m : 1));
     for (int32_t i = 1; i <= m; i++)
-        if (seg_ends(t, slist, i, &a, &b) && seg_ends(t, slist, i % m + 1, &a2, &b2)) {
-            nv[0] += (a[1] - a2[1]) * (a[2] + a2[2]);
-            nv[1] += (a[2] - a2[2]) * (a[0] + a2[0]);
-            nv[2] += (a[0] - a2[0]) * (a[1] + a2[1]);
+        if (seg_ends(t, slist, i, &a, &b)) {
             for (int j = 0; j < 3; j++)
-                cg[j] += a[j] / m;
+                xyz[3 * n + j] = a[j];
+            n++;
         }
-    return napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]) / 2;
+    double area = napa_newell(xyz, n, nv, cg);
+    free(xyz);
+    return area;
 }
 
 static double seg_area(int32_t td, int32_t slist, double *nv, double *cg)

@@ -210,6 +210,17 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { VariableCollectionChangeActions.ModifyVariable, VariableCollectionChangeActions.AddVariable,
                     VariableCollectionChangeActions.ModifyVariable, VariableCollectionChangeActions.ModifyVariable,
                     VariableCollectionChangeActions.RemoveVariable }, actions.ToArray());
+
+                // deleting or inserting before other rows moves them without renaming them
+                t.Rows.Add("B", "N", "22.5");
+                t.Rows.Add("OWNER", "S NAME", "Ann Lee");
+                vc.DeleteVariable("L");
+                Assert.Equal(new[] { "B", "OWNER" }, vc.Names);
+                vc.InsertVariable(0, "Z");
+                Assert.Equal(new[] { "Z", "B", "OWNER" }, vc.Names);
+                Assert.Equal(22.5, vc["B"].Value);
+                Assert.Equal("Ann Lee", vc["OWNER"].Value);
+                Assert.Equal("Z", t.Rows[0].Key);
                 t.Dispose();
             }
         }
@@ -232,6 +243,7 @@ namespace GartaVia.Tests
                 Assert.Throws<ArgumentException>(() => new NQuantity(""));
                 Assert.Equal(vt, ADExt.GetQuantity("VT"));
                 Assert.Null(ADExt.GetQuantity("NOSUCH"));
+                Assert.Equal(new[] { 25.0, 50.0 }, ADExt.FunctionValuesAtNewArgument(new[] { 0.0, 10 }, new[] { 0.0, 100 }, new[] { 2.5, 5 }));
             }
         }
 

@@ -89,6 +89,7 @@ namespace Soldemex.Legacy.NativeAccess
 		public static double[] FunctionValuesAtNewArgument(double[] x, double[] y, double[] args)
 		{
 			double[] results = new double[args.Length];
+			ADWrapper.GetValuesAtArgument(x, y, x.Length, args, results, args.Length);
 			return results;
 		}
 

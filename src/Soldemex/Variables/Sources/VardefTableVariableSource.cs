@@ -489,6 +489,13 @@ namespace Soldemex.Variables.Sources
                 case TableChangeMode.Contents:
                     TableContentsChangedEventArgs cargs = (TableContentsChangedEventArgs)eventArgs;
 
+                    // A row that moves raises a change with column -1 and its old line while its Index
+                    // is already the new one; the AddLine or DelLine that follows shifts the names.
+                    if ((cargs.Column < 0) && (cargs.Line >= 0) && (cargs.ChangeType == TableContentsChangeType.Change) &&
+                        (Table.Rows[cargs.Line].Index != cargs.Line))
+                    {
+                        break;
+                    }
                     if ((cargs.Column >= 0) && (cargs.Line >= 0))
                     {
                         cellValue = Table.Rows[cargs.Line][cargs.Column];

@@ -2,7 +2,7 @@
  * ad.c - ADWrapper group of the plain stand-in of the native host (see
  * napaapi.c): subsystem names, dates and times (host time = seconds from
  * 1964-01-01 UTC), interpolation, and plain answers where the host would
- * consult its own data (no criteria, no dynamic texts); frame systems are
+ * consult its own data (no criteria, no dynamic texts but USER); frame systems are
  * what a test stored.
  * Calculator functions run through the service-function table under the
  * subsystem name "CALC" (none registered yet: an unknown name raises 19150).
@@ -154,10 +154,10 @@ NAPA_EXPORT void ADWrapper_GetCriterionValues(const char *crit, int32_t *array, 
     *c = 0;
 }
 
+/* USER: the user id the host was opened with; "" for other ids */
 NAPA_EXPORT void ADWrapper_SoldemexDynamicTextValue(const char *id, void *text)
 {
-    (void)id;
-    napa_st_put(text, "");
+    napa_st_put(text, strcmp(id, "USER") == 0 ? napa_user() : "");
 }
 
 /* w(u): linear interpolation of y(x), x ascending, ends held */

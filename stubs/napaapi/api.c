@@ -14,6 +14,7 @@ static char user[256];
 static char project[256], version[256];
 static int runs;
 
+const char *napa_user(void) { return user; }
 const char *napa_project(void) { return project; }
 const char *napa_version(void) { return version; }
 

@@ -3,7 +3,8 @@
  * napaapi.c). Warping is taken as the distance of the fourth corner from the
  * plane of the first three (for every method); the common area holds the
  * selection (FEMSRT: string record 1 of the description "FEM*SELECTION", empty
- * until something is stored there) and no model name (FEMMNA).
+ * until something is stored there) and the current model's name (FEMMNA, see
+ * fem_steel.c).
  */
 #include <string.h>
 #include "napaapi.h"
@@ -36,7 +37,9 @@ NAPA_EXPORT int32_t FEMWrapper_VariableFromCommonArea(const char *name, int32_t 
         type[0] = rec;
         return 1;
     }
-    if (strcmp(name, "FEMMNA") == 0)
+    if (strcmp(name, "FEMMNA") == 0) {
+        napa_st_put(text, napa_fem_model());
         return 3;
+    }
     return 0;
 }

@@ -2,7 +2,8 @@
  * fem_steel.c - FEM service functions (subsystem 25) of the plain stand-in of
  * the native host (see napaapi.c). The stand-in holds no FEM model of its own:
  * COMMAND "GET <name>" makes <name> the current model, and DMR answers the
- * stored descriptions, "FEMMODEL*<name>" for the current model (opt "M") and
+ * stored descriptions, "FEMMODEL*<name>" for the current model (opt "M", none
+ * when it is not stored) and
  * "FEMOBJ*<object>" for an object (opt "O").
  */
 #include <stdio.h>
@@ -12,6 +13,8 @@
 #define FEM 25
 
 static char model[256];
+
+const char *napa_fem_model(void) { return model; }
 
 static void sf_command(napa_sf *a)
 {
@@ -29,7 +32,7 @@ static void sf_dmr(napa_sf *a)
     else
         snprintf(name, sizeof name, "FEMOBJ*%s", napa_sf_str(a, 1));
     int32_t d = napa_desc_find(name);
-    if (d)
+    if (d || strcmp(napa_sf_str(a, 2), "M") == 0) /* a model that is not stored is none (0) */
         napa_sf_ret_obj(a, d);
     else
         napa_raise(3, 1002, FEM, "no such FEM model or object");

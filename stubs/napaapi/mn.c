@@ -19,11 +19,11 @@ NAPA_EXPORT int32_t MNWrapper_IsDb5Active(void) { return 0; }
 
 NAPA_EXPORT void MNWrapper_SetInterrupt(int32_t on) { (void)on; }
 
-/* the stand-in has no databases to assign */
+/* assigns a stored project (1); an unknown one fails (0) */
 NAPA_EXPORT int32_t MNWrapper_AssignDataBase(const char *project, int32_t unit, int32_t projectUnit)
 {
-    (void)project; (void)unit; (void)projectUnit;
-    return 0;
+    (void)unit; (void)projectUnit;
+    return napa_project_find(project) >= 0;
 }
 
 /* closing also leaves the version (event MN_EXITVERSION, 100015) */

@@ -36,6 +36,7 @@ void napa_set_open(int open);
 void napa_event_register(int32_t ev, int32_t delta); /* refcount, never below 0 */
 int32_t napaapi_stub_EventRefCount(int32_t ev);
 int32_t napaapi_stub_FireEvent(int32_t ev, int32_t pardes); /* 1 if delivered */
+const char *napa_user(void);      /* user id of the last open (api.c) */
 const char *napa_project(void);   /* current project, "" if none (api.c) */
 const char *napa_version(void);
 void napa_close_project(void);
@@ -146,5 +147,6 @@ void napa_sf_ret_str(napa_sf *a, const char *s);
 void napa_sf_ret_obj(napa_sf *a, int32_t h);
 void napa_sf_set_num(napa_sf *a, int32_t i, double v);  /* out parameter */
 void napa_sf_set_str(napa_sf *a, int32_t i, const char *s);
+const char *napa_fem_model(void);   /* the current FEM model's name, "" if none (fem_steel.c) */
 
 #endif

@@ -492,6 +492,9 @@ namespace GartaVia.Tests
         {
             using (new Engine())
             {
+                FEM.GetModel("NONE");
+                var none = Assert.Throws<SoldemexRuntimeException>(() => Ship().SteelManager.FemManager.FEMModel);
+                Assert.Equal("No active FEM model", none.Message);
                 IFEMModel model = FemModel();
                 Assert.Null(model.Nodes[0]);
                 Assert.Equal(5, model.Nodes.Count);

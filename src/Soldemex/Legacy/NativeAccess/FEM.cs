@@ -29,8 +29,8 @@ namespace Soldemex.Legacy.NativeAccess
 		/// <returns></returns>
 		public static long Dmr(String name, String opt)
 		{
-			// Result is cast to long, so a different return type throws.
-			return (long)ServiceFunctionUtil.InvokePlain(ID, "DMR", name, opt);
+			// Result is cast to long, so a different return type throws; no object (none) gives 0.
+			return (long)(ServiceFunctionUtil.InvokePlain(ID, "DMR", name, opt) ?? 0L);
 		}
 
 		/// <summary>

@@ -123,8 +123,12 @@ double napa_curve_parameter_at(const double *xyz, int32_t n, double len)
     return n;
 }
 
+/* the Newell normal nv (length 2 x area) and the area centroid cg of the closed polygon of n points,
+ * from the triangles of a fan from the first point (the mean of the points when it has no area);
+ * answers the area */
 double napa_newell(const double *xyz, int32_t n, double *nv, double *cg)
 {
+    double c[3] = {0, 0, 0}, w = 0;
     nv[0] = nv[1] = nv[2] = cg[0] = cg[1] = cg[2] = 0;
     for (int32_t i = 0; i < n; i++) {
         const double *a = xyz + 3 * i, *b = xyz + 3 * ((i + 1) % n);
@@ -134,6 +138,17 @@ double napa_newell(const double *xyz, int32_t n, double *nv, double *cg)
         for (int j = 0; j < 3; j++)
             cg[j] += a[j] / n;
     }
+    for (int32_t i = 1; i + 1 < n; i++) {
+        const double *o = xyz, *a = xyz + 3 * i, *b = a + 3;
+        double u[3] = {a[0] - o[0], a[1] - o[1], a[2] - o[2]}, v[3] = {b[0] - o[0], b[1] - o[1], b[2] - o[2]};
+        double t = (u[1] * v[2] - u[2] * v[1]) * nv[0] + (u[2] * v[0] - u[0] * v[2]) * nv[1] +
+                   (u[0] * v[1] - u[1] * v[0]) * nv[2];
+        for (int j = 0; j < 3; j++)
+            c[j] += t * (o[j] + a[j] + b[j]) / 3;
+        w += t;
+    }
+    for (int j = 0; j < 3 && w != 0; j++)
+        cg[j] = c[j] / w;
     return napa_sqrt(nv[0] * nv[0] + nv[1] * nv[1] + nv[2] * nv[2]) / 2;
 }
 

@@ -107,7 +107,7 @@ int32_t napa_curve_write(int32_t d, const double *xyz, int32_t n); /* appends a 
 int napa_curve_at(const double *xyz, int32_t n, double k, double *p); /* k 1-based, -1 last; 0 out of range */
 double napa_curve_length_to(const double *xyz, int32_t n, double k);
 double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
-double napa_newell(const double *xyz, int32_t n, double *nv, double *cg); /* normal (length 2 x area) and centre of a closed polygon; returns the area */
+double napa_newell(const double *xyz, int32_t n, double *nv, double *cg); /* normal (length 2 x area) and area centroid of a closed polygon; returns the area */
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
 
 /* ---- quantities (quantity.c) ---- */
@@ -120,6 +120,9 @@ void napa_tpl_feature(int32_t td, const char *name, int32_t c);
 
 /* the plate record 1668 of the elements of a steel main object's topology (st.c) */
 void napa_st_element_plates(int32_t td, int32_t ed, int32_t nelem);
+/* area and centre of element element_nr of ed (tpl.c) */
+void TPLWrapper_Tpl_area2(int32_t *ed, int32_t *td, int32_t element_nr, double *area, float *ca, double ptol,
+                          double dtol, double atol, double rtol, const char *opt);
 
 /* ---- service functions ----
  * Arguments are elements 1..n of three records (types INT, numbers REAL,

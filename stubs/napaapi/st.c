@@ -560,21 +560,30 @@ static void sf_fromst(napa_sf *a)
     napa_sf_ret_num(a, 0);
 }
 
-/* record 1668 of the elements ed of a steel main object's topology td: the plate of each
- * element, here the main object's first stored plate (TPLWrapper_TplElements) */
+/* record 1668 of the elements ed of a steel main object's topology td, when the main object has
+ * plates: the plate of each element, the one whose stored XMIN..ZMAX box holds the element's centre
+ * ("" if none) (TPLWrapper_TplElements) */
 void napa_st_element_plates(int32_t td, int32_t ed, int32_t nelem)
 {
     for (int i = ntopos - 1; i >= 0; i--)
         if (topos[i].td == td) {
-            size_t l = strlen(topos[i].mo);
-            for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
-                const char *name = napa_desc_name(d), *slash = strchr(name, '/');
-                if (strncmp(name, "ST:P:", 5) == 0 && slash && strlen(slash + 1) == l &&
-                    strcmp(slash + 1, topos[i].mo) == 0) {
-                    int32_t r = napa_rec_create(ed, 1668, NAPA_STRING, 0, -1);
-                    for (int32_t k = 1; k <= nelem; k++)
-                        napa_rec_set_str(r, k, name + 3);
-                    return;
+            int32_t r = 0;
+            for (int32_t k = 1; k <= nelem; k++) {
+                double area, box[6];
+                float c[3];
+                TPLWrapper_Tpl_area2(&ed, &td, k, &area, c, 0, 0, 0, 0, "");
+                for (int j = 0; j < 6; j++)
+                    box[j] = c[j / 2];
+                for (int32_t d = napa_desc_next(0); d; d = napa_desc_next(d)) {
+                    const char *name = napa_desc_name(d), *slash = strchr(name, '/');
+                    if (strncmp(name, "ST:P:", 5) || !slash || strcmp(slash + 1, topos[i].mo))
+                        continue;
+                    int holds = meets_box(d, box);
+                    if (!r)
+                        r = napa_rec_create(ed, 1668, NAPA_STRING, 0, -1);
+                    napa_rec_set_str(r, k, holds ? name + 3 : "");
+                    if (holds)
+                        break;
                 }
             }
             return;

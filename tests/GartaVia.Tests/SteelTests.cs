@@ -43,7 +43,7 @@ namespace GartaVia.Tests
             pv.OpenVer();
             if (NDescription.Find("STR*STEEL") != null)
                 return pv;
-            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5" };
+            NDescription.Create("STR*STEEL").CreateStringRecord(1).Values = new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5", "DECK6" };
             Store("ST*COMMON", "CURRENT/M", "STMAT", "CURRENT/P", "STPROF", "CURRENT/O", "STOPEN", "CURRENT/W", "STW", "STPDEL", "*");
             Store("ST:DECK1", "ORNT", "Z", "STYPE", "DECK", "MAT", "AH36", "XMIN", 0.0, "XMAX", 20.0, "YMIN", -5.0,
                 "YMAX", 5.0, "ZMIN", 10.0, "ZMAX", 10.02, "CONN/BHD2", new[] { 0, 5 }, "STDEF", "D1");
@@ -123,6 +123,13 @@ namespace GartaVia.Tests
             web.CreateDoubleRecord(102, 0, NRecordPosition.Last).Values = new[] { 18.0, 18, 22, 22 };
             web.CreateDoubleRecord(80101, 0, NRecordPosition.Last).Values = new[] { 0.0, 0 };
             web.CreateDoubleRecord(80102, 0, NRecordPosition.Last).Values = new[] { 0.0, 1 };
+            // DECK6 (6 x 3 at z = 30): plates P:1 and P:2 meet at the seam at x = 2.5
+            Store("ST:DECK6", "ORNT", "Z", "XMIN", 0.0, "XMAX", 6.0, "YMIN", 0.0, "YMAX", 3.0, "ZMIN", 30.0, "ZMAX", 30.0);
+            Shape("DECK6", 0, 0, 30, 6, 0, 30, 6, 3, 30, 0, 3, 30);
+            Store("ST:P:1/DECK6", "NAME", "DECK6", "PLTH", 0.01, "XMIN", 0.0, "XMAX", 2.5, "YMIN", 0.0, "YMAX", 3.0, "ZMIN", 30.0, "ZMAX", 30.0);
+            Store("ST:P:2/DECK6", "NAME", "DECK6", "PLTH", 0.012, "XMIN", 2.5, "XMAX", 6.0, "YMIN", 0.0, "YMAX", 3.0, "ZMIN", 30.0, "ZMAX", 30.0);
+            Store("ST:V:1/DECK6", "NAME", "DECK6", "XMIN", 2.5, "XMAX", 2.5, "YMIN", 0.0, "YMAX", 3.0, "ZMIN", 30.0, "ZMAX", 30.0);
+            Shape("V:1/DECK6", 2.5, 0, 30, 2.5, 3, 30);
             // the rooms above and below DECK4
             Geometry("R*UP", 4, 0, 0, 20, 4, 2, 25);
             Geometry("R*LOW", 4, 0, 0, 15, 4, 2, 20);
@@ -237,8 +244,8 @@ namespace GartaVia.Tests
             {
                 ISteelModel m = Model();
                 IMainObject deck = m.GetMainObjectByName("DECK1");
-                Assert.Equal(new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
-                Assert.Equal(new[] { "DECK1", "DECK4" }, m.GetMainObjects("ORNT=Z").Select(o => o.Name).ToArray());
+                Assert.Equal(new[] { "DECK1", "BHD2", "LINE3", "DECK4", "WEB5", "DECK6" }, m.GetMainObjects("").Select(o => o.Name).ToArray());
+                Assert.Equal(new[] { "DECK1", "DECK4", "DECK6" }, m.GetMainObjects("ORNT=Z").Select(o => o.Name).ToArray());
                 Assert.Equal(new[] { deck }, m.GetMainObjects(Plane.GetXNormalInstance(10), "").ToArray());
                 Assert.Equal(new[] { "BHD2" }, m.GetMainObjects(new Box(11, 13, -1, 1, 1, 9), "").Select(o => o.Name).ToArray());
                 Assert.Throws<ArgumentException>(() => m.GetMainObjects(Plane.GetInstance(new Point3D(0, 0, 0), new Vector3D(1, 1, 0)), ""));
@@ -585,6 +592,11 @@ namespace GartaVia.Tests
                 Assert.Null(deck.GetCutout(deck.GetStiffener("S:2/DECK1")));
                 Assert.Equal(new[] { "B:1/DECK1", "B:2/DECK1" }, deck.GetBrackets("").Select(b => b.ID).ToArray());
                 Assert.Equal(new[] { "B:2/DECK1" }, deck.GetBrackets("GEOMT=3").Select(b => b.ID).ToArray());
+
+                // two plates on one main object: each panel between the seams goes to the plate that holds it
+                IMainObject deck6 = Model().GetMainObjectByName("DECK6");
+                Near(10.5, deck6.GetPlate("P:2/DECK6").SeamBoundPanels.Single().Area.Value);
+                Assert.Equal(new[] { 0.01, 0.012 }, deck6.SubPlates.Select(p => p.Plate.Thickness).ToArray());
             }
         }
 

@@ -10,7 +10,115 @@
 
 #define U(x) (void)(x)
 
-NAPA_EXPORT void GBWrapper_ConnectBranches(int32_t *c) { U(c); }
+/* p appended to the m points of out unless it repeats the last one */
+static void put(double *out, int32_t *m, const double *p)
+{
+    if (*m > 0 && out[3 * (*m - 1)] == p[0] && out[3 * (*m - 1) + 1] == p[1] && out[3 * (*m - 1) + 2] == p[2])
+        return;
+    for (int j = 0; j < 3; j++)
+        out[3 * *m + j] = p[j];
+    (*m)++;
+}
+
+/* t of the point of the line a + t (b - a) nearest p (0 when a = b), kept within 0..1 if clamp;
+ * the squared distance of p from that point in d2 */
+static double nearest_t(const double *a, const double *b, const double *p, int clamp, double *d2)
+{
+    double ab = 0, ap = 0, t;
+    for (int j = 0; j < 3; j++) {
+        ab += (b[j] - a[j]) * (b[j] - a[j]);
+        ap += (p[j] - a[j]) * (b[j] - a[j]);
+    }
+    t = ab > 0 ? ap / ab : 0;
+    if (clamp)
+        t = t < 0 ? 0 : t > 1 ? 1 : t;
+    *d2 = 0;
+    for (int j = 0; j < 3; j++) {
+        double e = a[j] + t * (b[j] - a[j]) - p[j];
+        *d2 += e * e;
+    }
+    return t;
+}
+
+/* the distance of p from the n points as a polyline; the parameter k and the point q nearest p */
+double napa_curve_nearest(const double *xyz, int32_t n, const double *p, double *k, double *q)
+{
+    double best = -1, d2;
+    *k = 0;
+    for (int32_t i = 0; i < n; i++) {
+        const double *a = xyz + 3 * i, *b = i + 1 < n ? a + 3 : a;
+        double t = nearest_t(a, b, p, 1, &d2);
+        if (best < 0 || d2 < best) {
+            best = d2;
+            *k = i + 1 + t;
+            for (int j = 0; j < 3; j++)
+                q[j] = a[j] + t * (b[j] - a[j]);
+        }
+    }
+    return best < 0 ? 0 : napa_sqrt(best);
+}
+
+/* the squared distance of the segments a-b and c-d; s and t (0..1) of its nearest points along them */
+double napa_segments_nearest(const double *a, const double *b, const double *c, const double *d, double *s, double *t)
+{
+    double u[3], v[3], w[3], uu = 0, uv = 0, vv = 0, uw = 0, vw = 0, den, d2, e;
+    const double *end[4] = {a, b, c, d};
+    for (int j = 0; j < 3; j++) {
+        u[j] = b[j] - a[j];
+        v[j] = d[j] - c[j];
+        w[j] = a[j] - c[j];
+        uu += u[j] * u[j];
+        uv += u[j] * v[j];
+        vv += v[j] * v[j];
+        uw += u[j] * w[j];
+        vw += v[j] * w[j];
+    }
+    den = uu * vv - uv * uv;
+    *s = den > 0 ? (uv * vw - vv * uw) / den : -1;
+    *t = den > 0 ? (uu * vw - uv * uw) / den : -1;
+    if (*s >= 0 && *s <= 1 && *t >= 0 && *t <= 1) {
+        d2 = 0;
+        for (int j = 0; j < 3; j++)
+            d2 += (w[j] + *s * u[j] - *t * v[j]) * (w[j] + *s * u[j] - *t * v[j]);
+        return d2;
+    }
+    /* else the nearest points have an end of a segment: each end against the other segment */
+    d2 = -1;
+    for (int i = 0; i < 4; i++) {
+        double r = i < 2 ? nearest_t(c, d, end[i], 1, &e) : nearest_t(a, b, end[i], 1, &e);
+        if (d2 < 0 || e < d2) {
+            d2 = e;
+            *s = i < 2 ? i : r;
+            *t = i < 2 ? r : i - 2;
+        }
+    }
+    return d2;
+}
+
+/* the branches of the curve joined in their order into one branch, a point repeating the one before it dropped */
+NAPA_EXPORT void GBWrapper_ConnectBranches(int32_t *c)
+{
+    double *out = NULL;
+    int32_t m = 0, cap = 0;
+    for (int32_t k = 1;; k++) {
+        double *xyz;
+        int32_t b = napa_curve_branch(*c, k), n = napa_curve_points(b, &xyz);
+        if (!b)
+            break;
+        out = realloc(out, sizeof(double) * 3 * (cap += n));
+        for (int32_t i = 0; i < n; i++)
+            put(out, &m, xyz + 3 * i);
+        free(xyz);
+    }
+    for (int32_t r = napa_rec_first(*c), next; r; r = next) {
+        next = napa_rec_next(r);
+        if (napa_rec_number(r) > 1000 && napa_rec_number(r) < 1004)
+            napa_rec_delete(r);
+    }
+    if (m)
+        napa_curve_write(*c, out, m);
+    free(out);
+}
 
 /* u = (p - p0).vu, v = (p - p0).vv */
 NAPA_EXPORT void GBWrapper_ConvertToPlaneCoordinates(float *x, float *y, float *z, int32_t np, float *vu, float *vv,
@@ -34,10 +142,21 @@ NAPA_EXPORT void GBWrapper_ConvertToSpaceCoordinates(float *u, float *v, int32_t
     }
 }
 
+/* the parameters k1 on c1 and k2 on c2 (at most nk) where segments of the two come within tol of each other */
 NAPA_EXPORT int32_t GBWrapper_CurveIntersection(int32_t *c1, int32_t *c2, float *k1, float *k2, int32_t nk, double tol)
 {
-    U(c1); U(c2); U(k1); U(k2); U(nk); U(tol);
-    return 0;
+    double *x1, *x2, s, t;
+    int32_t n1 = napa_curve_points(*c1, &x1), n2 = napa_curve_points(*c2, &x2), m = 0;
+    for (int32_t i = 0; i + 1 < n1; i++)
+        for (int32_t j = 0; j + 1 < n2 && m < nk; j++)
+            if (napa_segments_nearest(x1 + 3 * i, x1 + 3 * i + 3, x2 + 3 * j, x2 + 3 * j + 3, &s, &t) <= tol * tol
+                && (m == 0 || k1[m - 1] != (float)(i + 1 + s))) {
+                k1[m] = (float)(i + 1 + s);
+                k2[m++] = (float)(j + 1 + t);
+            }
+    free(x1);
+    free(x2);
+    return m;
 }
 
 /* where the branch crosses a x + b y + cc z = d: parameters in k, branch numbers in br, the first point */
@@ -94,31 +213,83 @@ NAPA_EXPORT void GBWrapper_DirectionOfCurve(int32_t *c, double kp, float *v)
 /* the shortest distance from the point to a segment of the branch */
 NAPA_EXPORT double GBWrapper_DistanceToPoint(int32_t *c, double x, double y, double z)
 {
-    double *xyz, best = -1, p[3] = {x, y, z};
+    double *xyz, p[3] = {x, y, z}, k, q[3], d;
     int32_t n = napa_curve_points(*c, &xyz);
-    for (int32_t i = 0; i < n; i++) {
-        double *a = xyz + 3 * i, *b = i + 1 < n ? a + 3 : a, ab = 0, ap = 0, d = 0;
-        for (int j = 0; j < 3; j++) {
-            ab += (b[j] - a[j]) * (b[j] - a[j]);
-            ap += (p[j] - a[j]) * (b[j] - a[j]);
-        }
-        double t = ab > 0 ? ap / ab : 0;
-        t = t < 0 ? 0 : t > 1 ? 1 : t;
-        for (int j = 0; j < 3; j++) {
-            double e = a[j] + t * (b[j] - a[j]) - p[j];
-            d += e * e;
-        }
-        if (best < 0 || d < best)
-            best = d;
-    }
+    d = napa_curve_nearest(xyz, n, p, &k, q);
     free(xyz);
-    return best < 0 ? 0 : napa_sqrt(best);
+    return d;
 }
 
+static int by_value(const void *a, const void *b)
+{
+    double x = *(const double *)a, y = *(const double *)b;
+    return x < y ? -1 : x > y;
+}
+
+/* the envelope of the branches of the n curves in the principal plane plane (1..3, its normal along x, y, z): along
+ * the remaining axis, the point of largest (c > 0) or smallest (c < 0) coordinate arg, at every point of a curve and
+ * every crossing of two segments (positions closer than tol taken once), as one branch in rcurve */
 NAPA_EXPORT void GBWrapper_EnvelopeFromCurveSet(int32_t *curves, int32_t n, int32_t plane, double qp, int32_t arg,
                                                 int32_t *rcurve, int32_t c, double tol)
 {
-    U(curves); U(n); U(plane); U(qp); U(arg); U(rcurve); U(c); U(tol);
+    double *seg = NULL, *at, *out, best[3] = {0, 0, 0}, p[3], s, t;
+    int32_t ns = 0, na = 0, m = 0, u = 6 - plane - arg - 1, v = arg - 1;
+    U(qp);
+    if (plane == arg) {
+        napa_raise(3, NAPA_E_NOT_IMPLEMENTED, 13, "bad axis");
+        return;
+    }
+    for (int32_t i = 0; i < n; i++)
+        for (int32_t k = 1; napa_curve_branch(curves[i], k); k++) {
+            double *xyz;
+            int32_t np = napa_curve_points(napa_curve_branch(curves[i], k), &xyz);
+            seg = realloc(seg, sizeof(double) * 6 * (ns + np));
+            for (int32_t j = 0; j + 1 < np; j++, ns++)
+                for (int q = 0; q < 6; q++)
+                    seg[6 * ns + q] = xyz[3 * j + q];
+            free(xyz);
+        }
+    at = malloc(sizeof(double) * (2 * ns + ns * ns + 1));
+    for (int32_t i = 0; i < ns; i++) {
+        at[na++] = seg[6 * i + u];
+        at[na++] = seg[6 * i + 3 + u];
+        for (int32_t j = i + 1; j < ns; j++) {
+            double a[6], b[6];
+            /* the two segments flattened onto the plane u, v: where they cross */
+            for (int q = 0; q < 6; q++) {
+                a[q] = q % 3 == u || q % 3 == v ? seg[6 * i + q] : 0;
+                b[q] = q % 3 == u || q % 3 == v ? seg[6 * j + q] : 0;
+            }
+            if (napa_segments_nearest(a, a + 3, b, b + 3, &s, &t) <= tol * tol)
+                at[na++] = a[u] + s * (a[3 + u] - a[u]);
+        }
+    }
+    qsort(at, na, sizeof(double), by_value);
+    out = malloc(sizeof(double) * 3 * (na + 1));
+    for (int32_t i = 0; i < na; i++) {
+        int found = 0;
+        if (i > 0 && at[i] - at[i - 1] <= tol)
+            continue;
+        for (int32_t j = 0; j < ns; j++) {
+            double *a = seg + 6 * j, *b = a + 3, lo = a[u] < b[u] ? a[u] : b[u], hi = a[u] < b[u] ? b[u] : a[u];
+            if (at[i] < lo - tol || at[i] > hi + tol)
+                continue;
+            t = b[u] != a[u] ? (at[i] - a[u]) / (b[u] - a[u]) : 0;
+            t = t < 0 ? 0 : t > 1 ? 1 : t;
+            for (int q = 0; q < 3; q++)
+                p[q] = a[q] + t * (b[q] - a[q]);
+            if (!found || (c > 0 ? p[v] > best[v] : p[v] < best[v]))
+                for (int q = 0; q < 3; q++)
+                    best[q] = p[q];
+            found = 1;
+        }
+        put(out, &m, best);
+    }
+    if (m)
+        napa_curve_write(*rcurve, out, m);
+    free(out);
+    free(at);
+    free(seg);
 }
 
 NAPA_EXPORT void GBWrapper_ExtremeCoordinates(int32_t *c, float *q)
@@ -165,15 +336,6 @@ NAPA_EXPORT double GBWrapper_GetCurvatureIndex(int32_t *c)
 }
 
 NAPA_EXPORT double GBWrapper_GetCurvatureIndexForPart(int32_t *c, double k1, double k2) { U(c); U(k1); U(k2); return 0; }
-
-static void put(double *out, int32_t *m, const double *p)
-{
-    if (*m > 0 && out[3 * (*m - 1)] == p[0] && out[3 * (*m - 1) + 1] == p[1] && out[3 * (*m - 1) + 2] == p[2])
-        return;
-    for (int j = 0; j < 3; j++)
-        out[3 * *m + j] = p[j];
-    (*m)++;
-}
 
 /* the pieces of the branch with coordinate a (1..3) between q1 and q2, one branch each, in c2; 0 if none */
 NAPA_EXPORT int32_t GBWrapper_GetCurvePart(int32_t *c1, int32_t *c2, int32_t a, double q1, double q2)
@@ -256,11 +418,34 @@ NAPA_EXPORT double GBWrapper_GetLengthPerParameterRatio(int32_t *c, double k)
     return r;
 }
 
+/* the parts of c1 (parameters ks to ke, at most nmax) along which a segment of c2 runs within tol of it, coordinate
+ * ornt (1..3) left out; parts that meet are one */
 NAPA_EXPORT void GBWrapper_GetOverlappingParts(int32_t *c1, int32_t *c2, int32_t ornt, float *ks, float *ke, int32_t *n,
                                                int32_t nmax, double tol)
 {
-    U(c1); U(c2); U(ornt); U(ks); U(ke); U(nmax); U(tol);
+    double *x1, *x2, d0, d1;
+    int32_t n1 = napa_curve_points(*c1, &x1), n2 = napa_curve_points(*c2, &x2);
+    /* coordinate ornt of both set to 0 */
+    for (int32_t i = 0; ornt >= 1 && ornt <= 3 && i < n1 + n2; i++)
+        (i < n1 ? x1 + 3 * i : x2 + 3 * (i - n1))[ornt - 1] = 0;
     *n = 0;
+    for (int32_t i = 0; i + 1 < n1; i++)
+        for (int32_t j = 0; j + 1 < n2; j++) {
+            double *a = x1 + 3 * i, t0 = nearest_t(a, a + 3, x2 + 3 * j, 0, &d0), t1 = nearest_t(a, a + 3, x2 + 3 * j + 3, 0, &d1);
+            double lo = t0 < t1 ? t0 : t1, hi = t0 < t1 ? t1 : t0;
+            lo = lo < 0 ? 0 : lo;
+            hi = hi > 1 ? 1 : hi;
+            if (d0 > tol * tol || d1 > tol * tol || hi <= lo)
+                continue;
+            if (*n > 0 && ke[*n - 1] == (float)(i + 1 + lo))
+                ke[*n - 1] = (float)(i + 1 + hi);
+            else if (*n < nmax) {
+                ks[*n] = (float)(i + 1 + lo);
+                ke[(*n)++] = (float)(i + 1 + hi);
+            }
+        }
+    free(x1);
+    free(x2);
 }
 
 /* the parameter (and point) at length q from the start */

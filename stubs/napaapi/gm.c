@@ -5,7 +5,8 @@
  * answer from the store. Its geometry is the points the store holds for it
  * (curve.c): the bounding box, orientation, plane, area and principal-plane
  * sections and normals come from them, a surface branch taken as a closed
- * polygon. An unknown name raises 1002. Distances answer 0 / nothing found.
+ * polygon; a section keeps the surface it was taken from. Distances are to the
+ * nearest points of the branches. An unknown name raises 1002.
  */
 #include <stdlib.h>
 #include "napaapi.h"
@@ -71,20 +72,48 @@ NAPA_EXPORT void GMWrapper_GetCoordinateFromString(const char *s, double *value)
         *value = -99999;
 }
 
+/* the nearest points p1 on r1 and p2 on r2 (branch 1 of each), their distance and parameters */
 NAPA_EXPORT void GMWrapper_DistanceCurve2Curve(int32_t *r1, int32_t *r2, float *p1, float *p2, double *d12, int32_t *b1,
                                                double *k1, int32_t *b2, double *k2, int32_t *ier)
 {
-    U(r1); U(r2); U(p1); U(p2);
-    *d12 = *k1 = *k2 = 0;
-    *b1 = *b2 = *ier = 0;
+    double *x1, *x2, best = -1, d2, s, t, a[3] = {0, 0, 0}, b[3] = {0, 0, 0};
+    int32_t n1 = napa_curve_points(*r1, &x1), n2 = napa_curve_points(*r2, &x2);
+    *k1 = *k2 = 0;
+    for (int32_t i = 0; i < n1; i++)
+        for (int32_t j = 0; j < n2; j++) {
+            double *e = x1 + 3 * i, *f = x2 + 3 * j;
+            d2 = napa_segments_nearest(e, i + 1 < n1 ? e + 3 : e, f, j + 1 < n2 ? f + 3 : f, &s, &t);
+            if (best < 0 || d2 < best) {
+                best = d2;
+                *k1 = i + 1 + s;
+                *k2 = j + 1 + t;
+            }
+        }
+    napa_curve_at(x1, n1, *k1, a);
+    napa_curve_at(x2, n2, *k2, b);
+    for (int j = 0; j < 3; j++) {
+        p1[j] = (float)a[j];
+        p2[j] = (float)b[j];
+    }
+    *d12 = best < 0 ? 0 : napa_sqrt(best);
+    *b1 = *b2 = 1;
+    *ier = 0;
+    free(x1);
+    free(x2);
 }
 
+/* the point p1 of branch 1 of r1 nearest p2, its distance and parameter */
 NAPA_EXPORT void GMWrapper_DistancePoint2Curve(int32_t *r1, float *p2, float *p1, double *d12, int32_t *l1, double *k1,
                                                int32_t *ier)
 {
-    U(r1); U(p2); U(p1);
-    *d12 = *k1 = 0;
-    *l1 = *ier = 0;
+    double *xyz, p[3] = {p2[0], p2[1], p2[2]}, q[3] = {0, 0, 0};
+    int32_t n = napa_curve_points(*r1, &xyz);
+    *d12 = napa_curve_nearest(xyz, n, p, k1, q);
+    for (int j = 0; j < 3; j++)
+        p1[j] = (float)q[j];
+    *l1 = 1;
+    *ier = 0;
+    free(xyz);
 }
 
 NAPA_EXPORT void GMWrapper_GetAdjacentCompartments(int32_t *gmrs, int32_t *gmr, int32_t *curve, void *lsc, void *usc,
@@ -165,12 +194,18 @@ NAPA_EXPORT int32_t GMWrapper_GetOrientation(int32_t *obj)
     return 0;
 }
 
+/* a curve taken from a surface keeps it in REAL record OWNER: the surface, the axis and coordinate of the plane */
+#define OWNER 1010
+
+/* the surface the curve was taken from (0 if none), with the axis and coordinate of the plane of the section */
 NAPA_EXPORT void GMWrapper_GetOwnerSurface(int32_t *gmrs, int32_t *gmros, int32_t *plane, double *qp, int32_t *trrec,
                                            const char *opt)
 {
-    U(gmrs); U(gmros); U(opt);
-    *plane = 0;
-    *qp = 0;
+    int32_t r = napa_rec_get(napa_owner(*gmrs), OWNER, 1);
+    U(opt);
+    *gmros = r ? (int32_t)napa_rec_real(r, 1) : 0;
+    *plane = r ? (int32_t)napa_rec_real(r, 2) : 0;
+    *qp = r ? napa_rec_real(r, 3) : 0;
     *trrec = 0;
 }
 
@@ -215,8 +250,13 @@ NAPA_EXPORT int32_t GMWrapper_GetSection(int32_t *obj, int32_t axis, double q, i
         }
         free(xyz);
     }
-    if (m)
+    if (m) {
         napa_curve_write(*c, out, m);
+        int32_t r = napa_rec_create(*c, OWNER, NAPA_REAL, 3, -1);
+        napa_rec_set_real(r, 1, *obj);
+        napa_rec_set_real(r, 2, axis);
+        napa_rec_set_real(r, 3, q);
+    }
     free(out);
     return m;
 }

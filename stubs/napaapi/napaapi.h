@@ -109,6 +109,9 @@ double napa_curve_length_to(const double *xyz, int32_t n, double k);
 double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
 double napa_newell(const double *xyz, int32_t n, double *nv, double *cg); /* normal (length 2 x area) and area centroid of a closed polygon; returns the area */
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
+/* nearest points (gb.c) */
+double napa_curve_nearest(const double *xyz, int32_t n, const double *p, double *k, double *q); /* distance of p, its parameter k and point q */
+double napa_segments_nearest(const double *a, const double *b, const double *c, const double *d, double *s, double *t); /* squared, at s on a-b and t on c-d */
 
 /* ---- quantities (quantity.c) ---- */
 int32_t napa_qnt_nr(const char *sym);  /* record number of a quantity symbol ("Q/x" too), given at first use */

@@ -222,9 +222,11 @@ namespace GartaVia.Tests
             using (new Engine())
             {
                 Store("GMT*BHD5", 3, 5, 0, 0, 5, 10, 0, 5, 10, 6, 5, 0, 6);
-                ISurface bhd = new NGeometryManager(null).GetSurface("GMT*BHD5");
+                NGeometryManager mgr = new NGeometryManager(null);
+                ISurface bhd = mgr.GetSurface("GMT*BHD5");
                 ICurve atZ3 = bhd.GetSection(Plane.GetZNormalInstance(3));
                 Assert.Equal(new[] { P(5, 10, 3), P(5, 0, 3) }, atZ3.Points);
+                Assert.Same(bhd, new NSurface(((NCurve)atZ3).Handle, mgr).OwnerSurface);
                 Assert.Null(bhd.GetSection(Plane.GetZNormalInstance(9)));
                 ICurve oblique = bhd.GetSection(Plane.GetInstance(P(5, 5, 3), new Vector3D(0, 1, 1)));
                 Assert.Equal(2, oblique.Points.Length);
@@ -268,6 +270,9 @@ namespace GartaVia.Tests
                 Assert.Null(mgr.GetEnvelopeCurveMax(none, Plane.XOY_PLANE, Axis.Y));
                 Assert.Throws<SystemException>(() => mgr.GetEnvelopeCurveMin(none, Plane.GetInstance(P(0, 0, 0), new Vector3D(1, 1, 0)), Axis.Y));
                 Assert.StartsWith("bad axis", Assert.Throws<SystemException>(() => mgr.GetEnvelopeCurveMax(none, Plane.XOY_PLANE, Axis.None)).Message);
+                C5.IList<ICurve> two = new C5.ArrayList<ICurve> { mgr.CreateCurve(new[] { P(0, 0, 0), P(10, 0, 0) }), mgr.CreateCurve(new[] { P(0, 2, 0), P(10, -2, 0) }) };
+                Assert.Equal(new[] { P(0, 2, 0), P(5, 0, 0), P(10, 0, 0) }, mgr.GetEnvelopeCurveMax(two, Plane.XOY_PLANE, Axis.Y).Points);
+                Assert.Equal(new[] { P(0, 0, 0), P(5, 0, 0), P(10, -2, 0) }, mgr.GetEnvelopeCurveMin(two, Plane.XOY_PLANE, Axis.Y).Points);
             }
         }
 

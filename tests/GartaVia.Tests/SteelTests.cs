@@ -682,6 +682,9 @@ namespace GartaVia.Tests
                 // the zero-length segment inside the first side does not start a side of its own
                 Assert.Equal(new[] { 2.0, 1, 2, 1 }, p.Edges.Select(e => e.Length).ToArray());
                 Assert.Equal(new Point3D(1, 0, 10), p.Edges[0].MidPointOfChord);
+                // its segments joined into one curve: the middle of that side, and a plane across its second segment
+                Assert.Equal(new Point3D(1, 0, 10), p.Edges[0].MidPoint);
+                Assert.Equal(2, p.GetEdges(Plane.GetXNormalInstance(1.5)).Count);
 
                 // the last side continues into the first one: both become one edge
                 IPanel q = m.GetMainObjectByName("BHD2").StiffenerBoundPanels.Single();

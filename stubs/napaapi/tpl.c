@@ -287,8 +287,48 @@ static void sf_init(napa_sf *a)
     napa_sf_ret_num(a, 0);
 }
 
-/* FEATURES, OBJECTS: answered empty */
+/* OBJECTS: answered empty */
 static void sf_none(napa_sf *a) { napa_sf_ret_num(a, 0); }
+
+/* FEATURES(td, slist, ind, filter, rec, opt): the names of segment ind of slist (0 = every one) that
+ * match filter ("" all) go to rec, their count is answered; a side of the polygon has none */
+static void sf_features(napa_sf *a)
+{
+    topo_t t;
+    int32_t slist = napa_sf_handle(a, 2), ind = (int32_t)napa_sf_num(a, 3), rec = napa_sf_handle(a, 5), n = 0;
+    int32_t last = ind ? ind : (napa_is_rec(slist) ? napa_rec_size(slist) : 0);
+    const char *filter = napa_sf_str(a, 4);
+    topo(napa_sf_handle(a, 1), &t);
+    for (int32_t i = ind ? ind : 1; i <= last && napa_is_rec(slist) && i <= napa_rec_size(slist); i++) {
+        int32_t k = (int32_t)napa_fabs(napa_rec_real(slist, i));
+        if (k >= 1 && k <= t.n && t.s[k - 1].name[0] && (!filter[0] || matches(t.s[k - 1].name, filter)))
+            napa_rec_set_str(rec, ++n, t.s[k - 1].name);
+    }
+    free(t.s);
+    napa_sf_ret_num(a, n);
+}
+
+/* SELECTE(td, el, filter, slist, opt): the segments whose name matches filter ("" all) and whose
+ * middle lies inside the polygon of element el, not on it, go to slist; their count is answered */
+static void sf_selecte(napa_sf *a)
+{
+    topo_t t;
+    int32_t el = napa_sf_handle(a, 2), out = napa_sf_handle(a, 4), n = 0;
+    const char *filter = napa_sf_str(a, 3);
+    topo(napa_sf_handle(a, 1), &t);
+    for (int32_t i = 1; napa_is_rec(el) && i <= t.n; i++) {
+        double m[3];
+        int on = 0;
+        for (int j = 0; j < 3; j++)
+            m[j] = (t.s[i - 1].a[j] + t.s[i - 1].b[j]) / 2;
+        for (int32_t k = 1; k <= napa_rec_size(el); k++)
+            on = on || napa_fabs(napa_rec_real(el, k)) == i;
+        if (!on && (!filter[0] || matches(t.s[i - 1].name, filter)) && inside(&t, el, m))
+            napa_rec_set_real(out, ++n, i);
+    }
+    free(t.s);
+    napa_sf_ret_num(a, n);
+}
 
 /* NEIGHBOR(td, ed, slist, ind, rec, opt): the elements of ed that hold segment ind of slist, on its
  * left ("L"), right ("R") or either side, go to rec as element number x 1000 + place in the element */
@@ -312,7 +352,8 @@ static void sf_neighbor(napa_sf *a)
 __attribute__((constructor)) static void register_tpl_sfs(void)
 {
     napa_sf_register("TPL", "INIT", sf_init);
-    napa_sf_register("TPL", "FEATURES", sf_none);
+    napa_sf_register("TPL", "FEATURES", sf_features);
+    napa_sf_register("TPL", "SELECTE", sf_selecte);
     napa_sf_register("TPL", "OBJECTS", sf_none);
     napa_sf_register("TPL", "NEIGHBOR", sf_neighbor);
 }

@@ -755,6 +755,7 @@ namespace GartaVia.Tests
                 Near(1.9699, s4.GetSeamBoundPanelLeft(across).Area.Value);
                 Near(2, s4.GetSeamBoundPanelRight(across).Area.Value);
                 Assert.Null(s4.GetStiffenerBoundPanelLeft(Plane.GetYNormalInstance(3)));
+                Assert.Equal(new[] { "S:1/DECK4", "S:2/DECK4" }, Model().GetMainObjectByName("DECK4").GetPlate("P:1/DECK4").Stiffeners.Select(x => x.ID).ToArray());
             }
         }
 

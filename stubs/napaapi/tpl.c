@@ -396,10 +396,20 @@ NAPA_EXPORT void TPLWrapper_GetBBoxFromED(int32_t *ed, int32_t ind, float *box)
         box[j] = (float)e[j];
 }
 
+/* the outline of the stored object *gmr, its points closed back to the first, as a curve in *curve;
+ * 1, or 0 when it has fewer than three points */
 NAPA_EXPORT int32_t TPLWrapper_GetBoundaryCurve(int32_t *gmr, int32_t bnr, int32_t *curve, int32_t cdescr)
 {
-    U(gmr); U(bnr); U(curve); U(cdescr);
-    return 0;
+    double *xyz;
+    int32_t n = napa_curve_points(*gmr, &xyz);
+    U(bnr); U(cdescr);
+    if (n >= 3) {
+        xyz = realloc(xyz, sizeof(double) * 3 * (n + 1));
+        memcpy(xyz + 3 * n, xyz, sizeof(double) * 3);
+        napa_curve_write(*curve, xyz, n + !same(xyz, xyz + 3 * (n - 1)));
+    }
+    free(xyz);
+    return n >= 3;
 }
 
 /* segment ind of slist (0 = every one, in order) as a curve in -*rnc; 1, or 0 when there is none */

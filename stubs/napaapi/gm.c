@@ -197,6 +197,14 @@ NAPA_EXPORT int32_t GMWrapper_GetOrientation(int32_t *obj)
 /* a curve taken from a surface keeps it in REAL record OWNER: the surface, the axis and coordinate of the plane */
 #define OWNER 1010
 
+void napa_curve_owner(int32_t c, int32_t surface, int32_t axis, double q)
+{
+    int32_t r = napa_rec_create(c, OWNER, NAPA_REAL, 3, -1);
+    napa_rec_set_real(r, 1, surface);
+    napa_rec_set_real(r, 2, axis);
+    napa_rec_set_real(r, 3, q);
+}
+
 /* the surface the curve was taken from (0 if none), with the axis and coordinate of the plane of the section */
 NAPA_EXPORT void GMWrapper_GetOwnerSurface(int32_t *gmrs, int32_t *gmros, int32_t *plane, double *qp, int32_t *trrec,
                                            const char *opt)
@@ -252,10 +260,7 @@ NAPA_EXPORT int32_t GMWrapper_GetSection(int32_t *obj, int32_t axis, double q, i
     }
     if (m) {
         napa_curve_write(*c, out, m);
-        int32_t r = napa_rec_create(*c, OWNER, NAPA_REAL, 3, -1);
-        napa_rec_set_real(r, 1, *obj);
-        napa_rec_set_real(r, 2, axis);
-        napa_rec_set_real(r, 3, q);
+        napa_curve_owner(*c, *obj, axis, q);
     }
     free(out);
     return m;

@@ -108,6 +108,7 @@ int napa_curve_at(const double *xyz, int32_t n, double k, double *p); /* k 1-bas
 double napa_curve_length_to(const double *xyz, int32_t n, double k);
 double napa_curve_parameter_at(const double *xyz, int32_t n, double len);
 double napa_newell(const double *xyz, int32_t n, double *nv, double *cg); /* normal (length 2 x area) and area centroid of a closed polygon; returns the area */
+void napa_curve_owner(int32_t c, int32_t surface, int32_t axis, double q); /* c keeps the surface it was taken from (gm.c) */
 void napa_curve_box(int32_t h, double *q);          /* xmin,xmax,ymin,ymax,zmin,zmax of every branch */
 /* nearest points (gb.c) */
 double napa_curve_nearest(const double *xyz, int32_t n, const double *p, double *k, double *q); /* distance of p, its parameter k and point q */

@@ -396,8 +396,8 @@ NAPA_EXPORT void TPLWrapper_GetBBoxFromED(int32_t *ed, int32_t ind, float *box)
         box[j] = (float)e[j];
 }
 
-/* the outline of the stored object *gmr, its points closed back to the first, as a curve in *curve;
- * 1, or 0 when it has fewer than three points */
+/* the outline of the stored object *gmr, its points closed back to the first, as a curve in *curve
+ * that keeps *gmr as its owner; 1, or 0 when it has fewer than three points */
 NAPA_EXPORT int32_t TPLWrapper_GetBoundaryCurve(int32_t *gmr, int32_t bnr, int32_t *curve, int32_t cdescr)
 {
     double *xyz;
@@ -407,6 +407,7 @@ NAPA_EXPORT int32_t TPLWrapper_GetBoundaryCurve(int32_t *gmr, int32_t bnr, int32
         xyz = realloc(xyz, sizeof(double) * 3 * (n + 1));
         memcpy(xyz + 3 * n, xyz, sizeof(double) * 3);
         napa_curve_write(*curve, xyz, n + !same(xyz, xyz + 3 * (n - 1)));
+        napa_curve_owner(*curve, *gmr, 0, 0);
     }
     free(xyz);
     return n >= 3;

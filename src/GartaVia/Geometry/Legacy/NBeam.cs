@@ -209,9 +209,12 @@ namespace GartaVia.Geometry.Legacy
         {
 			get
             {
-				// A new contour curve is built on each read, so every call to this getter creates
-				// another native curve.
-				return Contour.BoundingBox;
+				// A new contour curve is built on each read and is removed from the data model
+				// once its bounding box has been read.
+				ICurve contour = Contour;
+				Box box = contour.BoundingBox;
+				contour.Remove();
+				return box;
 			}
 		}
 

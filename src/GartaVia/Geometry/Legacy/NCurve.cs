@@ -904,10 +904,12 @@ namespace GartaVia.Geometry.Legacy
             double rounded = System.Math.Round(kx, MidpointRounding.AwayFromZero);
             // A value within 0.001 of an integer N greater than 1 counts as a vertex. It returns
             // the segment before it (N-1 to N) and the segment after it (N to N+1). At the last
-            // point, points[N] is out of range.
+            // point, only the segment before it is returned.
             if (System.Math.Abs(kx - rounded) < 0.001 && rounded > 1)
             {
                 // if the point is integer
+                if ((int)rounded == points.Length)
+                    return new Vector3D[] { new Vector3D(points[(int)rounded-2], points[(int)rounded-1]) };
                 return new Vector3D[]
                 {
                     new Vector3D(points[(int)rounded-2], points[(int)rounded-1]),
@@ -968,10 +970,9 @@ namespace GartaVia.Geometry.Legacy
 			p = GetClosestPoint(p);
 
 			double d = GBExt.GetLengthToPointParameterRatio(_handle, kx);
-			// 1/d converts one length unit into a parameter step around kx. The step argument is
-			// not used in this method.
-			double km = kx + 1 / d;
-			double kp = kx - 1/d;
+			// step/d converts the step length into a parameter step around kx.
+			double km = kx + step / d;
+			double kp = kx - step/d;
 
 			// Interpret points
 			Point3D p1 = GetPoint2(km);

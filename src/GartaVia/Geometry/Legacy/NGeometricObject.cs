@@ -81,10 +81,10 @@ namespace GartaVia.Geometry.Legacy
 		
 		public virtual System.Object GetQuantity(System.String qnt)
 		{
-			// This uses the name field directly, not the Name property, so the cached or
-			// constructor-supplied name is what gets passed here. A zero pointer means the
+			// This uses the Name property, so the cached, constructor-supplied or engine-fetched
+			// name is what gets passed here. A zero pointer means the
 			// quantity does not exist, and null is returned.
-			long ptr = GM.Qnt(_name, qnt);
+			long ptr = GM.Qnt(Name, qnt);
 			if (ptr == 0)
 				return null;
 			NRecord gmRec = NRecord.Create(ptr);

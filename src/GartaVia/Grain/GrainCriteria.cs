@@ -29,7 +29,7 @@ namespace GartaVia.Grain
         /// <summary>
         /// Evaluates largest heeling moment i.e. grain shift moment to pass grain criteria with the given displacement tonnage.
         /// </summary>
-        void GetAllowableHeelingMoment(
+        double GetAllowableHeelingMoment(
             double displacement,
             double vcg,
             ICalculationArguments args);
@@ -37,7 +37,7 @@ namespace GartaVia.Grain
         /// <summary>
         /// Evaluates largest heeling moment i.e. grain shift moment to pass grain criteria with the given draught.
         /// </summary>
-        void GetAllowableHeelingMomentForDraught(
+        double GetAllowableHeelingMomentForDraught(
             double draught,
             double vcg,
             ICalculationArguments args);

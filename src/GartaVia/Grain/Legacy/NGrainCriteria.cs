@@ -33,12 +33,12 @@ namespace GartaVia.Grain.Legacy
             return GSExt.CheckStabilityCriteria(load, heelDirection);
         }
 
-        public virtual void GetAllowableHeelingMoment(double displacement, double vcg, ICalculationArguments args)
+        public virtual double GetAllowableHeelingMoment(double displacement, double vcg, ICalculationArguments args)
         {
             throw new System.NotSupportedException("Not implemented yet");
         }
 
-        public virtual void GetAllowableHeelingMomentForDraught(double draught, double vcg, ICalculationArguments args)
+        public virtual double GetAllowableHeelingMomentForDraught(double draught, double vcg, ICalculationArguments args)
         {
             throw new System.NotSupportedException("Not implemented yet");
         }

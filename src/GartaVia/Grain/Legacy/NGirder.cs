@@ -113,9 +113,8 @@ namespace GartaVia.Grain.Legacy {
 			}
 			set 
 			{
-				// A setter call on the mirrored instance stores the value as given, and it is not
-				// negated back.
-				_record.Set(2, value);
+				// A setter call on the mirrored instance negates the value back before storing it.
+				_record.Set(2, _isSymmetricCounterPart ? -value : value);
 			}
 		}
 

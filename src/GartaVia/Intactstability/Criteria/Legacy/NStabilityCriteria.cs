@@ -82,8 +82,8 @@ namespace GartaVia.Intactstability.Criteria.Legacy
 			IMeasurable att = new Measure (attained[0], unit);
 			IMeasurable mkg = new Measure (maxKG[0], Unit.METRE);
 			IMeasurable mgm = new Measure (minGM[0], Unit.METRE);
-			// The criterion passes only on an exact "OK" status.
-			bool passed = status[0].Equals ("OK");
+			// The criterion passes only on an "OK" status, ignoring the cell's padding.
+			bool passed = status[0].Trim().Equals ("OK");
 			IMeasurable m = new Measure (arm[0], Unit.TONMETRE);
 			return new NCriteriaEvaluationResult (this, req, att, passed, mgm, mkg, m);
 		}

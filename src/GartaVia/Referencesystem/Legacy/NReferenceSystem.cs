@@ -6,8 +6,10 @@ namespace GartaVia.Referencesystem.Legacy
 
         private IVariableSet _refVarSet;
 
+        private IBackgroundInformationSet _backgroundInfo;
+
         /// <summary>
-        /// Created once and then reused; FrameSystem and BackgroundInfo are new on every access.
+        /// Created once and then reused; FrameSystem is new on every access.
         /// </summary>
         public virtual IReferenceDimensionSet ReferenceDimensionSet
         {
@@ -45,7 +47,11 @@ namespace GartaVia.Referencesystem.Legacy
         {
             get
             {
-                return new NBackgroundInformationSet();
+                if (_backgroundInfo == null)
+                {
+                    _backgroundInfo = new NBackgroundInformationSet();
+                }
+                return _backgroundInfo;
             }
         }
     }

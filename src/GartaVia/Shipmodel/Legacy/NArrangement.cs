@@ -164,9 +164,10 @@ namespace GartaVia.Shipmodel.Legacy
 
         public virtual string GetCompartmentName(Point3D point)
         {
-            // Throws NullReferenceException for points outside every compartment, because
-            // GetCompartment returns null.
-            return GetCompartment(point).Name;
+            // Returns null for points outside every compartment, because GetCompartment returns
+            // null.
+            ICompartment compartment = GetCompartment(point);
+            return compartment == null ? null : compartment.Name;
         }
 
         public void Reset()

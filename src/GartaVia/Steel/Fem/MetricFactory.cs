@@ -413,9 +413,9 @@ namespace GartaVia.Steel.Fem
                 IList<Geometry.Vector3D> principalAxes = quadElement.PrincipalAxes;
                 double l1 = principalAxes[0].Length;
                 double l2 = principalAxes[1].Length;
-                // Taking the smaller of the two ratios keeps the value in (0, 1], so a square
+                // Taking the larger of the two ratios keeps the value at 1 or above, so a square
                 // gives 1 whatever the axis order.
-                return Math.Min(l1 / l2, l2 / l1);
+                return Math.Max(l1 / l2, l2 / l1);
             }
         }
 

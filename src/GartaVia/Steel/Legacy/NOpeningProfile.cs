@@ -22,7 +22,7 @@ namespace GartaVia.Steel.Legacy
         /// unknown or blank name fails in the lookup first.
         /// </summary>
         public NOpeningProfile(string opening, ISteelModel model)
-            : base(GetProfid(opening, model))
+            : base(GetProfid(opening == null ? null : opening.ToUpper(), model))
         {
             if (opening == null || opening.Trim().Length == 0)
                 throw new ArgumentException("Profile required");

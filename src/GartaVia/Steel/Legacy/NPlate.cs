@@ -69,7 +69,7 @@ namespace GartaVia.Steel.Legacy
 						{
 							IStiffener stiffener = _mainObject.GetStiffener(ft);
 							
-							if (stiffener != null)
+							if (stiffener != null && !stiffeners.Contains(stiffener))
 							{
 								stiffeners.Add(stiffener);
 							}

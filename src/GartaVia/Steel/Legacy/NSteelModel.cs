@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Soldemex.Legacy.NativeAccess;
 using C5;
 using GartaVia.Geometry;
@@ -271,21 +272,21 @@ namespace GartaVia.Steel.Legacy
                     -999.0, 999.0, -999.0, 999.0);
                 // Coord is the plane text passed to the topology and to stiffener sections, for
                 // example "X=10".
-                coord = "X=" + c;
+                coord = "X=" + c.ToString(CultureInfo.InvariantCulture);
             }
             else if (plane.IsNormal(Line3D.Y_AXIS))
             {
                 c = plane.Point.Y;
                 planeBox = new Box(-999.0, 999.0,
                     c - distFromPlane, c + distFromPlane, -999.0, 999.0);
-                coord = "Y=" + c;
+                coord = "Y=" + c.ToString(CultureInfo.InvariantCulture);
             }
             else if (plane.IsNormal(Line3D.Z_AXIS))
             {
                 c = plane.Point.Z;
                 planeBox = new Box(-999.0, 999.0, -999.0, 999.0,
                     c - distFromPlane, c + distFromPlane);
-                coord = "Z=" + c;
+                coord = "Z=" + c.ToString(CultureInfo.InvariantCulture);
             }
             else throw new ArgumentException("Plane is not a main plane");
 
@@ -306,6 +307,8 @@ namespace GartaVia.Steel.Legacy
             {
                 // Limit the vertices to enhance performance
                 STExt.SetLimits(planeBox);
+                try
+                {
                 foreach (IMainObject code1 in code)
                 { 
                     // Unlisted flag values add nothing, but the limits are still set and then
@@ -336,7 +339,11 @@ namespace GartaVia.Steel.Legacy
                     }
                 }
 
-                STExt.CancelLimits();
+                }
+                finally
+                {
+                    STExt.CancelLimits();
+                }
             }
             return result;
         }

@@ -28,7 +28,7 @@ namespace GartaVia.Steel.Legacy
 		private static string GetProfid(string profile, ISteelModel model)
 		{
 			NTable profilesTable = ((NSteelModel)model).ProfilesTable;
-			int index = GetIndex(profile,profilesTable);
+			int index = GetIndex(profile == null ? null : profile.ToUpper(),profilesTable);
 			NStringColumn col = (NStringColumn)profilesTable.Columns["PROFID"];
 			if (col == null) 
 				throw new SoldemexRuntimeException("column PROFID not found");

@@ -132,7 +132,7 @@ namespace GartaVia.Tableprocessing.Transfer.Bootstrap {
 			if(container!=null){
 				foreach(XElement xelem in container.Descendants(PARAM_TAG_NAME)){
 					String key = xelem.Attribute("name").Value;
-					String strvalue = xelem.Attribute(PARAM_VALUE).Value;
+					String strvalue = xelem.Attribute(PARAM_VALUE)==null?null:xelem.Attribute(PARAM_VALUE).Value;
 					// With a blank value attribute, the text of the last descendant element is
 					// used instead.
 					if(strvalue == null || ("").Equals(strvalue=strvalue.Trim())){

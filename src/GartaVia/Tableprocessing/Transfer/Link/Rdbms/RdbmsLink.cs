@@ -78,7 +78,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 				// The literal "none" clears the schema by mapping it to null.
 				var s = (String)tOpts.Get(SCHEMA_NAME);
 				if ("none".Equals(s))
-					tOpts.Add(SCHEMA_NAME, null);
+					tOpts[SCHEMA_NAME] = null;
 				_username = tOpts.Get(USERNAME)?.ToString();
 				_password = tOpts.Get(PASSWORD)?.ToString();
 				_driverClassName = (String)tOpts.Get(DRIVER_CLASS);
@@ -123,7 +123,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Rdbms
 				}
 				// The resolved int overwrites the original value, so readers of TransferOptions
 				// always see an int.
-				tOpts.Add(TRANSACTION_ISOLATION, _transactionIsolation);
+				tOpts[TRANSACTION_ISOLATION] = _transactionIsolation;
 
 				// Values given here win over defaults; keys missing here are read from
 				// DEFAULT_OPTIONS.

@@ -72,7 +72,7 @@ namespace GartaVia.Tableprocessing.Transfer.Mapping
 		{
 			// Transformations are keyed by target column name, so each target column has at most
 			// one.
-			_transformations.Add(targetColName, trans);
+			_transformations[targetColName] = trans;
 		}
 
 		internal virtual void DoGenerateMapping(TableMetaData sourceMeta,

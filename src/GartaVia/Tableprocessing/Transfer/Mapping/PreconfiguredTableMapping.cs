@@ -145,7 +145,7 @@ namespace GartaVia.Tableprocessing.Transfer.Mapping
 				var wrapped = SimpleTransformation.WrapWithConverter(targetType, trn);
 				// The entry is replaced only when wrapping returned a different object.
 				if (wrapped != trn)
-					trans.Add(trgCol, wrapped);
+					trans[trgCol] = wrapped;
 			}
 		}
 

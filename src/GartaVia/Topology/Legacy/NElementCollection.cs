@@ -107,7 +107,7 @@ namespace GartaVia.Topology.Legacy
 		
 		NStringRecord plates = GetPlateRecord();
 		// Without a plate record this returns null, not an empty list; GetElements(plate, ...)
-		// would then fail while iterating.
+		// treats that as no matching elements.
 		if (plates == null) return null;
 		
 		IList<string> platelist = PlateValues(plates);
@@ -141,7 +141,7 @@ namespace GartaVia.Topology.Legacy
 			elements = GetElements();
 		} else
 		{
-			elements = GetByPlate(plate.ID);
+			elements = GetByPlate(plate.ID) ?? new C5.ArrayList<IElement>();
 		}
 		IList<IElement> fitting = new C5.ArrayList<IElement>();
 		foreach (IElement el in elements)
@@ -166,7 +166,7 @@ namespace GartaVia.Topology.Legacy
 			elements = GetElements();
 		} else
 		{
-			elements = GetByPlate(plate.ID);
+			elements = GetByPlate(plate.ID) ?? new C5.ArrayList<IElement>();
 		}
 		IList<IElement> fitting = new C5.ArrayList<IElement>();
 		Box boundingBox;

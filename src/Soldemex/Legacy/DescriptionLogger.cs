@@ -102,9 +102,9 @@ namespace Soldemex.Legacy
 						DirectoryInfo tmp = new DirectoryInfo(tmpdir);
 						FileInfo fileInfo = new FileInfo(
 							Path.Combine(tmp.FullName, "garbage.txt"));
-						// OpenWrite does not truncate, so a shorter list leaves old text at the
+						// Create overwrites any earlier file, so no old text is left at the
 						// end of the file.
-						writer1 = new StreamWriter(fileInfo.OpenWrite());
+						writer1 = new StreamWriter(fileInfo.Create());
 						foreach (long? key in entries)
 						{
 							writer1.Write(_anonymousDescriptions.Get(key));

@@ -130,7 +130,7 @@ namespace Soldemex.Legacy.Jservicefunctions.Invoker
 
 				Type commonType = GetArgumentCommonType(argTypes, fixedCount);
 				// An object element type accepts any mix of argument types.
-				if (!typeof(object).Equals(elementType) && !ClassesSomewhatEqual(commonType, elementType))
+				if (commonType != null && !typeof(object).Equals(elementType) && !ClassesSomewhatEqual(commonType, elementType))
 					continue;
 				if (!MatchParametersWideningly(paramTypes, argTypes, arguments, fixedCount))
 					continue;

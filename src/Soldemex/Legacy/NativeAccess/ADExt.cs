@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Soldemex.Util;
 using GartaVia.Referencesystem;
 using GartaVia.Referencesystem.Legacy;
@@ -288,11 +289,11 @@ namespace Soldemex.Legacy.NativeAccess
 				switch (info)
 				{
 					case RefVarInfo.VALUE:
-						// Type 2 values are stored as text and parsed to double with the current
+						// Type 2 values are stored as text and parsed to double with the invariant
 						// culture; every other type is returned as the raw string.
 						if (typeNum == 2)
 						{
-							result = double.Parse(values.Get(index));
+							result = double.Parse(values.Get(index), CultureInfo.InvariantCulture);
 						}
 						else
 						{

@@ -68,7 +68,8 @@ namespace Soldemex.Legacy.NativeAccess
 
 			// Longer strings are cut and each part printed recursively, so each part prints on its
 			// own line and is checked again.
-			string[] parts = StringUtils.Cut(str0, MAX_CHARS_PRINTED_TO_MAIN_WINDOW);
+			int cutSize = str0.Length > MAX_CHARS_PRINTED_TO_MAIN_WINDOW ? MAX_CHARS_PRINTED_TO_MAIN_WINDOW : (str0.Length + 1) / 2;
+			string[] parts = StringUtils.Cut(str0, cutSize);
 			foreach (string part in parts)
 				PrintString(part, pos, listClass);
 		}

@@ -48,7 +48,7 @@ namespace Soldemex.Legacy.NativeAccess
 				int size = ct.Size;
 				IList<String> cts = CollectionConvertor.ToC5(ct.GetValues());
 				IList<String> tcs = CollectionConvertor.ToC5(tc.GetValues());
-				int[] uts = crit.Values;
+				int[] uts = ut.Values;
 				IList<IStabilityCriteria> retVal = new ArrayList<IStabilityCriteria>(size);
 				for (int i = 0; i < size; i++)
 				{

@@ -90,8 +90,7 @@ namespace Soldemex.Legacy.NativeAccess
 			double xcg = cg.X;
 			double ycg = cg.Y;
 			double zcg = cg.Z;
-			// Casting through int truncates pointers that do not fit in 32 bits.
-			LDWrapper.SetCenterOfGravity((SoldemexPointer) (int) ptr, xcg, ycg, zcg);
+			LDWrapper.SetCenterOfGravity((SoldemexPointer) ptr, xcg, ycg, zcg);
 		}
 
 		/// <summary>

@@ -42,16 +42,16 @@ namespace Soldemex.Legacy.NativeAccess.NativeAPI
 		[NativeAccessible]
 		internal static void HandleToString(IntPtr objectHandle, out string text)
 		{
-			// The handle is cast to int, so it is written as a 32-bit decimal number;
+			// The handle is widened to long, so it is written as a 64-bit decimal number;
 			// StringToHandle reverses it.
-			text = ((int) objectHandle).ToString();
+			text = objectHandle.ToInt64().ToString();
 		}
 
 		[NativeAccessible]
 		internal static IntPtr StringToHandle(string text)
 		{
-			// Throws FormatException or OverflowException if the text is not a 32-bit integer.
-			return (IntPtr) int.Parse(text);
+			// Throws FormatException or OverflowException if the text is not a 64-bit integer.
+			return new IntPtr(long.Parse(text));
 		}
 
 		/// <summary>

@@ -41,10 +41,10 @@ namespace Soldemex.Legacy.NativeAccess
 		/// <returns><c>True</c> when the table was found from memory, otherwise <c>False</c>.</returns>
 		public static bool IsTableInRuntimeMemory(System.String tableName)
 		{
-			// Only element 0, the column count, is tested, so a table reported with zero columns
+			// Only element 1, the pointer reference, is tested, so a table not loaded in memory
 			// counts as not present.
 			long[] handle = GetTableReference(tableName);
-			return (handle[0] != 0);
+			return (handle[1] != 0);
 		}
 	}
 }

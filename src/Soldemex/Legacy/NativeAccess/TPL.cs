@@ -265,10 +265,10 @@ namespace Soldemex.Legacy.NativeAccess
 			// TPLExt.Area returns three leading values followed by the area in element 3, so
 			// center[3] is the return value below.
 			double[] center = TPLExt.Area(tdescr, list, opt);
-			// Each of the three values is written with element index 0 of the record.
-			DMWrapper.SetRealRecElement((NPointer)cgrec, 0, center[0]);
-			DMWrapper.SetRealRecElement((NPointer)cgrec, 0, center[1]);
-			DMWrapper.SetRealRecElement((NPointer)cgrec, 0, center[2]);
+			// The three values go to elements 1, 2 and 3 of the record, whose elements are 1-based.
+			DMWrapper.SetRealRecElement((NPointer)cgrec, 1, center[0]);
+			DMWrapper.SetRealRecElement((NPointer)cgrec, 2, center[1]);
+			DMWrapper.SetRealRecElement((NPointer)cgrec, 3, center[2]);
 			return center[3];
 		}
 		

@@ -292,8 +292,7 @@ namespace Soldemex.Legacy.NativeAccess
 		public static double[] BboxFromED(long edesc, int ind)
 		{
 			double[] c = new double[6];
-            // Casting through int truncates edesc to 32 bits before it becomes a pointer.
-            TPLWrapper.GetBBoxFromED((NPointer)(int) edesc, ind, c);
+            TPLWrapper.GetBBoxFromED((NPointer)edesc, ind, c);
             return c;
         }
         /// <summary> This method wraps tplnod</summary>

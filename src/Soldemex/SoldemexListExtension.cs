@@ -245,12 +245,19 @@ namespace Soldemex
                     {
                         if (Compare(orArray[i - 1], orArray[i], 1.0E-005) == 0)
                         {
-                            // When equal keys repeat, the search resumes just after the index used
-                            // for the previous equal key. This way each duplicate maps to a
+                            // When equal keys repeat, each one takes the first matching index in
+                            // sortKey that no earlier position has used. This way each duplicate maps to a
                             // distinct source index. Example: key [2,1,2] maps sorted positions 1
                             // and 2 to source indices 0 and 2.
-                            List<T> list = sortKey.ToList<T>().GetRange(dictionary[i - 1] + 1, sortKey.Count - dictionary[i - 1] - 1);
-                            dictionary[i] = list.IndexOf(orArray[i]) + dictionary[i - 1] + 1;
+                            int found = -1;
+                            for (int k = 0; k < sortKey.Count && found < 0; k++)
+                            {
+                                if (EqualityComparer<T>.Default.Equals(sortKey[k], orArray[i]) && !dictionary.ContainsValue(k))
+                                {
+                                    found = k;
+                                }
+                            }
+                            dictionary[i] = found;
                         }
                     }
                 }

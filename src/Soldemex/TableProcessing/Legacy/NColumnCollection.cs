@@ -554,9 +554,9 @@ namespace Soldemex.TableProcessing.Legacy
                 RefreshMetadata();
             // Column names are stored in uppercase and soldemex converts table queries to uppercase.
 
-            if (!_names.Contains(name.ToUpper()))
+            if (!_names.Contains(name.ToUpperInvariant()))
                 return -1;
-            return _names.IndexOf(name.ToUpper());
+            return _names.IndexOf(name.ToUpperInvariant());
         }
 
         /// <summary>

@@ -599,7 +599,7 @@ namespace Soldemex.TableProcessing.Legacy
 
 	protected internal static void Redo(int tableHandle, bool update)
 	{
-		TPWrapper.UndoRedo(tableHandle, (!update) ? "N" : "RN");
+		TPWrapper.UndoRedo(tableHandle, (update) ? "R" : "RN");
 	}
 
 	#endregion

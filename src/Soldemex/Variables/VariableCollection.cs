@@ -75,9 +75,19 @@ namespace Soldemex.Variables
                     _source.NamesChanged += Source_NamesChanged;
                 }
 
-                // Throws NullReferenceException when value is null, because Refresh calls straight
-                // into Source.
-                Refresh();
+                // A null value only empties the cache, because Refresh calls straight into Source.
+                if (_source != null)
+                {
+                    Refresh();
+                }
+                else
+                {
+                    _variables.Clear();
+                    _variablesIndices.Clear();
+                    _propertiesVariables.Clear();
+                    _variablesProperties.Clear();
+                    RaiseVariableCollectionChangedEvent(new VariableCollectionChangedArgs(VariableCollectionChangeActions.Refresh));
+                }
             }
         }
 
@@ -452,10 +462,29 @@ namespace Soldemex.Variables
                     VariableCollectionException.CheckCondition(!_variablesIndices.ContainsKey(variableName),
                         "Invalid variable name.", string.Format("Variable \"{0}\" alread exists.", variableName));
 
-                    // Appends at the end, whatever index the source used for an insert. For
-                    // example, inserting at 0 into [a,b] gives cache order [a,b,x].
-                    _variablesIndices[variableName] = _variables.Count;
-                    _variables.Add(new Variable(this, variableName));
+                    // Places the variable at the position it has in the source, so an insert keeps
+                    // the source order.
+                    int addedIndex = 0;
+                    foreach (string name in source.VariableNames)
+                    {
+                        if (name == variableName)
+                        {
+                            break;
+                        }
+                        if (!string.IsNullOrEmpty(name))
+                        {
+                            addedIndex++;
+                        }
+                    }
+                    foreach (string name in new List<string>(_variablesIndices.Keys))
+                    {
+                        if (_variablesIndices[name] >= addedIndex)
+                        {
+                            _variablesIndices[name] = _variablesIndices[name] + 1;
+                        }
+                    }
+                    _variablesIndices[variableName] = addedIndex;
+                    _variables.Insert(addedIndex, new Variable(this, variableName));
 
                     _variablesProperties[variableName] = new List<string>();
 
@@ -549,7 +578,7 @@ namespace Soldemex.Variables
                 case VariableSourceChangeActions.AddProperty:
                     VariableCollectionException.CheckCondition(variableName == null || _variablesIndices.ContainsKey(variableName),
                         "Invalid variable name.", string.Format("Variable does not exists: {0}.", variableName));
-                    VariableCollectionException.CheckCondition(!_propertiesVariables.ContainsKey(propertyName),
+                    VariableCollectionException.CheckCondition(variableName == null ? !_propertiesVariables.ContainsKey(propertyName) : !_variablesProperties[variableName].Contains(propertyName),
                         "Invalid property name.", string.Format("Property already exists: {0} [Variable name: {1}].", propertyName, variableName));
                     // A null variable name adds the property to every variable at once.
                     if (variableName == null) // No variable name == property shared by all variables
@@ -571,7 +600,10 @@ namespace Soldemex.Variables
                     }
                     else
                     {
-                        _propertiesVariables.Add(propertyName, new List<string>());
+                        if (!_propertiesVariables.ContainsKey(propertyName))
+                        {
+                            _propertiesVariables.Add(propertyName, new List<string>());
+                        }
 
                         _propertiesVariables[propertyName].Add(variableName);
                         _variablesProperties[variableName].Add(propertyName);
@@ -613,9 +645,12 @@ namespace Soldemex.Variables
                     }
                     else
                     {
-                        // An empty variable list is left under the key here, unlike in
-                        // RemoveVariable.
+                        // The property is dropped once no variable has it, as in RemoveVariable.
                         _propertiesVariables[propertyName].Remove(variableName);
+                        if (_propertiesVariables[propertyName].Count == 0)
+                        {
+                            _propertiesVariables.Remove(propertyName);
+                        }
                         _variablesProperties[variableName].Remove(propertyName);
                         _variables[_variablesIndices[variableName]].RemoveProperty(propertyName);
                     }
@@ -928,7 +963,7 @@ namespace Soldemex.Variables
 
         public void CopyTo(Array array, int index)
         {
-            CopyTo((Variable[])array, index);
+            ((ICollection)_variables).CopyTo(array, index);
         }
 
         public bool IsSynchronized

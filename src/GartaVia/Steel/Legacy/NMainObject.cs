@@ -358,10 +358,16 @@ namespace GartaVia.Steel.Legacy
 			// set box as selection limits
 			NativeAccess.STExt.SetLimits(box);
 			
-			IList<IStiffener> list = GetStiffeners(criteria);
-			
-			// cancel the box selection limits in model
-			NativeAccess.STExt.CancelLimits();
+			IList<IStiffener> list;
+			try
+			{
+				list = GetStiffeners(criteria);
+			}
+			finally
+			{
+				// cancel the box selection limits in model
+				NativeAccess.STExt.CancelLimits();
+			}
 			
 			return list;
 		}
@@ -522,10 +528,16 @@ namespace GartaVia.Steel.Legacy
 			// set box as selection limits
 			NativeAccess.STExt.SetLimits(box);
 
-			IList<IOpening> list = GetOpenings(criteria);
-
-			// cancel the box selection limits in model
-			NativeAccess.STExt.CancelLimits();
+			IList<IOpening> list;
+			try
+			{
+				list = GetOpenings(criteria);
+			}
+			finally
+			{
+				// cancel the box selection limits in model
+				NativeAccess.STExt.CancelLimits();
+			}
 
 			return list;
 		}

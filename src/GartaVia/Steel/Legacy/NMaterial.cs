@@ -82,7 +82,7 @@ namespace GartaVia.Steel.Legacy
 		/// </summary>
 		public virtual object GetProperty(string property)
 		{
-			NColumn column = _table.Columns[property.ToUpper()];
+			NColumn column = _table.Columns[property.ToUpperInvariant()];
 			if (column == null) return null;
 			else
 			if (column is NStringColumn)

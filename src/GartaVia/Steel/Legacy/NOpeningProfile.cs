@@ -70,7 +70,7 @@ namespace GartaVia.Steel.Legacy
             if (row < 1)
                 return null;
             // Column names are matched upper case, so property names are case-insensitive.
-            NColumn col = t.Columns[property.ToUpper()];
+            NColumn col = t.Columns[property.ToUpperInvariant()];
             if (col == null)
                 return null;
             if (col is NStringColumn)

@@ -90,7 +90,7 @@ namespace GartaVia.Steel.Legacy
 		/// </summary>
 		public virtual object GetProperty(string propertyName)
 		{
-			NColumn column = _table.Columns[propertyName.ToUpper()];
+			NColumn column = _table.Columns[propertyName.ToUpperInvariant()];
 			if (column == null) return null;
 			else
 			if (column is NStringColumn)

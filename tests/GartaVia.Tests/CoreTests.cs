@@ -79,6 +79,10 @@ namespace GartaVia.Tests
             key.DmSort(other);
             Assert.Equal(new[] { 1, 2, 3 }, key);
             Assert.Equal(new[] { "a", "b", "c" }, other);
+            var nearKey = new NDoubleList { 1.000001, 1.0 };
+            var nearOther = new NStringList { "a", "b" };
+            nearKey.DmSort(nearOther);
+            Assert.Equal(new[] { "b", "a" }, nearOther);
             var part = new NDoubleList();
             new NDoubleList { 0, 10, 20 }.DmRpart(part, 0.5, 1.5);
             Assert.Equal(new[] { 5.0, 10, 15 }, part);
@@ -218,6 +222,7 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { "B", "OWNER" }, vc.Names);
                 vc.InsertVariable(0, "Z");
                 Assert.Equal(new[] { "Z", "B", "OWNER" }, vc.Names);
+                Assert.Equal("Z", vc[0].Name);
                 Assert.Equal(22.5, vc["B"].Value);
                 Assert.Equal("Ann Lee", vc["OWNER"].Value);
                 Assert.Equal("Z", t.Rows[0].Key);

@@ -210,6 +210,7 @@ namespace GartaVia.Tests
                 Assert.Equal(1.0, line.GetTangents(new PointParameter(1, 2.4))[0].Nx);
                 Vector3D[] atStart = line.GetTangents(new PointParameter(1, 1.0));
                 Assert.Equal(new[] { 1.0, 0, 0 }, new[] { atStart[0].Nx, atStart[0].Ny, atStart[0].Nz });
+                Assert.Equal(1.0, Assert.Single(line.GetTangents(new PointParameter(1, 3.0))).Nx);
                 Assert.True(line.IsKnuckle(1));
                 Assert.False(line.IsKnuckle(2));
                 line.Remove();
@@ -473,6 +474,7 @@ namespace GartaVia.Tests
                 ICompartment c = arr.GetCompartment(P(15, 2, 1));
                 Assert.Equal("GMT*TANK2", c.Name);
                 Assert.Null(arr.GetCompartment(P(50, 2, 1)));
+                Assert.Null(arr.GetCompartmentName(P(50, 2, 1)));
                 Assert.Equal(3.0, c.GetHighestPoint(0, 0).Z);
                 Assert.Equal(80.0, c.GetNetVolume(2), 6);
                 Assert.Equal(120.0, arr.GetCompartment("GMT*TANK1").GetQuantity("VOL"));

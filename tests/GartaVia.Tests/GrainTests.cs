@@ -83,6 +83,8 @@ namespace GartaVia.Tests
                 Assert.Equal(1.5, hatch.CoverHeight, 5);
                 Assert.Equal(16.5, hatch.BoundingBox.ZMax, 5);
                 Assert.Equal(new[] { 3.0, -3 }, hatch.HatchCoverGirders.Select(g => g.YCoordinate).ToArray());
+                hatch.HatchCoverGirders[1].YCoordinate = -4;
+                Assert.Equal(new[] { 4.0, -4 }, hatch.HatchCoverGirders.Select(g => g.YCoordinate).ToArray());
                 Assert.True(read.Division.Conditional);
                 Assert.Equal(25, read.Division.XLimits.Max, 5);
                 Assert.Null(gm.GetGrainCargoSpace("HOLD2"));

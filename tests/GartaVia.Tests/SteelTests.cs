@@ -341,6 +341,7 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { 100.0, 10 }, p.Parameters);
                 Assert.Contains("Profile not found, X", Assert.Throws<SoldemexRuntimeException>(() => m.GetStiffenerProfile("X")).Message);
                 Assert.Equal("FB*100*10", ((GartaVia.Steel.Legacy.NStiffenerProfile)p).GetProperty("profid"));
+                Assert.Equal("FB*100*10", new GartaVia.Steel.Legacy.NStiffenerProfile("fb100x10", m).ProfileId);
                 IProfile o = m.GetMainObjectByName("DECK1").GetOpening("O:1/DECK1").Profile;
                 Assert.Equal("MH*600*400", o.ProfileId);
                 Assert.Equal("MH*600*400", ((GartaVia.Steel.Legacy.NOpeningProfile)o).GetProperty("FORM"));
@@ -477,6 +478,7 @@ namespace GartaVia.Tests
                 Assert.Equal(MetricStatus.OK, area.GetStatus(Quad(0, 0, 1, 0, 1, 1, 0, 1), allowable, warning));
                 Assert.Equal(MetricStatus.WARNING, area.GetStatus(Quad(0, 0, 1, 0, 1, 1.3, 0, 1.3), allowable, warning));
                 Assert.Equal(MetricStatus.FAILED, area.GetStatus(Quad(0, 0, 2, 0, 2, 1, 0, 1), allowable, warning));
+                Near(2, Quad(0, 0, 2, 0, 2, 1, 0, 1).GetQuality(MetricFactory.GetMetric(MetricType.QUAD_MAX_EDGE_RATIO)));
             }
         }
 

@@ -222,7 +222,7 @@ namespace GartaVia.Tests
             File.WriteAllText(mappingXml, "<mapping name='m'><source-parameters>"
                 + "<parameter name='link-name' value='db'/><parameter name='table-name' value='x_src'/>"
                 + "</source-parameters><target-parameters><parameter name='link-name' value='db'/>"
-                + "<parameter name='table-name' value='x_tgt'/><parameter name='create-missing-table' value='true'/>"
+                + "<parameter name='table-name' value='x_tgt'/><parameter name='create-missing-table'><value>true</value></parameter>"
                 + "</target-parameters><column-mappings><column name='ID' key='true' data-type='string'/>"
                 + "<column name='V' data-type='integer'/></column-mappings></mapping>");
             var manager = new TransferManager();

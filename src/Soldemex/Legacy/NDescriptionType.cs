@@ -5,6 +5,7 @@ namespace Soldemex.Legacy {
 	
 	/// <summary>
 	/// Defines NDescription streams mapping in Native NDescription module.
+	/// Defines which type of description is to be loaded/created.
 	/// </summary>
 	/// <seealso cref="NDescription"/>
 	/// <remarks>

@@ -101,7 +101,7 @@ namespace GartaVia.Util
 	private string ProgramId()
 	{
 	    // The program id string is read from the host through a native service function.
-	    return (string) NativeAccess.ServiceFunctionUtil.Invoke(10, "PROGID");
+	    return (string) NativeAccess.ServiceFunctionUtil.Invoke(NativeAccess.MN.ID, "PROGID");
 	}
     }
 }

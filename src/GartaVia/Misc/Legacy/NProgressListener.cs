@@ -1,5 +1,6 @@
 using System;
 using Soldemex.Legacy.NativeAccess;
+using Soldemex.Legacy.NativeAccess.Events;
 using Soldemex.Util.Observer;
 
 namespace GartaVia.Misc.Legacy
@@ -56,11 +57,11 @@ namespace GartaVia.Misc.Legacy
             // Completion counts as within 0.1 of 100 and sends the distinct finish event.
             if (Math.Abs(100.0 - percentComplete) < TOLERANCE)
             {
-                MN.Genevent(100013, new object[0]);
+                MN.Genevent(SoldemexNativeEventArgs.MN_READY, new object[0]);
             }
             else
             {
-                MN.Genevent(100012, new object[] { percentComplete });
+                MN.Genevent(SoldemexNativeEventArgs.MN_PROGRESS, new object[] { percentComplete });
             }
             _previousValue = percentComplete;
         }

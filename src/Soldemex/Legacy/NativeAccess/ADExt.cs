@@ -148,7 +148,7 @@ namespace Soldemex.Legacy.NativeAccess
 			// The engine reports the format of the quantity as text. "INT" and "CHAR" are matched
 			// case-insensitively, and every other answer, including unknown quantities, is treated
 			// as DOUBLE.
-			string ct = (string)ServiceFunctionUtil.InvokePlain(20, "FORMAT", qnt, "U");
+			string ct = (string)ServiceFunctionUtil.InvokePlain(AD.ID, "FORMAT", qnt, "U");
 
 			if (ct.Equals("INT", StringComparison.InvariantCultureIgnoreCase))
 				return INTEGER;
@@ -170,7 +170,7 @@ namespace Soldemex.Legacy.NativeAccess
 		/// <returns>An ISimpleFrameSystem instance</returns>
 		public static ISimpleFrameSystem GetFrameSystem(FrameSystemType type)
 		{
-			long pointer = (long)ServiceFunctionUtil.InvokePlain(20, "FRAMESYSTEMS");
+			long pointer = (long)ServiceFunctionUtil.InvokePlain(AD.ID, "FRAMESYSTEMS");
 			ISimpleFrameSystem system = new NSimpleFrameSystem(type);
 			return system;
 		}
@@ -259,7 +259,7 @@ namespace Soldemex.Legacy.NativeAccess
 			try
 			{
 				long pointer = descr.SoldemexPointer;
-				ServiceFunctionUtil.InvokePlain(20, "REFVALUE", "ALL", pointer);
+				ServiceFunctionUtil.InvokePlain(AD.ID, "REFVALUE", "ALL", pointer);
 
 				NStringRecord variables = (NStringRecord)descr.GetRecordByNumber(1);
 				NIntegerRecord type = (NIntegerRecord)descr.GetRecordByNumber(2);

@@ -38,7 +38,7 @@ namespace Soldemex.Legacy.NativeAccess
 				refpoint.Add(da);
 				long drp = refpoint.SoldemexPointer;
 				// Calls VOLG of subsystem 3; the result is cast, so a non-double return throws.
-				return (double)ServiceFunctionUtil.InvokePlain(3, "VOLG", comp.Name, drp, z, 0, 0, "SM");
+				return (double)ServiceFunctionUtil.InvokePlain(SubsystemID.CP, "VOLG", comp.Name, drp, z, 0, 0, "SM");
 			}
 			finally
 			{

@@ -1432,7 +1432,7 @@ namespace Soldemex.TableProcessing.Legacy
 		args[0] = EnsurePrefix(name);
 		arguments.CopyTo(args, 1);
 		return Get(Convert.ToInt32(
-		    ServiceFunctionUtil.Invoke(19,
+		    ServiceFunctionUtil.Invoke(TP.ID,
 		    "READ", args))
 		);
 	}
@@ -1463,7 +1463,7 @@ namespace Soldemex.TableProcessing.Legacy
 		newName = EnsurePrefix(newName);
 		// A null project leaves out the last argument instead of passing null.
 		if (project == null)
-		    ServiceFunctionUtil.Invoke(19,
+		    ServiceFunctionUtil.Invoke(TP.ID,
 		        "WRITE",
 		        new object[] {
 		            tableHandle,
@@ -1471,7 +1471,7 @@ namespace Soldemex.TableProcessing.Legacy
 		            version,
 		            dbUnit });
 		else
-		    ServiceFunctionUtil.Invoke(19,
+		    ServiceFunctionUtil.Invoke(TP.ID,
 		        "WRITE",
 		        new object[] {
 		            tableHandle,

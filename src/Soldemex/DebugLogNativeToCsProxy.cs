@@ -109,7 +109,7 @@ namespace Soldemex {
 		internal static void LogSetDetailLevelProxy (
 			int level_proxy // int int
 		) {
-			int level = (int)level_proxy;
+			int level = level_proxy;
 
 			DebugLog.LogSetDetailLevel (level);
 		}
@@ -121,7 +121,7 @@ namespace Soldemex {
 			// The byte count comes from the native side, and the decoder reads exactly that many
 			// bytes without looking for a terminator.
 			string s = new string ((sbyte *)s_proxy, 0, s_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			DebugLog.LogPrint (s, detailLevel);
 		}
@@ -139,7 +139,7 @@ namespace Soldemex {
 			// All three strings are decoded before the call. Each uses its own length, so the
 			// pointers need not share a buffer.
 			string attrs = new string ((sbyte *)attrs_proxy, 0, attrs_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			DebugLog.LogPrintTitled (title, content, attrs, detailLevel);
 		}
@@ -149,7 +149,7 @@ namespace Soldemex {
 			int detailLevel_proxy // int int
 		) {
 			string s = new string ((sbyte *)s_proxy, 0, s_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			DebugLog.LogPrintXmlElement (s, detailLevel);
 		}
@@ -159,7 +159,7 @@ namespace Soldemex {
 			int detailLevel_proxy // int int
 		) {
 			string name = new string ((sbyte *)name_proxy, 0, name_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			// Sections are opened here and closed by LogEndSectionProxy. Both take a name and a
 			// detail level, which suggests native code should pair them with matching values.
@@ -174,7 +174,7 @@ namespace Soldemex {
 		) {
 			string name = new string ((sbyte *)name_proxy, 0, name_length_proxy, UTF8);
 			string value = new string ((sbyte *)value_proxy, 0, value_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			DebugLog.LogWriteAttribute (name, value, detailLevel);
 		}
@@ -184,7 +184,7 @@ namespace Soldemex {
 			int detailLevel_proxy // int int
 		) {
 			string name = new string ((sbyte *)name_proxy, 0, name_length_proxy, UTF8);
-			int detailLevel = (int)detailLevel_proxy;
+			int detailLevel = detailLevel_proxy;
 
 			DebugLog.LogEndSection (name, detailLevel);
 		}

@@ -100,7 +100,7 @@ namespace Soldemex
             originalArray.InsertRange(0, iList.Distinct());
             // The runtime type test stands in for a generic constraint, so only INList<double>
             // gets the tolerance pass. Other element types rely on exact equality alone.
-            if ((object)iList is INList<double>)
+            if (iList is INList<double>)
             {
                 RemoveDuplWithTolerance((INList<double>)(object)originalArray, floatTolerance);
             }
@@ -120,7 +120,7 @@ namespace Soldemex
         {
             containerList.Clear();
             containerList.InsertRange(0, iList.Distinct());
-            if ((object)iList is INList<double>)
+            if (iList is INList<double>)
             {
                 RemoveDuplWithTolerance((INList<double>)(object)containerList, floatTolerance);
             }
@@ -621,7 +621,7 @@ namespace Soldemex
             }
             int? ind = iList.IndexOf<T>((T)((object)value), index, floatTolerance);
             ind = ind + 1;
-            return new double?((double)((ind == null) ? 0 : ind.GetValueOrDefault()));
+            return new double?((ind == null) ? 0 : ind.GetValueOrDefault());
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace Soldemex
                     double arg2 = Convert.ToDouble(iList[i + 1]);
                     if (arg1 < value && value < arg2)
                     {
-                        return new double?((double)i + (value - arg1) / (double)(arg2 - arg1));
+                        return new double?(i + (value - arg1) / (double)(arg2 - arg1));
                     }
                 }
             }
@@ -743,13 +743,13 @@ namespace Soldemex
             }
 
             // Covering the cases with reasonable indices, which, however, exceed the length of the list
-            if (startIndex >= (double)iListToCopyFrom.Count)
+            if (startIndex >= iListToCopyFrom.Count)
             {
-                startIndex = (double)(iListToCopyFrom.Count - 1);
+                startIndex = iListToCopyFrom.Count - 1;
             }
-            if (endIndex >= (double)iListToCopyFrom.Count)
+            if (endIndex >= iListToCopyFrom.Count)
             {
-                endIndex = (double)(iListToCopyFrom.Count - 1);
+                endIndex = iListToCopyFrom.Count - 1;
             }
 
             // The whole elements strictly inside the range come from ceil(start) through

@@ -291,7 +291,7 @@ namespace Soldemex.Legacy
             get
             {
                 // The native date value is converted to a DateTime by ADExt.
-                return ADExt.SoldemexDateTime2DateTime((long)DMWrapper.GetDescriptionDate(this));
+                return ADExt.SoldemexDateTime2DateTime(DMWrapper.GetDescriptionDate(this));
             }
         }
 

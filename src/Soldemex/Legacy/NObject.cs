@@ -168,9 +168,9 @@ namespace Soldemex.Legacy
         /// </remarks>
         public static implicit operator SoldemexPointer(NObject obj)
         {
-            // The cast to NObject keeps this on the overloaded ==, which handles null through
-            // Object.Equals without recursing.
-            if (obj == (NObject)null)
+            // This compares with the overloaded ==, which handles null through Object.Equals
+            // without recursing.
+            if (obj == null)
                 return SoldemexPointer.None;
 
             return obj.SoldemexPointer;
@@ -185,7 +185,7 @@ namespace Soldemex.Legacy
         /// </remarks>
         public static implicit operator long(NObject obj)
         {
-            if (obj == (NObject)null)
+            if (obj == null)
                 return (long)SoldemexPointer.None;
 
             return (long)obj.SoldemexPointer;

@@ -177,7 +177,7 @@ namespace Soldemex.Legacy
                 {
                     // The null slots not yet filled are also searched. A null item therefore
                     // counts as already present and is never kept.
-                    if (!Soldemex.CollectionExtensions.CollectionExtensions.Contains((IList)distinct, items[i]))
+                    if (!Soldemex.CollectionExtensions.CollectionExtensions.Contains(distinct, items[i]))
                     {
                         // The first occurrence wins and order is kept. For example, [a, b, a]
                         // gives [a, b].

@@ -285,15 +285,15 @@ namespace Soldemex.Legacy {
     /// Inserts count slots filled with default(T), which is 0 for numbers and null for text.
     /// </summary>
     public int DMInsert(int index, int count = 1) {
-       return ((INList<T>)this).DmInsert(index, count, default(T));
+       return this.DmInsert(index, count, default(T));
     }
 
     public int DMInsert(int index, int count, T value) {
-       return ((INList<T>)this).DmInsert(index, count, value);
+       return this.DmInsert(index, count, value);
     }
 
     public int DMMove(int oldIndex, int newIndex) {
-      return ((INList<T>)this).DmMove(oldIndex, newIndex);
+      return this.DmMove(oldIndex, newIndex);
    }
 
     /// <summary>
@@ -301,111 +301,111 @@ namespace Soldemex.Legacy {
     /// tolerance is 1e-5.
     /// </summary>
     public int DMRemoveDupl(double floatTolerance = 1e-5) {
-        return ((INList<T>)this).DmRemoveDupl(floatTolerance);
+        return this.DmRemoveDupl(floatTolerance);
     }
 
     public int DMRemoveDupl(INList<T> containerList, double floatTolerance = 1e-5) {
-        return ((INList<T>)this).DmRemoveDupl(containerList, floatTolerance);
+        return this.DmRemoveDupl(containerList, floatTolerance);
     }
 
     public int DMRemoveDupl(INList<int> containerList, string option) {
-        return ((INList<T>)this).DmRemoveDupl(containerList, option);
+        return this.DmRemoveDupl(containerList, option);
     }
 
     public int DMRemoveDupl(
         INList<int> containerList, double floatTolerance, string option) {
-        return ((INList<T>)this).DmRemoveDupl(containerList, floatTolerance, option);
+        return this.DmRemoveDupl(containerList, floatTolerance, option);
     }
 
     public int DMSort() {
-      return ((INList<T>)this).DmSort();
+      return this.DmSort();
     }
 
     public int DMSort(params object[] iListsToSortAndOrOption) {
-      return ((INList<T>)this).DmSort(iListsToSortAndOrOption);
+      return this.DmSort(iListsToSortAndOrOption);
     }
 
     public int DMConcat(INList<string> listToBeAdded, int offset = 0,
       INList<string> containerList = null) {
-      return ((INList<T>)this).DmConcat(listToBeAdded, offset, containerList);
+      return this.DmConcat(listToBeAdded, offset, containerList);
     }
 
     public int DMCopy(INList<T> iListToCopyFrom) {
-      return ((INList<T>)this).DmCopy(iListToCopyFrom);
+      return this.DmCopy(iListToCopyFrom);
     }
 
     public int DMAppend(INList<T> iListToAppendFrom, bool ignoreDuplicates = false) {
-      return ((INList<T>)this).DmAppend(iListToAppendFrom, ignoreDuplicates);
+      return this.DmAppend(iListToAppendFrom, ignoreDuplicates);
     }
 
     public int? DMDiff(INList<T> iList2, double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(iList2, floatTolerance);
+      return this.DmDiff(iList2, floatTolerance);
     }
 
     public int? DMDiff(INList<T> iList2, int startIndex2, double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(iList2, startIndex2, floatTolerance);
+      return this.DmDiff(iList2, startIndex2, floatTolerance);
     }
 
     public int? DMDiff(INList<T> iList2, int startIndex2, int count,
       double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(iList2, startIndex2, count, floatTolerance);
+      return this.DmDiff(iList2, startIndex2, count, floatTolerance);
     }
 
     public int? DMDiff(int startIndex1, INList<T> iList2, double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(startIndex1, iList2, floatTolerance);
+      return this.DmDiff(startIndex1, iList2, floatTolerance);
     }
 
     public int? DMDiff(int startIndex1, INList<T> iList2, int startIndex2,
       double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(startIndex1, iList2, startIndex2, floatTolerance);
+      return this.DmDiff(startIndex1, iList2, startIndex2, floatTolerance);
     }
 
     public int? DMDiff(int startIndex1, INList<T> iList2, int startIndex2, int count,
       double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmDiff(startIndex1, iList2, startIndex2, count,
+      return this.DmDiff(startIndex1, iList2, startIndex2, count,
         floatTolerance);
     }
 
     public int? DMLocate(int value, int index = 0) {
-      return ((INList<T>)this).DmLocate(value, index);
+      return this.DmLocate(value, index);
     }
 
     public int? DMLocate(string value, int index = 0,
       DMLocateStrOption option = DMLocateStrOption.Contains) {
-      return ((INList<T>)this).DmLocate(value, index, option);
+      return this.DmLocate(value, index, option);
     }
 
     public double? DMLocate(double value, int index = 0, double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmLocate(value, index, floatTolerance);
+      return this.DmLocate(value, index, floatTolerance);
     }
 
     public double? DMLocate(double value, int index, DMLocateStrOption option) {
-      return ((INList<T>)this).DmLocate(value, index, option);
+      return this.DmLocate(value, index, option);
     }
 
     public int DMRpart(INList<T> iListToCopyTo, double startIndex, double endIndex) {
-      return ((INList<T>)this).DmRpart(iListToCopyTo, startIndex, endIndex);
+      return this.DmRpart(iListToCopyTo, startIndex, endIndex);
     }
 
     public int DMSubsel(string value, INList<int> resultList, int index = 0,
       DMLocateStrOption option = DMLocateStrOption.Contains) {
-      return ((INList<T>)this).DmSubsel(value, resultList, index, option);
+      return this.DmSubsel(value, resultList, index, option);
     }
 
     public int DMSubsel(int value, INList<int> resultList, int index = 0,
       DMLocateNumOption option = DMLocateNumOption.Equals) {
-      return ((INList<T>)this).DmSubsel(value, resultList, index, option);
+      return this.DmSubsel(value, resultList, index, option);
     }
 
     public int DMSubsel(double value, INList<int> resultList, int index = 0,
       DMLocateNumOption option = DMLocateNumOption.Equals, double floatTolerance = 1e-5) {
-      return ((INList<T>)this).DmSubsel(value, resultList, index, option,
+      return this.DmSubsel(value, resultList, index, option,
         floatTolerance);
     }
 
     public int DMSubset(object subsetList, INList<T> resultList,
       bool removeDupl = false) {
-      return ((INList<T>)this).DmSubset(subsetList, resultList, removeDupl);
+      return this.DmSubset(subsetList, resultList, removeDupl);
     }
 
     /// <summary>
@@ -413,19 +413,19 @@ namespace Soldemex.Legacy {
     /// unchanged.
     /// </summary>
     public int DMUnion(INList<T> iList2, INList<T> resultList) {
-      return ((INList<T>)this).OperateUnion(iList2, resultList);
+      return this.OperateUnion(iList2, resultList);
       }
 
     public int DMIntersect(INList<T> iList2, INList<T> resultList) {
-      return ((INList<T>)this).OperateIntersection(iList2, resultList);
+      return this.OperateIntersection(iList2, resultList);
    }
 
     public int DMDifference(INList<T> iList2, INList<T> resultList) {
-      return ((INList<T>)this).OperateDifference(iList2, resultList);
+      return this.OperateDifference(iList2, resultList);
     }
 
     public int DMSymmetricDifference(INList<T> iList2, INList<T> resultList) {
-      return ((INList<T>)this).OperateSymmetricDifference(iList2, resultList);
+      return this.OperateSymmetricDifference(iList2, resultList);
     }
 
     #endregion
@@ -439,19 +439,19 @@ namespace Soldemex.Legacy {
     /// through the GenericAdd-style hooks below, so they throw on a bare NRecord&lt;T&gt;.
     /// </summary>
     public static INList<T> operator +(T firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateAddition<T>(firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateAddition<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator +(NRecord<T> firstOp, T secondOp) {
-      return SoldemexListExtension.OperateAddition<T>((INList<T>)firstOp, secondOp);
+      return SoldemexListExtension.OperateAddition<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator +(NRecord<T> firstOp, NList<T> secondOp) {
-      return SoldemexListExtension.OperateAddition<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateAddition<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator +(NRecord<T> firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateAddition<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateAddition<T>(firstOp, secondOp);
     }
 
     #endregion
@@ -459,19 +459,19 @@ namespace Soldemex.Legacy {
     #region - operator
 
     public static INList<T> operator -(T firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateSubstraction<T>(firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateSubstraction<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator -(NRecord<T> firstOp, T secondOp) {
-      return SoldemexListExtension.OperateSubstraction<T>((INList<T>)firstOp, secondOp);
+      return SoldemexListExtension.OperateSubstraction<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator -(NRecord<T> firstOp, NList<T> secondOp) {
-      return SoldemexListExtension.OperateSubstraction<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateSubstraction<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator -(NRecord<T> firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateSubstraction<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateSubstraction<T>(firstOp, secondOp);
     }
 
     #endregion
@@ -479,19 +479,19 @@ namespace Soldemex.Legacy {
     #region "*"-operator
 
     public static INList<T> operator *(T firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateMultiplication<T>(firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateMultiplication<T>(firstOp, secondOp);
       }
 
     public static INList<T> operator *(NRecord<T> firstOp, T secondOp) {
-      return SoldemexListExtension.OperateMultiplication<T>((INList<T>)firstOp, secondOp);
+      return SoldemexListExtension.OperateMultiplication<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator *(NRecord<T> firstOp, NList<T> secondOp) {
-      return SoldemexListExtension.OperateMultiplication<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateMultiplication<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator *(NRecord<T> firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateMultiplication<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateMultiplication<T>(firstOp, secondOp);
    }
 
     #endregion
@@ -499,19 +499,19 @@ namespace Soldemex.Legacy {
     #region / operator
 
     public static INList<T> operator /(T firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateDivision<T>(firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateDivision<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator /(NRecord<T> firstOp, T secondOp) {
-      return SoldemexListExtension.OperateDivision<T>((INList<T>)firstOp, secondOp);
+      return SoldemexListExtension.OperateDivision<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator /(NRecord<T> firstOp, NRecord<T> secondOp) {
-      return SoldemexListExtension.OperateDivision<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateDivision<T>(firstOp, secondOp);
     }
 
     public static INList<T> operator /(NRecord<T> firstOp, NList<T> secondOp) {
-      return SoldemexListExtension.OperateDivision<T>((INList<T>)firstOp, (INList<T>)secondOp);
+      return SoldemexListExtension.OperateDivision<T>(firstOp, secondOp);
     }
 
     #endregion

@@ -87,7 +87,7 @@ namespace Soldemex.Legacy {
                     // When the native engine is already running, any pending native error is read
                     // before the listener is registered.
                     int[] info = ER.GetErrorInfo(false);
-                    NativeEventDispatcher.RegisterListener(SoldemexNativeEventArgs.MN_OPENPROJECT, (INativeEventHandler)this);
+                    NativeEventDispatcher.RegisterListener(SoldemexNativeEventArgs.MN_OPENPROJECT, this);
                     //may force the raise of an error, which is why it is performed after registration of error collector
                     if (info[1] != 0) ER.RaiseError(info[0], info[1], info[2]);
                 }
@@ -251,7 +251,7 @@ namespace Soldemex.Legacy {
             // The caller's dictionary is kept through a read-only view, so later changes by the
             // caller still show through it.
             _openingParams = Collections.UnmodifiableDictionary<object, object>(paras);
-            NativeEventDispatcher.RegisterListener(SoldemexNativeEventArgs.MN_OPENPROJECT, (INativeEventHandler)this);
+            NativeEventDispatcher.RegisterListener(SoldemexNativeEventArgs.MN_OPENPROJECT, this);
             // Set last, so a failure in any step above leaves the instance reported as not open.
             _successfullyInitialized = true;
         }
@@ -267,7 +267,7 @@ namespace Soldemex.Legacy {
             JSoldemexExt.CloseSoldemex();
             _currentProject = null;
             _projects.Clear();
-            NativeEventDispatcher.RemoveListener(SoldemexNativeEventArgs.MN_OPENPROJECT, (INativeEventHandler)this);
+            NativeEventDispatcher.RemoveListener(SoldemexNativeEventArgs.MN_OPENPROJECT, this);
             _successfullyInitialized = false;
         }
 
@@ -288,7 +288,7 @@ namespace Soldemex.Legacy {
             name = name.ToUpper();
             String path = (String)MN.Project("PATH", name);
             FileInfo file = new FileInfo(path);
-            return (IProject)GetProject4file(file, name);
+            return GetProject4file(file, name);
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Soldemex.Legacy {
         /// </summary>
         public virtual IProject GetProject(FileInfo projectFile)
         {
-            return (IProject)GetProject4file(projectFile, null);
+            return GetProject4file(projectFile, null);
         }
 
         /// <summary>

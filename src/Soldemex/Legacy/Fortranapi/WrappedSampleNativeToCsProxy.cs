@@ -102,7 +102,7 @@ namespace Soldemex.Legacy.Fortranapi
             void* returnValue_proxy = (void*) new System.IntPtr();
             try
             {
-                returnValue_proxy = (void*) (System.IntPtr) WrappedSample.MyPointerMethod(myPointer);
+                returnValue_proxy = (void*)WrappedSample.MyPointerMethod(myPointer);
             }
             catch (System.Exception ex)
             {
@@ -116,7 +116,7 @@ namespace Soldemex.Legacy.Fortranapi
             void* returnValue_proxy = (void*) new System.IntPtr();
             try
             {
-                returnValue_proxy = (void*) (System.IntPtr) WrappedSample.GetInstance();
+                returnValue_proxy = (void*)WrappedSample.GetInstance();
             }
             catch (System.Exception ex)
             {

@@ -52,12 +52,12 @@ namespace Soldemex.Legacy.NativeAccess
 			bool tmpFound = true;
 
 			// Check if it exists in intenal drawings or otherwise in external drawings
-			long tmpSoldemexPointer = (long) GRUWrapper.LoadDrawing(imageName, "I");
+			long tmpSoldemexPointer = GRUWrapper.LoadDrawing(imageName, "I");
 			// Zero means the "I" lookup found nothing, so the "O" lookup is tried next.
 			if(tmpSoldemexPointer == 0)
 			{
 				tmpFound = false;
-				tmpSoldemexPointer = (long) GRUWrapper.LoadDrawing(imageName, "O");
+				tmpSoldemexPointer = GRUWrapper.LoadDrawing(imageName, "O");
 			}
 
 			// No valid proposed names were found

@@ -30,7 +30,7 @@ namespace Soldemex.Legacy.NativeAccess {
             param[0] = id;
             // Throws if the parameters array is null.
             Array.Copy(parameters, 0, param, 1, parameters.Length);
-            ServiceFunctionUtil.Invoke(ID, "GENEVENT", (IList)param);
+            ServiceFunctionUtil.Invoke(ID, "GENEVENT", param);
         }
 
         public static int Prflag() {

@@ -17,7 +17,7 @@ namespace Soldemex.Legacy.NativeAccess
 		{
 			get
 			{
-				return (long) SMWrapper.GetCurrentArrangementPtr();
+				return SMWrapper.GetCurrentArrangementPtr();
 			}
 		}
 

@@ -133,7 +133,7 @@ namespace Soldemex.Legacy.NativeAccess
             // Status 1 (a pointer result) is rejected; status 2 gives a boxed double, 3 a string,
             // and anything else null.
             if (status[0] == 1) throw new System.Exception("not refactored yet to use SoldemexPointer instead of int");
-            if (status[0] == 2) return (Double)val[0];
+            if (status[0] == 2) return val[0];
             if (status[0] == 3) return str.OutString;
             return null;
         }

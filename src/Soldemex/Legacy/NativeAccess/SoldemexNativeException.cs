@@ -73,7 +73,7 @@ namespace Soldemex.Legacy.NativeAccess
 		}
 
 		public SoldemexNativeException(Exception cause, int soldemexErrorCategory, int soldemexErrorCode, int soldemexSubsysID)
-			: base((string) null, cause)
+			: base(null, cause)
 		{
 			Initialize(null, cause, soldemexErrorCategory, soldemexErrorCode, soldemexSubsysID);
 		}

@@ -1085,7 +1085,7 @@ namespace Soldemex.TableProcessing.Legacy
                 return null;
             // The slot is the definition status minus 101, and it holds a pointer that is cast to
             // a record. For example, status 101 reads slot 0 and status 105 reads slot 4.
-            return (NRecord) ((SoldemexPointer) (long) _record99[definitionStatus - 101]);
+            return (NRecord) ((SoldemexPointer)_record99[definitionStatus - 101]);
         }
 
         /// <summary>

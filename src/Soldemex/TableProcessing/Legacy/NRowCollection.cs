@@ -709,7 +709,7 @@ namespace Soldemex.TableProcessing.Legacy
 		{
 			// The row itself is passed as a list of its cell values, so this inserts a copy of its
 			// current contents.
-			Insert(index, (IList) item);
+			Insert(index, item);
 		}
 
 		NRow IList<NRow>.this[int index]
@@ -739,7 +739,7 @@ namespace Soldemex.TableProcessing.Legacy
 
 		void ICollection<NRow>.Add(NRow item)
 		{
-			Add((IList) item);
+			Add(item);
 		}
 
 		bool ICollection<NRow>.Contains(NRow item)

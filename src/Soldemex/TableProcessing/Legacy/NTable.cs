@@ -355,7 +355,7 @@ namespace Soldemex.TableProcessing.Legacy
                 return false;
 
             using (NDescription description = new NDescription())
-            using (NRecord records = (NRecord)description.CreateRecord(NRecordType.Integer))
+            using (NRecord records = description.CreateRecord(NRecordType.Integer))
             {
                 TPWrapper.GetTableParts(tableHandle, records, "");
                 return records.Count > 0;

@@ -116,7 +116,7 @@ namespace Soldemex.Debugging.DM.NativeAPI {
 			int accessType_proxy // int int
 		) {
 			SoldemexPointer referenceNumber = referenceNumber_proxy;
-			int accessType = (int)accessType_proxy;
+			int accessType = accessType_proxy;
 
 			// Exceptions must not unwind into native frames. Each failure is recorded as the error
 			// state instead, and native code continues.
@@ -144,7 +144,7 @@ namespace Soldemex.Debugging.DM.NativeAPI {
 			int accessType_proxy // int int
 		) {
 			SoldemexPointer referenceNumber = referenceNumber_proxy;
-			int accessType = (int)accessType_proxy;
+			int accessType = accessType_proxy;
 			// If the check throws, the error state is set and false is returned, so a failed check
 			// counts as no access.
 			bool result = false;
@@ -162,7 +162,7 @@ namespace Soldemex.Debugging.DM.NativeAPI {
 			int accessType_proxy // int int
 		) {
 			SoldemexPointer referenceNumber = referenceNumber_proxy;
-			int accessType = (int)accessType_proxy;
+			int accessType = accessType_proxy;
 
 			try {
 				DMWatcherAPI.AddAccessRight (referenceNumber, accessType);
@@ -176,7 +176,7 @@ namespace Soldemex.Debugging.DM.NativeAPI {
 			int accessType_proxy // int int
 		) {
 			SoldemexPointer referenceNumber = referenceNumber_proxy;
-			int accessType = (int)accessType_proxy;
+			int accessType = accessType_proxy;
 
 			try {
 				DMWatcherAPI.RemoveAccessRight (referenceNumber, accessType);
@@ -190,7 +190,7 @@ namespace Soldemex.Debugging.DM.NativeAPI {
 			int accessType_proxy // int int
 		) {
 			SoldemexPointer referenceNumber = referenceNumber_proxy;
-			int accessType = (int)accessType_proxy;
+			int accessType = accessType_proxy;
 
 			try {
 				DMWatcherAPI.SetAccessRight (referenceNumber, accessType);

@@ -94,7 +94,7 @@ namespace Soldemex.Legacy.Jservicefunctions.Invoker
 				bool toInt = elementType.Equals(typeof(int));
 				for (int i = 0; i < varCount; i++)
 				{
-					object value = toInt ? (object)Convert.ToInt32(arguments[fixedCount + i]) : arguments[fixedCount + i];
+					object value = toInt ? Convert.ToInt32(arguments[fixedCount + i]) : arguments[fixedCount + i];
 					varArgs.SetValue(value, i);
 				}
 				return new MethodCurryer(method, paras);
@@ -140,7 +140,7 @@ namespace Soldemex.Legacy.Jservicefunctions.Invoker
 				bool toInt = typeof(int).Equals(elementType);
 				for (int i = 0; i < varCount; i++)
 				{
-					object value = toInt ? (object)Convert.ToInt32(arguments[fixedCount + i]) : arguments[fixedCount + i];
+					object value = toInt ? Convert.ToInt32(arguments[fixedCount + i]) : arguments[fixedCount + i];
 					varArgs.SetValue(value, i);
 				}
 				object[] paras = new object[paramTypes.Length];

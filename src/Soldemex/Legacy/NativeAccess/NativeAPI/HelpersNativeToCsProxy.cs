@@ -79,7 +79,7 @@ namespace Soldemex.Legacy.NativeAccess.NativeAPI
             void* returnValue_proxy = (void*) new System.IntPtr();
             try
             {
-                returnValue_proxy = (void*) (System.IntPtr) Helpers.StringToHandle(text);
+                returnValue_proxy = (void*)Helpers.StringToHandle(text);
             }
             catch (System.Exception ex)
             {

@@ -255,11 +255,11 @@ namespace GartaVia.Geometry.Legacy
 				case POINT: // -------------------------------------------------------
 					throw new NotSupportedException("Not implemented yet");
 				case ROOM: // ---------------------------------------------------------
-					return (IGeometricObject)GetRoom(name);
+					return GetRoom(name);
 				case SURFACE: // -------------------------------------------------
-					return (IGeometricObject)GetSurface(name);
+					return GetSurface(name);
 				case SURFACE_OBJECT: // ----------------------------------------------------
-					return (IGeometricObject)GetSurface(name);
+					return GetSurface(name);
 				default:
 					throw new NotSupportedException("The type of object is not yet supported");
 			}

@@ -254,14 +254,14 @@ namespace GartaVia.Geometry.Legacy
 				double[] doubleValues = gmRD.Values;
 				object[] retval = new object[doubleValues.Length];
 				for (int i = 0; i < doubleValues.Length; i++)
-					retval[i] = (System.Double) doubleValues[i];
+					retval[i] = doubleValues[i];
 				return retval;
 			}
 			NIntegerRecord gmRI = (NIntegerRecord) gmRec;
 			int[] intValues = gmRI.Values;
 			object[] retval2 = new object[intValues.Length];
 			for (int i = 0; i < intValues.Length; i++)
-				retval2[i] = (Int32) intValues[i];
+				retval2[i] = intValues[i];
 			return retval2;
 		}
 	}

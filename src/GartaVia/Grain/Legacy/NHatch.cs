@@ -121,7 +121,7 @@ namespace GartaVia.Grain.Legacy
 		}
 
 		public NHatch(IGrainCargoSpace hold, NDeck deck, IRoom room) : 
-			this ((IGrainCargoSpace)hold, deck, (IGeometricObject)room)
+			this (hold, deck, (IGeometricObject)room)
 		{
 		}
 		

@@ -42,7 +42,7 @@ namespace GartaVia.Misc.Legacy
             if (first is int?)
             {
                 int? percent = (int?) first;
-                Update((double) percent.Value);
+                Update(percent.Value);
                 return false;
             }
             throw new ArgumentException("First argument should be a double");

@@ -145,7 +145,7 @@ namespace GartaVia.Misc.Legacy
 				IVariable value = Get(key);
 				map[key] = value;
 			}
-			return (IEnumerator<KeyValuePair<string, IVariable>>) map.GetEnumerator();
+			return map.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
@@ -165,7 +165,7 @@ namespace GartaVia.Misc.Legacy
 
 			// Sorting does not change the outcome of Contains, which still scans the whole list.
 			Array.Sort(allKeys);
-			return ((IList)C5.CollectionConvertor.ToC5<string>(allKeys)).Contains(key);
+			return C5.CollectionConvertor.ToC5<string>(allKeys).Contains(key);
 		}
 
 		public bool ContainsValue(object value_ren)

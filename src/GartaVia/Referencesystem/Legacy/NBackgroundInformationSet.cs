@@ -18,7 +18,7 @@ namespace GartaVia.Referencesystem.Legacy
 		/// </summary>
 		public void EventOccuredHandler(object o, SoldemexNativeEventArgs events)
 		{
-			if ((int)events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED)
+			if (events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED)
 			{
 				string key = (string)events.EventParameters[(int)EventParameterIndex.REFERENCE_SYSTEM_DIMENSION_VARIABLE_NAME];
 				_cache.Remove(key);

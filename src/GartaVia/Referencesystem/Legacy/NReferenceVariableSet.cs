@@ -17,7 +17,7 @@ namespace GartaVia.Referencesystem.Legacy
 		public void EventOccuredHandler(object o, SoldemexNativeEventArgs events)
 		{
 			// Variable-added events also evict entries.
-			if ((int)events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED || (int)events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_VARIABLE_ADDED)
+			if (events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_DIMENSION_MODIFIED || events.EventNumber == (int)EventNumber.REFERENCE_SYSTEM_VARIABLE_ADDED)
 			{
 				string key = (string)events.EventParameters[(int)EventParameterIndex.REFERENCE_SYSTEM_DIMENSION_VARIABLE_NAME];
 				_cache.Remove(key);

@@ -121,7 +121,7 @@ namespace GartaVia.Steel.Legacy
 			foreach (var panel in sbpanels)
 			{
 				// GetSection returns null when the panel does not meet the plane.
-				sp = ((IPanel) panel).GetSection(plane);
+				sp = panel.GetSection(plane);
 				if ((sp != null))
 				{
 					intersecting.Add(panel);
@@ -803,7 +803,7 @@ namespace GartaVia.Steel.Legacy
 			}
 
 			NIntegerRecord traceInt = new NIntegerRecord(addr);
-			System.Int64 adr = (long) traceInt.Get(_index);
+			System.Int64 adr = traceInt.Get(_index);
 			return new NDescription(adr);
 		}
 
@@ -817,7 +817,7 @@ namespace GartaVia.Steel.Legacy
 				long addr = System.Convert.ToInt64(NativeAccess.STExt.VarFromCommonArea("STA900"));
 				NIntegerRecord stiffenerDesc = new NIntegerRecord(addr);
 
-				long descriptionAddress = (long)stiffenerDesc.Get(_index);
+				long descriptionAddress = stiffenerDesc.Get(_index);
 				return new NDescription(descriptionAddress);
 			}
 		}
@@ -832,7 +832,7 @@ namespace GartaVia.Steel.Legacy
 				System.Int64 addr = System.Convert.ToInt64(NativeAccess.STExt.VarFromCommonArea("STA902"));
 				NIntegerRecord desc = new NIntegerRecord(addr);
 
-				System.Int64 descriptionAddress = (long) desc.Get(_index);
+				System.Int64 descriptionAddress = desc.Get(_index);
 				return new NDescription(descriptionAddress);
 			}
 		}
@@ -848,7 +848,7 @@ namespace GartaVia.Steel.Legacy
 			System.Int64 addr = System.Convert.ToInt64(NativeAccess.STExt.VarFromCommonArea("STA904"));
 			NIntegerRecord desc = new NIntegerRecord(addr);
 
-			System.Int64 descriptionAddress = (long) desc.Get(_index);
+			System.Int64 descriptionAddress = desc.Get(_index);
 			return new NDescription(descriptionAddress);
 		}
 		
@@ -1494,7 +1494,7 @@ namespace GartaVia.Steel.Legacy
 				
 				for (System.Int32 k = 0; k < fields.Count; k++)
 				{
-					System.String s = (System.String) fields[k];
+					System.String s = fields[k];
 					// The panel index in the mapping is 1-based, so the k-th field (0-based) is
 					// stored under k + 1; a panel index of 3 reads the third field of the plate
 					// record.

@@ -57,7 +57,7 @@ namespace GartaVia.Steel.Legacy {
                     IProjectVersion ver = ProjectVersion;
                     _limitedTopology = new NTopology(ver, Name, ObtainConnections(0, ""), "K2A1B1L");
                     _limitedTopology.AddStiffeners(this, "E31E9L");
-                    _limitedTopology.AddSeams((IMainObject)this, "EL");
+                    _limitedTopology.AddSeams(this, "EL");
                     _limitedTopology.AddBrackets(this, "L");
                     _limitedTopology.AddBracketsFromNeighbours(this, "L");
                 }

@@ -51,7 +51,7 @@ namespace GartaVia.Steel.Legacy
             if (table == null)
                 throw new SoldemexRuntimeException("Opening table not defined");
             NStringColumn col = table.Columns.Key;
-            String[] keys = ((ICollectionValue<string>)CollectionConvertor.ToC5(col.GetValues())).ToArray(); ;
+            String[] keys = CollectionConvertor.ToC5(col.GetValues()).ToArray(); ;
             int index = StringUtils.Search(keys, profile) + 1;
             if (index < 1)
                 throw new SoldemexRuntimeException("Opening " + profile + " not found");

@@ -169,7 +169,7 @@ namespace GartaVia.Steel.Legacy
 		{
 			get
 			{
-				return (Point3D) _element.CenterOfGravity;
+				return _element.CenterOfGravity;
 			}
 		}
 

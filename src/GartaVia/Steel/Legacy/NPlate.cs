@@ -197,7 +197,7 @@ namespace GartaVia.Steel.Legacy
 					
 					plates = new ArrayList<IPlate>();
 					
-					IList<GartaVia.Topology.ISegment> segments = ((GartaVia.Topology.ISegmentList) elementsByPlate[0]).GetSegments();
+					IList<GartaVia.Topology.ISegment> segments = elementsByPlate[0].GetSegments();
 					foreach (GartaVia.Topology.ISegment s in segments)
 					{
 						IList<GartaVia.Topology.IElement> neighborElements = s.GetNeighborElements(elements);

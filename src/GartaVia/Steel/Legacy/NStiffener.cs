@@ -255,7 +255,7 @@ namespace GartaVia.Steel.Legacy
         {
             long addr = Convert.ToInt64(STExt.VarFromCommonArea("STA900"));
             NIntegerRecord stdefs = new NIntegerRecord(addr);
-            long descwadr = (long)stdefs.Get(_mo.Index); // index
+            long descwadr = stdefs.Get(_mo.Index); // index
             NDescription desc = new NDescription(descwadr);
             return desc.GetRecordByNumber(recnr);
         }
@@ -342,7 +342,7 @@ namespace GartaVia.Steel.Legacy
                 ICurve curve = null;
                 try
                 {
-                    curve = ((ICurve)trace).GetCurvePart(
+                    curve = trace.GetCurvePart(
                             PointParameterMin,
                             PointParameterMax
                         );
@@ -508,7 +508,7 @@ namespace GartaVia.Steel.Legacy
             {
                 if (_segmentList != null)
                     return _segmentList;
-                return _segmentList = ((NTopology)_mo.Topology).Select(Filter.Create((ISteelObject)this), "G(N:*|B:*|BR:*)");
+                return _segmentList = ((NTopology)_mo.Topology).Select(Filter.Create(this), "G(N:*|B:*|BR:*)");
             }
         }
 

@@ -59,7 +59,7 @@ namespace GartaVia.Steel.Legacy
 			if (index < 1) return null;
 			// Unknown property names give null; any column that is neither string nor integer is
 			// taken to be a double column.
-			NColumn col = (NColumn)profilesTable.Columns[property.ToUpperInvariant()];
+			NColumn col = profilesTable.Columns[property.ToUpperInvariant()];
 			if (col == null) return null;
 			if (col is NStringColumn)
 			{

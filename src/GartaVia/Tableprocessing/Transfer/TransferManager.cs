@@ -266,7 +266,7 @@ namespace GartaVia.Tableprocessing.Transfer
             System.Collections.Generic.IEnumerator<IResourceLink> i = _links.Values.GetEnumerator();
             while(i.MoveNext()) 
             {
-                IResourceLink link = (IResourceLink) i.Current;
+                IResourceLink link = i.Current;
                 try {
                     link.Close();
                 }catch(System.Exception) {

@@ -369,7 +369,7 @@ namespace GartaVia.Topology.Legacy
 			if (rec == null) return false;
 			// The plate record is indexed by the element index, so it must hold one entry per
 			// element; a null entry here throws.
-			string plateId = (string) rec.Get(_index);
+			string plateId = rec.Get(_index);
 			return plateId.Equals(p.ID, StringComparison.InvariantCultureIgnoreCase);
 		}
 
@@ -379,7 +379,7 @@ namespace GartaVia.Topology.Legacy
 			{
 				NStringRecord rec = _ec.GetPlateRecord();
 				if (rec == null) return null;
-				else return (string) rec.Get(_index);
+				else return rec.Get(_index);
 			}
 		}
 

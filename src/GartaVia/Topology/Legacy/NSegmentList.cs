@@ -42,7 +42,7 @@ namespace GartaVia.Topology.Legacy
 		
 		public NSegmentList(NTopology top, NDoubleRecord slist)
 		{
-			if (top == null || (NObject)slist == null) throw new System.ArgumentException("null as parameter not allowed");
+			if (top == null || slist == null) throw new System.ArgumentException("null as parameter not allowed");
 			_topology = top;
 			_slist = slist;
 		

@@ -182,7 +182,7 @@ namespace GartaVia.Topology.Legacy
 		
 		public virtual ISegmentList Select(Filter filter, string opt)
 		{
-			string fltr = FilterConverter.Convert((Filter)filter);
+			string fltr = FilterConverter.Convert(filter);
 			return Select(fltr, opt);
 		}
 
@@ -198,8 +198,8 @@ namespace GartaVia.Topology.Legacy
 
 		public virtual IElementCollection GetElements(Filter include, Filter exclude, string options)
 		{
-		    string ifilter = (include == null) ? "" : FilterConverter.Convert((Filter) include);
-		    string efilter = (exclude == null) ? "" : FilterConverter.Convert((Filter) exclude);
+		    string ifilter = (include == null) ? "" : FilterConverter.Convert(include);
+		    string efilter = (exclude == null) ? "" : FilterConverter.Convert(exclude);
 		    return GetElements(ifilter, efilter, options);
 		}
 

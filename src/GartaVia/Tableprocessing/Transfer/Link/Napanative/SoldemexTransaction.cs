@@ -232,7 +232,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 		internal NTable GetTable(string name)
 		{
 			name = NTable.EnsurePrefix(name);
-			NTable nTable = (NTable) _tableCache.Get(name);
+			NTable nTable = _tableCache.Get(name);
 			if (nTable != null) return nTable;
 			nTable = _owner.GetNTable(name);
 			if (nTable != null)

@@ -1,5 +1,5 @@
 // Replacement of the C5 collection library, written for this project from its callers:
-// only the interfaces and members the project calls (see shared/gaps/outside.md §2.2-2.3).
+// only the interfaces and members the project calls.
 using SCG = System.Collections.Generic;
 
 namespace C5

@@ -75,18 +75,15 @@ namespace Soldemex.Variables
                     _source.NamesChanged += Source_NamesChanged;
                 }
 
-                // A null value only empties the cache, because Refresh calls straight into Source.
+                // Refresh calls straight into Source, so a null value is handled as a Refresh
+                // without a source, which only empties the cache.
                 if (_source != null)
                 {
                     Refresh();
                 }
                 else
                 {
-                    _variables.Clear();
-                    _variablesIndices.Clear();
-                    _propertiesVariables.Clear();
-                    _variablesProperties.Clear();
-                    RaiseVariableCollectionChangedEvent(new VariableCollectionChangedArgs(VariableCollectionChangeActions.Refresh));
+                    Source_Changed(new VariableSourceChangedArgs(VariableSourceChangeActions.Refresh));
                 }
             }
         }

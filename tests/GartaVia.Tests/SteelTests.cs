@@ -538,6 +538,13 @@ namespace GartaVia.Tests
                 change.Columns.Add("ID", NColumnType.String);
                 change.Rows.Add("A");
                 change.Dispose();
+                // an element of two nodes is refused, not left out
+                NDescription m2 = NDescription.Create("FEMMODEL*M2");
+                m2.CreateDoubleRecord(600).Values = new[] { 0.0, 0, 0, 1, 0, 0 };
+                m2.CreateStringRecord(201).Values = new[] { "P2" };
+                NDescription.Create("FEMOBJ*P2").CreateInt32Record(400).Values = new[] { -1, 1, 2, -1 };
+                FEM.GetModel("M2");
+                Assert.Throws<SoldemexRuntimeException>(() => fm.FEMModel.Elements);
                 Assert.NotSame(kept, fm.FEMModel);
             }
         }

@@ -145,14 +145,13 @@ namespace GartaVia.Steel.Fem.Legacy
             {
                 // Numbers are pre-incremented, so the first element gets startIndex + 1.
                 startIndex++;
-                // Only lists of 3 or 4 nodes become elements. Any other count is left out of the
-                // result, so later elements keep their numbers.
+                // Only lists of 3 or 4 nodes become elements; any other count throws.
                 if (l.Count == 3)
                     nList.Add(new NTriElement(startIndex, l[0], l[1], l[2]));
                 else if (l.Count == 4)
                     nList.Add(new NQuadElement(startIndex, new[] {l[0], l[1], l[2], l[3]}));
                 else
-                    new SoldemexRuntimeException("Cannot read element from nodes " + l);
+                    throw new SoldemexRuntimeException("Cannot read element from nodes " + l);
             }
             return nList;
         }

@@ -479,6 +479,9 @@ namespace GartaVia.Tests
                 Assert.Equal(MetricStatus.WARNING, area.GetStatus(Quad(0, 0, 1, 0, 1, 1.3, 0, 1.3), allowable, warning));
                 Assert.Equal(MetricStatus.FAILED, area.GetStatus(Quad(0, 0, 2, 0, 2, 1, 0, 1), allowable, warning));
                 Near(2, Quad(0, 0, 2, 0, 2, 1, 0, 1).GetQuality(MetricFactory.GetMetric(MetricType.QUAD_MAX_EDGE_RATIO)));
+                // a shape of 1 is best, so the worst shapes are the small ones, as for SHAPE
+                Assert.Equal(MetricSortedMethod.MIN, MetricType.TRI_SHAPE.GetSortingMethod());
+                Assert.Equal(MetricSortedMethod.MIN, MetricType.QUAD_SHAPE.GetSortingMethod());
             }
         }
 

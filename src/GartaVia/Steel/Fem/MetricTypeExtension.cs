@@ -63,7 +63,9 @@ namespace GartaVia.Steel.Fem
             {
                 case MetricType.MIN_ANGLE:
                 case MetricType.SHAPE:
-                    // Only MIN_ANGLE and SHAPE are marked MIN.
+                case MetricType.TRI_SHAPE:
+                case MetricType.QUAD_SHAPE:
+                    // MIN_ANGLE and the shape metrics are marked MIN.
                     return MetricSortedMethod.MIN;
                 case MetricType.ANGLE:
                 case MetricType.MAX_ANGLE:
@@ -78,7 +80,6 @@ namespace GartaVia.Steel.Fem
                 case MetricType.TRI_EDGE_RATIO:
                 case MetricType.TRI_SCALED_JACOBIAN:
                 case MetricType.TRI_RADIUS_RATIO:
-                case MetricType.TRI_SHAPE:
                 case MetricType.QUAD_AREA:
                 case MetricType.QUAD_ASPECT_RATIO:
                 case MetricType.QUAD_CONDITION:
@@ -89,7 +90,6 @@ namespace GartaVia.Steel.Fem
                 case MetricType.QUAD_MAX_EDGE_RATIO:
                 case MetricType.QUAD_ODDY:
                 case MetricType.QUAD_RADIUS_RATIO:
-                case MetricType.QUAD_SHAPE:
                 case MetricType.QUAD_SHEAR:
                 case MetricType.QUAD_SKEW:
                 case MetricType.QUAD_STRETCH:

@@ -303,6 +303,24 @@ namespace GartaVia.Tests
                 Assert.Equal("ID", copy.Columns.Key.Name);
                 Assert.Equal("H1,7.5,1,a H2,2.5,2,b", Rows(copy));
                 Assert.Equal((double)TP.EVENTS_WA_ONLY, ServiceFunctionUtil.InvokePlain(TP.ID, "EVENTS", 1));
+
+                // an int key and a date column first: the table holds a string key and no date
+                var link = new SoldemexLink(SoldemexFactory.DefaultInstance);
+                var opts = Opts("table-name", "CARGO_N");
+                ITransaction tx = link.GetTransaction(opts);
+                IList<Column> cols = new ArrayList<Column>();
+                cols.Add(new Column("AT", typeof(DateTime)));
+                cols.Add(new Column("ID", typeof(int), true));
+                cols.Add(new Column("V", typeof(double)));
+                tx.CreateTable(new TableMetaData("CARGO_N", cols), opts);
+                var row = new HashDictionary<object, object>();
+                row.Add("ID", 1);
+                row.Add("V", 1.5);
+                tx.InsertRow(row, opts);
+                row.Add("V", 2.5);
+                tx.UpdateRow(row, opts);
+                Assert.Equal("1,2.5", Rows(tx.GetRowSet(opts)));
+                tx.Commit();
             }
         }
 

@@ -46,7 +46,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 			{
 				// For a keyed table, the row with the key is updated, or the row appended when no row
 				// has it. For a table without a key, the row is appended.
-				string key = (string) rowValues.Get(metaData.KeyColumnNames[0]);
+				string key = Convert.ToString(rowValues.Get(metaData.KeyColumnNames[0]));
 				if (nTable.Rows.ContainsKey(key))
 					nTable.Rows.UpdateByKey(key, rowValues.ToSystem());
 				else
@@ -74,11 +74,11 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 			string tableName = (string) paras.Get("table-name");
 			TableMetaData metaData = GetTableMetaData(tableName, paras);
 			// Only the first key column is used. CreateTable rejects multipart keys, and it stores
-			// int keys as strings, so the key value is cast to string.
+			// int keys as strings, so the key value is converted to string.
 			String keyName = metaData.KeyColumnNames[0];
 
 			NTable nTable = GetTable(tableName);
-			string keyString = (string) rowValues.Get(keyName);
+			string keyString = Convert.ToString(rowValues.Get(keyName));
 			nTable.Rows.UpdateByKey(keyString, rowValues.ToSystem());
 		}
 
@@ -91,7 +91,7 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 			System.Collections.Generic.IEnumerator<object> keyIt = keys.GetEnumerator();
 			while (keyIt.MoveNext())
 			{
-				nTable.Rows.RemoveByKey((string) keyIt.Current);
+				nTable.Rows.RemoveByKey(Convert.ToString(keyIt.Current));
 			}
 		}
 
@@ -169,20 +169,22 @@ namespace GartaVia.Tableprocessing.Transfer.Link.Napanative
 			ITableBuilder tb = _owner.TableBuilder;
 			tb.Name = metadata.Name;
 			var cols = metadata.Columns.GetEnumerator();
+			IList<Column> created = new ArrayList<Column>();
 			while (cols.MoveNext())
 			{
 				Column col = cols.Current;
 				Type type = col.Type;
-				// Object and DateTime columns are left out of the native table, but they stay in
-				// the cached metadata.
+				// Object and DateTime columns are left out of the native table and of the cached
+				// metadata.
 				if (typeof (object).Equals(type) || typeof (DateTime).Equals(type)) continue;
 				tb.AddColumn(col.Name, col.Type, col.Key);
+				created.Add(col);
 			}
 			NTable nTable = tb.Create();
 			AddToCache(nTable.Name, nTable);
 			// Metadata is cached under the prefixed name, which is the same form every lookup
 			// uses.
-			_metadataCache.Add(NTable.EnsurePrefix(metadata.Name), metadata);
+			_metadataCache.Add(NTable.EnsurePrefix(metadata.Name), new TableMetaData(metadata.Name, created));
 		}
 
 		public override void DeleteTable(string tableName, IDictionary<string, object> requestParams)

@@ -121,6 +121,8 @@ namespace GartaVia.Tests
                     .AddHatch(new GartaVia.Geometry.Limits(10, 20), new GartaVia.Geometry.Limits(-5, 5), 1.5);
                 Call("GCS", "SETFEEDINGHOLES", "SFHOLD", "0", "0", "3", "FH-AFT");
                 Assert.Equal("FH-AFT", Call("GCS", "GETGRAINFEEDINGHOLES", "SFHOLD", "0", "0", "0"));
+                Call("GCS", "SETHATCHGIRDERHEIGHTS", "SFHOLD", "0", "0", "0.5", "1", "1.5", "2.5", "0");
+                Assert.Equal("2.5", Call("GCS", "GETHATCHGIRDERRIGHTHEIGHT", "SFHOLD", "0", "0"));
                 Call("GCS", "REMOVECARGOSPACE", "SFHOLD");
             }
             File.Delete(projectFile);

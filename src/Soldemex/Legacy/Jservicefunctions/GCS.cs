@@ -391,9 +391,7 @@ namespace Soldemex.Legacy.Jservicefunctions
 		{ 
 			var gcs = GetGrainCargoSpace(hold);
 			var deck = gcs.Decks[deckIndex];
-			// Here the hatch number is 1-based (hatchNumber 1 selects Hatches[0]), while
-			// Sethatchgirderheight and the getters index Hatches with the number as given.
-			var hatch = deck.Hatches[hatchNumber - 1];
+			var hatch = deck.Hatches[hatchNumber];
 			var aftBeam = hatch.AftBeam;
 			var fwdBeam = hatch.ForwardBeam;
 			var lg = hatch.LeftGirder;

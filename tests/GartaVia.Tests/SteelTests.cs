@@ -812,6 +812,7 @@ namespace GartaVia.Tests
                 Assert.Equal("P:1/DECK1", deck.GetPlates("").Single().ID);
                 // DECK1 is selected for the box, but its surface lies outside: no main object, no null
                 Assert.Empty(m.GetLimitedModel(new Box(14, 16, -1, 1, 9, 11)).GetMainObjects(""));
+                Assert.Null(m.GetLimitedModel(new Box(14, 16, -1, 1, 9, 11)).GetSteelObject("P:1/DECK1"));
 
                 // a change of a steel table resets the limited main objects with all they cache
                 IStiffener s = deck.GetStiffener("S:1/DECK1");

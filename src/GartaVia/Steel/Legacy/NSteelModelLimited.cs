@@ -269,12 +269,12 @@ namespace GartaVia.Steel.Legacy
 					throw new NotSupportedException (noImplmsg);
 				case SteelObjectType.PLATE : 
 					// Plates and stiffeners are reached through their owning main object, resolved
-					// from the name.
+					// from the name; an owner outside the box gives null.
 					IMainObject mo = GetRelatedMainObject(name);
-					return mo.GetPlate (name);
+					return mo == null ? null : mo.GetPlate (name);
 				case SteelObjectType.STIFFENER : 
 					mo= GetRelatedMainObject(name);
-					return mo.GetStiffener (name);
+					return mo == null ? null : mo.GetStiffener (name);
 				default : 
 					throw new NotSupportedException (noImplmsg);
 			}

@@ -813,6 +813,17 @@ namespace GartaVia.Tests
                 // DECK1 is selected for the box, but its surface lies outside: no main object, no null
                 Assert.Empty(m.GetLimitedModel(new Box(14, 16, -1, 1, 9, 11)).GetMainObjects(""));
                 Assert.Null(m.GetLimitedModel(new Box(14, 16, -1, 1, 9, 11)).GetSteelObject("P:1/DECK1"));
+                // the limits reach the host with decimal points under any culture
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
+                {
+                    Assert.Empty(m.GetMainObjects(new Box(100.5, 101.5, -1, 1, 9, 11), ""));
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
 
                 // a change of a steel table resets the limited main objects with all they cache
                 IStiffener s = deck.GetStiffener("S:1/DECK1");

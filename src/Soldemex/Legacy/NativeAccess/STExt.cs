@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Soldemex.Util;
 using GartaVia.Steel;
 using GartaVia.Steel.Legacy;
@@ -93,10 +94,10 @@ namespace Soldemex.Legacy.NativeAccess
             // The error state is cleared first, so the check after the command sees only errors
             // raised by this command.
             ER.ClearErrorState();
-            // Limits are joined by the default double-to-string conversion, which follows the
-            // current culture's decimal separator.
-            String command = "LIM " + limits[0] + " " + limits[1] + " " + limits[2] + " " +
-                              limits[3] + " " + limits[4] + " " + limits[5];
+            // Limits are written with the invariant culture's decimal point, whatever the current
+            // culture.
+            String command = String.Format(CultureInfo.InvariantCulture, "LIM {0} {1} {2} {3} {4} {5}",
+                              limits[0], limits[1], limits[2], limits[3], limits[4], limits[5]);
             ST.Command(command);
             // Only error states above 2 count as failure (return 1); lower levels still return 0.
             if (ER.ErrorState > 2) return 1;

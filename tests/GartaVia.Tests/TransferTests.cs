@@ -170,6 +170,15 @@ namespace GartaVia.Tests
                                         "delete-rows-not-in-source-set", true));
 
             Assert.Equal("H1,1 H2,2", DbRows(tgt, "k_tgt"));
+
+            // one link on both sides: the caller's own target transaction is left to the caller
+            manager.RegisterResourceLink("both", src);
+            var opts = With(src.TransferOptions, "table-name", "k_tgt");
+            ITransaction tx = src.GetTransaction(opts);
+            manager.TransferRowSet(Opts("link-name", "both", "table-name", "k_src"),
+                                   Opts("link-name", "both", "table-name", "k_tgt"), null, tx);
+            Assert.False(tx.Closed);
+            tx.Rollback();
         }
 
         [Fact]

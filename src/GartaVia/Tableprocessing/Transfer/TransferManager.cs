@@ -206,17 +206,17 @@ namespace GartaVia.Tableprocessing.Transfer
 				{
 					try
 					{
-						// A caller-supplied transaction is left for the caller to commit. With a
-						// shared transaction, the commit on the source side can come before the
-						// Closed check on the target.
-						if (sourceTransaction == null)
+						// A caller-supplied transaction is left for the caller to commit, also when it
+						// serves both sides. With a shared transaction, the commit on the source side
+						// can come before the Closed check on the target.
+						if (sourceTransaction == null && localSourceTransaction != targetTransaction)
 						{
 							localSourceTransaction.Commit();
 						}
 					}
 					finally
 					{
-						if (targetTransaction == null)
+						if (targetTransaction == null && localTargetTransaction != sourceTransaction)
 							if (!localTargetTransaction.Closed)
 								localTargetTransaction.Commit();
 					}

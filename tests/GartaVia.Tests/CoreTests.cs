@@ -164,10 +164,22 @@ namespace GartaVia.Tests
                 Assert.Equal(new[] { "ID", "X", "VT" }, t.Columns.Select(c => c.Name).ToArray());
                 Assert.Contains("Structure:DelColumn 2", changes);
 
+                t.Rows.Add("C", 3.0);
+                t.Rows.Add("D", 4.0);
                 t.Save("DEMO2");
                 NTable copy = NTable.Read("DEMO2");
                 Assert.Equal("TAB*DEMO2", copy.Name);
                 Assert.Equal("B", copy[0, "ID"]);
+                // rows cached next to one not yet read follow an insert and a removal
+                Assert.Equal("B D", copy.Rows[0].Key + " " + copy.Rows[2].Key);
+                copy.Rows.Insert(0, new object[] { "A" });
+                Assert.Equal("C", copy.Rows[2].Key);
+                copy.Dispose();
+                t.Save("DEMO3");
+                copy = NTable.Read("DEMO3");
+                Assert.Equal("B C", copy.Rows[0].Key + " " + copy.Rows[1].Key);
+                copy.Rows.RemoveAt(0);
+                Assert.Equal("D", copy.Rows[1].Key);
                 copy.Dispose();
                 t.Dispose();
             }

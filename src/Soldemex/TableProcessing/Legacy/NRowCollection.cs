@@ -305,6 +305,8 @@ namespace Soldemex.TableProcessing.Legacy
 						_cachedRows[i] = _cachedRows[i - 1];
 						_cachedRows[i].Index = i;
 					}
+					else
+						_cachedRows.Remove(i);
 				}
 
 				// The slot at the insert position is cleared so a fresh NRow is created for the
@@ -526,6 +528,8 @@ namespace Soldemex.TableProcessing.Legacy
 					_cachedRows[i + 1].Index = i;
 					_cachedRows[i] = _cachedRows[i + 1];
 				}
+				else
+					_cachedRows.Remove(i);
 
 			// make old last row reflect an old completely removed row not a copy of old last row
 			if (_cachedRows.ContainsKey(oldRowsCount - 1))

@@ -332,6 +332,7 @@ namespace GartaVia.Tests
                 Assert.Equal(typeof(double), vars.GetType("XV1"));
                 Assert.Null(vars.GetType("SNAM"));
                 Assert.Equal("a number", vars.GetDescription("XV1"));
+                Assert.Equal(-1, ADExt.GetReferenceSystemVariableGroup("XV9"));
                 Assert.Null(vars.GetValue("XV2"));
                 napaapi_stub_SetRefVariable("XV2", 1, 6, "added later", "text");
                 Assert.Null(vars.GetValue("XV2"));

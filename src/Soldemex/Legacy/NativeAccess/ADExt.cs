@@ -383,9 +383,8 @@ namespace Soldemex.Legacy.NativeAccess
 
 		public static int GetReferenceSystemVariableGroup(string id)
 		{
-			// Casting straight to int throws when the variable is not found, because
-			// GetReferenceSystemInfo then returns null.
-			return (int)GetReferenceSystemInfo(id, RefVarInfo.GROUP, NReferenceParameterGroup.ANY);
+			// -1 signals that the variable is absent, as in GetReferenceSystemVariableType.
+			return (int?)GetReferenceSystemInfo(id, RefVarInfo.GROUP, NReferenceParameterGroup.ANY) ?? -1;
 		}
 
 		/// <summary>

@@ -172,11 +172,10 @@ namespace GartaVia.Tests
             Assert.Equal("H1,1 H2,2", DbRows(tgt, "k_tgt"));
 
             // one link on both sides: the caller's own target transaction is left to the caller
-            manager.RegisterResourceLink("both", src);
             var opts = With(src.TransferOptions, "table-name", "k_tgt");
             ITransaction tx = src.GetTransaction(opts);
-            manager.TransferRowSet(Opts("link-name", "both", "table-name", "k_src"),
-                                   Opts("link-name", "both", "table-name", "k_tgt"), null, tx);
+            manager.TransferRowSet(Opts("link-name", "src", "table-name", "k_src"),
+                                   Opts("link-name", "src", "table-name", "k_tgt"), null, tx);
             Assert.False(tx.Closed);
             tx.Rollback();
         }
@@ -314,9 +313,8 @@ namespace GartaVia.Tests
                 Assert.Equal((double)TP.EVENTS_WA_ONLY, ServiceFunctionUtil.InvokePlain(TP.ID, "EVENTS", 1));
 
                 // an int key and a date column first: the table holds a string key and no date
-                var link = new SoldemexLink(SoldemexFactory.DefaultInstance);
                 var opts = Opts("table-name", "CARGO_N");
-                ITransaction tx = link.GetTransaction(opts);
+                ITransaction tx = manager.GetResourceLink("soldemex").GetTransaction(opts);
                 IList<Column> cols = new ArrayList<Column>();
                 cols.Add(new Column("AT", typeof(DateTime)));
                 cols.Add(new Column("ID", typeof(int), true));
